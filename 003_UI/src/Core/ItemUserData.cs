@@ -1,0 +1,13 @@
+using Core.Weapon;
+using LevelObjects;
+using MMO.Client.Pb;
+using UnityEngine;
+
+namespace Core {
+    /// <summary>
+    /// Holds only a Transform reference.
+    /// </summary>
+    public class ItemUserData {
+        public Transform m_unityObject;
+    }
+}
