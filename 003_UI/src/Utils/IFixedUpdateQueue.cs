@@ -15,5 +15,18 @@ namespace Utils {
 			set;
 		}
 	}
-	
+	/// <summary>
+	/// Node of an intrusive doubly linked list of fixed-update items.
+	/// </summary>
+	public interface IFixedUpdatable {
+		IFixedUpdatable next {
+			get;
+			set;
+		}
+		IFixedUpdatable prev {
+			get;
+			set;
+		}
+		void DoFixedUpdate ();
+	}
 }
