@@ -10,7 +10,7 @@ namespace GameStart
     {
         public static void Register()
         {
-            Host.RegisterScene("Start", typeof(EntryPoint.AppEntry));
+            Host.RegisterScene("Start", typeof(EntryPoint.AppEntry), typeof(UI.StartScreen));
             Host.RegisterScene("MechAngar");
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");

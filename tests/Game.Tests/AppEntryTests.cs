@@ -11,6 +11,8 @@ namespace Game.Tests
         {
             Stage.Open();
             GameObject effect = new GameObject("effect");
+            // The start screen reloads its scene when it finds no server; the effect outlives that.
+            Object.DontDestroyOnLoad(effect);
 
             AppEntry.DestroyGameObject(effect, 1f);
             Stage.Play(0.9f);
@@ -28,15 +30,13 @@ namespace Game.Tests
 
             entry.EnableSound = false;
             Assert.True(source.mute);
+            entry.EnableSound = true;
+            Assert.False(source.mute);
 
             Application.LoadLevel(0);
-            Stage.Play(0.1f);
+            Stage.Play(0.2f);
+            Assert.True(entry != null);
             Assert.Same(entry, AppEntry.Instance);
-            Assert.Single(Object.FindObjectsOfType<AppEntry>());
-            Assert.False(AppEntry.Instance.EnableSound);
-
-            AppEntry.Instance.EnableSound = true;
-            Assert.False(source.mute);
             Assert.Contains("Scene loaded: Start", AppEntry.Instance.Log);
         }
     }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -15,13 +17,29 @@ namespace Game.Tests
     {
         public static string Folder { get; private set; }
 
-        public static void Open()
+        /// <summary>
+        /// Opens scene 0 with the start's settings, changed by the given entries.
+        /// </summary>
+        public static void Open(params KeyValuePair<string, object>[] settings)
         {
             Folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
-            Host.Reset(Folder, Path.Combine(AppContext.BaseDirectory, "settings.json"));
+            Dictionary<string, object> values = JsonSerializer.Deserialize<Dictionary<string, object>>(
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
+            foreach (KeyValuePair<string, object> kv in settings)
+                values[kv.Key] = kv.Value;
+            string file = Path.Combine(Folder, "settings.json");
+            File.WriteAllText(file, JsonSerializer.Serialize(values));
+
+            Host.Reset(Folder, file);
+            Reseption.RcClient.Instance = null;
             GameStart.Scenes.Register();
             Host.LoadScene(0);
+        }
+
+        public static KeyValuePair<string, object> Setting(string key, object value)
+        {
+            return new KeyValuePair<string, object>(key, value);
         }
 
         /// <summary>Runs frames of a fixed length covering the given seconds of game time.</summary>
@@ -29,6 +47,12 @@ namespace Game.Tests
         {
             for (float t = 0; t < seconds - 1e-4f; t += frame)
                 Host.Step(frame);
+        }
+
+        /// <summary>Runs frames in real time until the condition holds; false if it never does.</summary>
+        public static bool PlayUntil(Func<bool> condition, float maxSeconds = 15f)
+        {
+            return Host.Run(int.MaxValue, maxSeconds, condition);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace UI
 {
     public class LocalPlayerWeaponSlot : MonoBehaviour
     {
-        public StaticData.EWeaponSlotType m_weaponSlotType;
+        public MMO.DbProxy.StaticData.EWeaponSlotType m_weaponSlotType;
 
         public Text m_bulletsCount;
         public Image m_icon;
@@ -47,15 +47,15 @@ namespace UI
                 {
                     // Heal and Skill0 fire at once without becoming the active weapon; Skill
                     // becomes active and then fires; every other type is only selected.
-                    if (v.Slot.Type == StaticData.EWeaponSlotType.Heal) //! 回血是特殊的物品
+                    if (v.Slot.Type == MMO.DbProxy.StaticData.EWeaponSlotType.Heal) //! 回血是特殊的物品
                     {
                         v.OneShoot();
                     }else
-                    if (v.Slot.Type == StaticData.EWeaponSlotType.Skill0)
+                    if (v.Slot.Type == MMO.DbProxy.StaticData.EWeaponSlotType.Skill0)
                     {
                         v.OneShoot();
                     }else
-                    if (v.Slot.Type == StaticData.EWeaponSlotType.Skill)
+                    if (v.Slot.Type == MMO.DbProxy.StaticData.EWeaponSlotType.Skill)
                     {
                         Game.Instance.Rules.LocalPlayer.SetActiveWeapon(v);
                         v.OneShoot();
@@ -184,7 +184,7 @@ namespace UI
                         m_icon.sprite = weaponController.m_icon;
                         m_icon.color = Color.white;
 
-                        m_canvasGroup.interactable = weaponController.WeaponType != StaticData.EWeaponType.Sword;
+                        m_canvasGroup.interactable = weaponController.WeaponType != MMO.DbProxy.StaticData.EWeaponType.Sword;
                         m_canvasGroup.alpha = 1.0f;
 
                         if (m_dropWeapon != null)

@@ -16,7 +16,7 @@ namespace UI.HardShop
     /// </summary>
     public class FollowItem : MonoBehaviour
     {
-        public StaticData.EAccountEvents m_event;
+        public MMO.DbProxy.StaticData.EAccountEvents m_event;
         public Text m_waitTime;
         public Transform m_lock;
         public Transform m_wait;
@@ -69,7 +69,7 @@ namespace UI.HardShop
 
             // Only the rate event counts down to its next use; the other events stay locked once
             // used.
-            if (m_event == StaticData.EAccountEvents.AfterRate)
+            if (m_event == MMO.DbProxy.StaticData.EAccountEvents.AfterRate)
                 StartCoroutine(UpdateTimer());
         }
 
@@ -77,13 +77,13 @@ namespace UI.HardShop
         {
             // The entry is locked at once so it cannot be pressed twice before the server answers.
             m_lock.gameObject.SetActive(true);
-            if (m_event == StaticData.EAccountEvents.FaceBookLike)
+            if (m_event == MMO.DbProxy.StaticData.EAccountEvents.FaceBookLike)
             {
                 Utils.Analytics.AnalyticsManager.Instance.OnLike("facebook");
                 Application.OpenURL("https://www.facebook.com/ExamplePage");
                 Cl2Rc_TryExecAccountEvent.SendRequest(RcClient.Instance.Rc, (int)m_event, false, null);
             }
-            if (m_event == StaticData.EAccountEvents.TwitterFollow)
+            if (m_event == MMO.DbProxy.StaticData.EAccountEvents.TwitterFollow)
             {
                 Utils.Analytics.AnalyticsManager.Instance.OnLike("twitter");
                 Application.OpenURL("https://twitter.com/ExamplePage");
@@ -93,7 +93,7 @@ namespace UI.HardShop
             int time = m_timeToEnd - (int)(Time.time - m_responceTime);
             // A video is offered only after the waiting time has run out, and only if an ad is
             // ready; otherwise the press does nothing more.
-            if (m_event == StaticData.EAccountEvents.AfterRate && time < 0)
+            if (m_event == MMO.DbProxy.StaticData.EAccountEvents.AfterRate && time < 0)
             {
                 if (Utils.AdsManager.Instance.IsReadyRewarded())
                     Utils.AdsManager.Instance.ShowRewarded(OnRewardedVideoSuccess);
@@ -112,7 +112,7 @@ namespace UI.HardShop
             if (m_responceTime > 0)
             {
                 int time = m_timeToEnd - (int)(Time.time - m_responceTime);
-                if (m_event == StaticData.EAccountEvents.AfterRate && time < 0)
+                if (m_event == MMO.DbProxy.StaticData.EAccountEvents.AfterRate && time < 0)
                 {
                     if (Utils.AdsManager.Instance.IsReadyRewarded())
                         m_wait.gameObject.SetActive(false);

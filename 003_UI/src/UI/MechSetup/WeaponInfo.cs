@@ -48,7 +48,7 @@ namespace UI.MechSetup
             m_currWeaponId = weaponDbId;
 
             WeaponController weaponController = LevelObjects.Factory.Instance.m_weapons[weaponDbId];
-            MMO.DbProxy.StaticData.weapon dbRecored = StaticDb.Instance.weapon[weaponDbId];
+            StaticData.weapon dbRecored = StaticDb.Instance.weapon[weaponDbId];
 
             m_icon.sprite = weaponController.m_icon;
             m_name.text = dbRecored.name.Value;
@@ -56,8 +56,8 @@ namespace UI.MechSetup
 
             // The first owned item for this weapon, or null if the player has none; only an owned
             // item gets upgrades applied.
-            MMO.DbProxy.StaticData.item item = null;
-            foreach (MMO.DbProxy.StaticData.item it in Reseption.RcClient.Instance.Rc.Items)
+            StaticData.item item = null;
+            foreach (StaticData.item it in Reseption.RcClient.Instance.Rc.Items)
             {
                 if (it.weapon_id.Value == weaponDbId)
                 {
@@ -81,7 +81,7 @@ namespace UI.MechSetup
             // BAFF weapons have no bullet record to read, so every stat row is hidden for them.
             if (dbRecored.weapon_type_id.Value != (long)MMO.DbProxy.StaticData.EWeaponType.BAFF)
             {
-                MMO.DbProxy.StaticData.bullet bulletRecord = StaticDb.Instance.bullet[(int)dbRecored.bullet_id.Value];
+                StaticData.bullet bulletRecord = StaticDb.Instance.bullet[(int)dbRecored.bullet_id.Value];
 
                 if (item != null)
                 {
@@ -157,7 +157,7 @@ namespace UI.MechSetup
                     m_price.text = dbRecored.price.Value.ToString();
                     // Ownership turns Buy into Upgrade, hidden again for non-upgradable weapons;
                     // consumables keep Buy so more can be bought.
-                    foreach (MMO.DbProxy.StaticData.item it in Reseption.RcClient.Instance.Rc.Items)
+                    foreach (StaticData.item it in Reseption.RcClient.Instance.Rc.Items)
                     {
                         if (it.weapon_id.Value == dbRecored.id.Value)
                         {
@@ -183,7 +183,7 @@ namespace UI.MechSetup
         /// </summary>
         public void OnPressTryBuy()
         {
-            MMO.DbProxy.StaticData.weapon dbRecored = StaticDb.Instance.weapon[m_currWeaponId];
+            StaticData.weapon dbRecored = StaticDb.Instance.weapon[m_currWeaponId];
 
             // Hard-price weapons are checked against Money, the others against Golds.
             if (dbRecored.is_hard_price.Value == 1)
@@ -233,7 +233,7 @@ namespace UI.MechSetup
                     m_selectSlotWeapon.SaveSelection();
 
                 AnalyticsManager.Instance.OnBuyWeapon(
-                    MMO.DbProxy.StaticDb.Instance.weapon[response.m_weaponId].name.Value,
+                    StaticDb.Instance.weapon[response.m_weaponId].name.Value,
                     Core.Game.Xp2LevelId(Reseption.RcClient.Instance.Rc.Xp).ToString());
             }
 
@@ -241,11 +241,11 @@ namespace UI.MechSetup
             // itself failed.
             UpdateData(m_currWeaponId, m_selectedItemInList);
 
-            if (response.m_success && MMO.DbProxy.StaticDb.Instance.weapon[response.m_weaponId].is_hard_price.Value == 1)
+            if (response.m_success && StaticDb.Instance.weapon[response.m_weaponId].is_hard_price.Value == 1)
             {
                 AnalyticsManager.Instance.OnSpendMoney(
-                    "weapon_" + MMO.DbProxy.StaticDb.Instance.weapon[response.m_weaponId].name.Value,
-                    MMO.DbProxy.StaticDb.Instance.weapon[response.m_weaponId].price.Value);
+                    "weapon_" + StaticDb.Instance.weapon[response.m_weaponId].name.Value,
+                    StaticDb.Instance.weapon[response.m_weaponId].price.Value);
             }
         }
 
@@ -269,7 +269,7 @@ namespace UI.MechSetup
         /// Shows per-attack damage; a non-damage primary effect shows green with its duration, and
         /// a damaging second effect is added in red with its duration.
         /// </summary>
-        void UpdateDamage(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateDamage(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             float dmg1 = 0;
             float dmg2 = 0;
@@ -310,7 +310,7 @@ namespace UI.MechSetup
                 info.m_value.text = dps;
         }
 
-        void UpdateAttackSpeed(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateAttackSpeed(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             int ppm = 0;
             if (dbRecored.cooldown.Value > 0)
@@ -324,7 +324,7 @@ namespace UI.MechSetup
             info.m_value.text = ppm.ToString();
         }
 
-        void UpdateRange(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateRange(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             int range = 0;
             // Range is distance travelled over the bullet's life: life 2 at speed 50 gives 100.
@@ -334,7 +334,7 @@ namespace UI.MechSetup
             info.m_value.text = range.ToString();
         }
 
-        void UpdateBulletsCount(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateBulletsCount(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             int ammo = 0;
             // Whole attacks per magazine: 30 bullets at 4 per attack shows 7; bullets_per_attack
@@ -345,7 +345,7 @@ namespace UI.MechSetup
             info.m_value.text = ammo.ToString();
         }
 
-        void UpdateReloadTime(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateReloadTime(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             float relTime = 0.0f;
             relTime = dbRecored.reload_time.Value;
@@ -359,7 +359,7 @@ namespace UI.MechSetup
             info.m_value.text = relTime.ToString() + "s";
         }
 
-        void UpdateAOE(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateAOE(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             int radius = 0;
             radius = (int)bulletRecord.explosion_radius.Value;
@@ -368,7 +368,7 @@ namespace UI.MechSetup
             info.m_value.text = radius.ToString();
         }
 
-        void UpdateCooldown(Core.Weapon.WeaponController wpController, MMO.DbProxy.StaticData.weapon dbRecored, MMO.DbProxy.StaticData.bullet bulletRecord, ParamInfo info)
+        void UpdateCooldown(Core.Weapon.WeaponController wpController, StaticData.weapon dbRecored, StaticData.bullet bulletRecord, ParamInfo info)
         {
             int coold = 0;
 

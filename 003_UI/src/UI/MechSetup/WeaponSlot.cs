@@ -30,7 +30,7 @@ namespace UI.MechSetup
             m_owner = owner;
             // default 
             int id = Reseption.RcClient.Instance.Rc.TryGetEquipSlotValue(m_weaponSlotType);
-            MMO.DbProxy.StaticData.item item = Reseption.RcClient.Instance.Rc.FindItem(id);
+            StaticData.item item = Reseption.RcClient.Instance.Rc.FindItem(id);
             if (item == null)
             {
                 SetWeapon(-1, true);
@@ -92,7 +92,7 @@ namespace UI.MechSetup
                 m_name.text = StaticDb.Instance.weapon[WeaponDbId].name.Value;
 
                 var id = Reseption.RcClient.Instance.Rc.TryGetEquipSlotValue(m_weaponSlotType);
-                MMO.DbProxy.StaticData.item item = Reseption.RcClient.Instance.Rc.FindItem(id);
+                StaticData.item item = Reseption.RcClient.Instance.Rc.FindItem(id);
                 // The count shows only for stacks of more than one, so the text from an earlier
                 // weapon can stay.
                 if (item != null && item.count.Value > 1)
@@ -189,7 +189,7 @@ namespace UI.MechSetup
                 {
                     continue;
                 }
-                MMO.DbProxy.StaticData.weapon dbRec = StaticDb.Instance.weapon[i];
+                StaticData.weapon dbRec = StaticDb.Instance.weapon[i];
                 int slotType = (int)dbRec.weapon_slot_type_id.Value;
 
                 if (slotType == (int)m_weaponSlotType)

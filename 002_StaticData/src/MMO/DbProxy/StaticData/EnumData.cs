@@ -4,7 +4,11 @@ namespace MMO.DbProxy.StaticData
 	{
 		FB_LIKE=1,
 		TW_LIKE=2,
-		REWARDED_VIDEO=3
+		REWARDED_VIDEO=3,
+
+		FaceBookLike = FB_LIKE,
+		TwitterFollow = TW_LIKE,
+		AfterRate = REWARDED_VIDEO
 	}
 
 	/// <summary>
@@ -30,7 +34,16 @@ namespace MMO.DbProxy.StaticData
 		ARMOR_BODY = 5,
 		ITEM=6,
 
-		AUTO2 = 7
+		AUTO2 = 7,
+
+		SLOT_1 = AUTO1,
+		SLOT_2 = PISTOL,
+		SLOT_4 = GRENADE,
+		Skill = GRENADE,
+		Skill0 = ARMOR_BODY,
+		Heal = ITEM,
+		WEAPON_SLOT_TYPE_HAT = ARMOR_HEAD,
+		WEAPON_SLOT_TYPE_BACK = ARMOR_BODY
 	}
 
 	public enum EWeaponType
@@ -38,7 +51,11 @@ namespace MMO.DbProxy.StaticData
 		SIMPLE=1,
 		VULCAN=2,
 		GUIDED=3,
-		PASSIVE=4
+		PASSIVE=4,
+		BAFF=5,
+		Sword=6,
+
+		Facility = PASSIVE
 	}
 
 	public enum EBulletTrajectory
@@ -58,7 +75,7 @@ namespace MMO.DbProxy.StaticData
 	}
 
 
-	public enum EInteractorTypes
+	public enum EInteractorType
 	{
 		APPLY_DAMAGE=1,
 		SHIELD=2,
@@ -76,7 +93,9 @@ namespace MMO.DbProxy.StaticData
 		ADD_BODY_ARMOR=14,
 		ADD_HEAD_ARMOR=15,
 		AIR_DROP=16,
-		PLACE_TURRET=17
+		PLACE_TURRET=17,
+
+		CREATE_HEALTH = PLACE_TURRET
 	}
 
 	public enum EChunks
@@ -106,6 +125,8 @@ namespace StaticData.Upgrades
 		eARMOR=2,
 		eTRACK=3,
 		eENGINE=4,
+
+		All = 255
 	}
 
 	public enum EWeaponUpgradeType

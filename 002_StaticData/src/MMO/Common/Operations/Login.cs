@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+
+namespace MMO.Common.Operations
+{
+    public enum ELoginType
+    {
+        Normal = 0,
+        ErrorFixDb = 1,
+        ErrorDbVersion = 2,
+        ErrorVersion = 3,
+    }
+
+    /// <summary>
+    /// Logs a device in by its token. The server makes an account for a token it has not seen.
+    /// </summary>
+    public class Login
+    {
+        /// <summary>
+        /// Version of this protocol; a client with another one is sent to the store for an update.
+        /// </summary>
+        public const int PROTOCOL_ID = 7;
+
+        public class Request
+        {
+            public string m_token;
+            public string m_abParams;
+            public int m_protocolId;
+            public int m_dataVersion;
+        }
+
+        public class Response
+        {
+            public ELoginType m_eLoginType;
+            public int m_accountId;
+            public string m_userName;
+            public int m_xp;
+            public int m_money;
+            public int m_golds;
+            public int m_vipSeconds;
+            public int m_accountAgeSeconds;
+            public List<StaticData.item> m_items = new List<StaticData.item>();
+        }
+    }
+}
