@@ -71,13 +71,15 @@ namespace MMO.Client.Unity.Reseption
         }
 
         /// <summary>
-        /// Starts connecting through the peer to the settings' server; false if it cannot start.
+        /// Starts connecting through the peer to the settings' server; false if it cannot start,
+        /// as when the peer is connecting or connected already.
         /// </summary>
         public bool Init(Peer peer)
         {
             m_peer = peer;
             bool started = peer.Connect(m_settings.ServerAddress, m_settings.ApplicationName);
-            ConnectState = started ? ERcConnectState.Connecting : ERcConnectState.Off;
+            if (started)
+                ConnectState = ERcConnectState.Connecting;
             return started;
         }
 
