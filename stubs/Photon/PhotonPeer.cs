@@ -20,12 +20,9 @@ namespace ExitGames.Client.Photon
         public PhotonPeer(IPhotonPeerListener listener, ConnectionProtocol protocolType)
         {
             m_listener = listener;
-            UsedProtocol = protocolType;
         }
 
-        public ConnectionProtocol UsedProtocol { get; private set; }
         public PeerStateValue PeerState { get; private set; }
-        public string ServerAddress { get; private set; }
 
         /// <summary>Starts connecting; the outcome arrives as a status change in Service().</summary>
         public virtual bool Connect(string serverAddress, string applicationName)
@@ -34,7 +31,6 @@ namespace ExitGames.Client.Photon
             string[] parts = (serverAddress ?? "").Split(':');
             int port;
             if (parts.Length != 2 || parts[0].Length == 0 || !int.TryParse(parts[1], out port)) return false;
-            ServerAddress = serverAddress;
             PeerState = PeerStateValue.Connecting;
             int connection = ++m_connection;
             Task.Run(() => Run(connection, parts[0], port, applicationName));

@@ -332,25 +332,20 @@ namespace UnityEngine
                 c.m_wakeFrame = y is WaitForEndOfFrame && !s_inEndOfFrame ? s_frame : s_frame + 1;
                 WaitForSeconds ws = y as WaitForSeconds;
                 c.m_wakeTime = ws != null ? s_time + ws.m_Seconds : 0f;
-                WaitForSecondsRealtime wr = y as WaitForSecondsRealtime;
-                if (wr != null) c.m_wakeTime = Time.realtimeSinceStartup + wr.waitTime;
                 return;
             }
         }
 
-        enum Phase { Fixed, Update, EndOfFrame }
+        enum Phase { Update, EndOfFrame }
 
         static bool Ready(Coroutine c, Phase phase)
         {
             object y = c.m_wait;
             if (y is WaitForEndOfFrame) return phase == Phase.EndOfFrame && s_frame >= c.m_wakeFrame;
-            if (y is WaitForFixedUpdate) return phase == Phase.Fixed;
             if (phase != Phase.Update || s_frame < c.m_wakeFrame) return false;
             if (y is WaitForSeconds) return s_time >= c.m_wakeTime;
-            if (y is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= c.m_wakeTime;
             if (y is Coroutine) return ((Coroutine)y).m_done;
             if (y is CustomYieldInstruction) return !((CustomYieldInstruction)y).keepWaiting;
-            if (y is AsyncOperation) return ((AsyncOperation)y).isDone;
             return true;
         }
 
@@ -424,7 +419,6 @@ namespace UnityEngine
                 s_inFixedUpdate = true;
                 CallAll("FixedUpdate");
                 s_inFixedUpdate = false;
-                RunCoroutines(Phase.Fixed);
             }
 
             CallAll("Update");

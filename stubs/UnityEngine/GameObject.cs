@@ -48,7 +48,6 @@ namespace UnityEngine
                 return parent == null || parent.gameObject.activeInHierarchy;
             }
         }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -109,8 +108,6 @@ namespace UnityEngine
                 Collect(child.gameObject, includeInactive, list);
         }
 
-        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null); }
-        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value); }
 
         public static GameObject Find(string name)
         {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public virtual string name { get { return m_name ?? GetType().Name; } set { m_name = value; } }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return m_id; }
 
         static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null); }
@@ -48,9 +46,6 @@ namespace UnityEngine
             T clone = (T)Engine.Instantiate(original, parent, position, rotation);
             return clone;
         }
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, null, position, rotation); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type)

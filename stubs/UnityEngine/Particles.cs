@@ -7,11 +7,9 @@ namespace UnityEngine
         bool m_playing;
         public bool enableEmission { get; set; } = true;
         public bool isPlaying { get { return m_playing; } }
-        public bool isStopped { get { return !m_playing; } }
         public void Play() { m_playing = true; }
         public void Play(bool withChildren) { m_playing = true; }
         public void Stop() { m_playing = false; }
         public void Stop(bool withChildren) { m_playing = false; }
-        public void Emit(int count) { }
     }
 }

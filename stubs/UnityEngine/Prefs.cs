@@ -41,7 +41,6 @@ namespace UnityEngine
         static void Set(string key, object value) { s_values[key] = value; Save(); }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
@@ -50,8 +49,6 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); Save(); }
-        public static void DeleteAll() { s_values.Clear(); Save(); }
     }
 
     public static class RemoteSettings
@@ -89,19 +86,12 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static int GetCount() { return s_values.Count; }
-        public static string[] GetKeys() { return new List<string>(s_values.Keys).ToArray(); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue)
         {
             JsonElement v; int i;
             return s_values.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out i) ? i : defaultValue;
-        }
-        public static long GetLong(string key, long defaultValue)
-        {
-            JsonElement v; long i;
-            return s_values.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt64(out i) ? i : defaultValue;
         }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)

@@ -9,11 +9,9 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture2D : Texture
     {
@@ -41,7 +39,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -52,10 +49,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; }
         public Texture mainTexture { get; set; }
-        public void SetFloat(string name, float value) { }
-        public void SetFloat(int nameID, float value) { }
-        public void SetColor(string name, Color value) { }
-        public void SetTexture(string name, Texture value) { }
     }
 
     public static class Graphics
@@ -74,34 +67,11 @@ namespace UnityEngine
             get { if (m_materials.Length == 0) m_materials = new[] { new Material() }; return m_materials[0]; }
             set { m_materials = new[] { value }; }
         }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] materials { get { return m_materials; } set { m_materials = value; } }
-        public Material[] sharedMaterials { get { return m_materials; } set { m_materials = value; } }
-        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
-    public class Animator : Behaviour
-    {
-        readonly System.Collections.Generic.Dictionary<string, object> m_params = new System.Collections.Generic.Dictionary<string, object>();
-        public AnimatorCullingMode cullingMode { get; set; }
-        public float speed { get; set; } = 1f;
-        public void SetBool(string name, bool value) { m_params[name] = value; }
-        public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && (bool)v; }
-        public void SetInteger(string name, int value) { m_params[name] = value; }
-        public int GetInteger(string name) { object v; return m_params.TryGetValue(name, out v) ? (int)v : 0; }
-        public void SetFloat(string name, float value) { m_params[name] = value; }
-        public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) ? (float)v : 0f; }
-        public void SetTrigger(string name) { m_params[name] = true; }
-        public void ResetTrigger(string name) { m_params.Remove(name); }
-        public void SetLayerWeight(int layerIndex, float weight) { }
-        public void Play(string stateName) { }
-        public void Play(string stateName, int layer) { }
-    }
 
     public class AudioClip : Object
     {
@@ -115,14 +85,10 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
         float m_playStart = -1;
         /// <summary>A clip "plays" for its length (or until stopped, when looping); nothing is heard.</summary>
         public bool isPlaying { get { return m_playStart >= 0 && clip != null && (loop || Time.time - m_playStart < clip.length); } }
         public void Play() { m_playStart = Time.time; }
         public void Stop() { m_playStart = -1; }
-        public void Pause() { m_playStart = -1; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 }

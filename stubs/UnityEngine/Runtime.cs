@@ -1,32 +1,20 @@
 // Stand-in for the Unity engine: Time, Debug, Application, Screen, SystemInfo, QualitySettings,
 // AudioListener and the scene manager, answering from the Engine and the host's settings.
 using System;
-using System.Diagnostics;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        static readonly Stopwatch s_clock = Stopwatch.StartNew();
 
         public static float time { get { return Engine.s_time; } }
         public static float deltaTime { get { return Engine.s_inFixedUpdate ? Engine.s_fixedDeltaTime : Engine.s_deltaTime; } }
-        public static float unscaledDeltaTime { get { return Engine.s_deltaTime; } }
-        public static float unscaledTime { get { return Engine.s_time; } }
-        public static float smoothDeltaTime { get { return Engine.s_deltaTime; } }
-        public static float fixedDeltaTime { get { return Engine.s_fixedDeltaTime; } set { Engine.s_fixedDeltaTime = value; } }
-        public static float fixedTime { get { return Engine.s_time; } }
-        public static float timeSinceLevelLoad { get { return Engine.s_time - Engine.s_levelLoadTime; } }
-        public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
-        public static int frameCount { get { return Engine.s_frame; } }
-        public static float timeScale { get; set; } = 1f;
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(LogType type, object message)
         {
@@ -37,25 +25,13 @@ namespace UnityEngine
 
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum SystemLanguage { English = 10, Polish = 27, Russian = 30, Unknown = 42 }
 
     public static class Application
@@ -75,26 +51,15 @@ namespace UnityEngine
         }
 
         public static string persistentDataPath { get { return s_persistentDataPath; } }
-        public static string temporaryCachePath { get { return s_persistentDataPath; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string version { get { return s_version; } }
-        public static string identifier { get { return "com.example.game"; } }
-        public static string productName { get { return "Game"; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return s_reachability; } }
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
 
         public static void Quit() { s_quit = true; Debug.Log("Application.Quit"); }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
-        public static int loadedLevel { get { return Engine.ActiveScene != null ? Engine.ActiveScene.Index : -1; } }
         public static string loadedLevelName { get { return Engine.ActiveScene != null ? Engine.ActiveScene.Name : ""; } }
-        public static int levelCount { get { return Engine.SceneCount; } }
         public static void LoadLevel(int index) { Engine.RequestLoad(Engine.FindScene(null, index)); }
         public static void LoadLevel(string name) { Engine.RequestLoad(Engine.FindScene(name, -1)); }
     }
@@ -103,30 +68,19 @@ namespace UnityEngine
     {
         public static int width { get { return 1920; } }
         public static int height { get { return 1080; } }
-        public static float dpi { get { return 160f; } }
-        public static int sleepTimeout { get; set; }
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
 
     public static class SystemInfo
     {
         public static string deviceModel { get { return "StandIn"; } }
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 4096; } }
     }
 
     public static class QualitySettings
     {
         static int s_level;
-        public static int GetQualityLevel() { return s_level; }
         public static void SetQualityLevel(int index) { s_level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = index; }
     }
 
     public static class AudioListener
@@ -138,25 +92,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal string m_name;
-        internal int m_index;
-        public string name { get { return m_name; } }
-        public int buildIndex { get { return m_index; } }
-        public bool IsValid() { return m_name != null; }
-    }
-
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
     public static class SceneManager
     {
-        public static int sceneCountInBuildSettings { get { return Engine.SceneCount; } }
-        public static Scene GetActiveScene()
-        {
-            Engine.SceneDef s = Engine.ActiveScene;
-            return s == null ? new Scene() : new Scene { m_name = s.Name, m_index = s.Index };
-        }
         public static void LoadScene(string sceneName) { Engine.RequestLoad(Engine.FindScene(sceneName, -1)); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(Engine.FindScene(null, sceneBuildIndex)); }
     }

@@ -72,6 +72,5 @@ namespace UnityEngine
         public void Dispose() { }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine.StandIn
 
         public static string Version { get { return Application.s_version; } set { Application.s_version = value; } }
         public static NetworkReachability InternetReachability { get { return Application.s_reachability; } set { Application.s_reachability = value; } }
-        public static bool QuitRequested { get { return Application.s_quit; } }
 
         /// <summary>Adds a scene at the next build index, built as one root object per component type.</summary>
         public static void RegisterScene(string name, params Type[] rootComponents) { Engine.RegisterScene(name, rootComponents); }

@@ -17,7 +17,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction> m_listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
         public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
         public void Invoke()
         {
             foreach (UnityAction a in m_listeners.ToArray()) a();
@@ -30,7 +29,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { m_listeners.Remove(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> a in m_listeners.ToArray()) a(arg0);
@@ -47,7 +45,6 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
     }
 
     public interface IEventSystemHandler { }

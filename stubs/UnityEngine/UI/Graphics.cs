@@ -11,23 +11,15 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material { get; set; }
-        public bool raycastTarget = true;
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
         public int fontSize = 14;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
         public Font font;
     }
 
@@ -35,25 +27,15 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite;
         public float fillAmount = 1f;
         public Type type;
-        public bool preserveAspect;
-        public void SetNativeSize() { }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
     }
 
-    [Serializable]
-    public struct ColorBlock
-    {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-    }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
@@ -61,9 +43,7 @@ namespace UnityEngine.UI
 
         public Transition transition = Transition.ColorTint;
         public Graphic targetGraphic;
-        public ColorBlock colors;
         [SerializeField] bool m_Interactable = true;
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public virtual bool IsInteractable() { return m_Interactable; }
 
@@ -92,17 +72,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool m_isOn;
-        public bool isOn
-        {
-            get { return m_isOn; }
-            set { if (m_isOn == value) return; m_isOn = value; onValueChanged.Invoke(value); }
-        }
-    }
 
     public class Slider : Selectable
     {
@@ -124,34 +93,19 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
     }
 
-    public class GraphicRaycaster : UIBehaviour { }
-    public class CanvasScaler : UIBehaviour { }
 }
 
 namespace UnityEngine
 {
     public class Font : Object { }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    public sealed class Canvas : Behaviour
-    {
-        public bool overrideSorting { get; set; }
-        public int sortingOrder { get; set; }
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-    }
 
     public sealed class CanvasGroup : Behaviour
     {
         float m_alpha = 1f;
         public float alpha { get { return m_alpha; } set { m_alpha = Mathf.Clamp01(value); } }
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }
