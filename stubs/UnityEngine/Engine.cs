@@ -25,7 +25,7 @@ namespace UnityEngine
         static readonly List<SceneDef> s_scenes = new List<SceneDef>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
-        internal static float s_time, s_deltaTime, s_fixedDeltaTime = 0.02f, s_levelLoadTime;
+        internal static float s_time, s_deltaTime, s_fixedDeltaTime = 0.02f;
         internal static int s_frame;
         internal static bool s_inFixedUpdate;
         static float s_fixedAccum;
@@ -54,7 +54,6 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
-            go.m_scene = s_activeScene != null ? s_activeScene.Name : null;
             s_objects.Add(go);
         }
 
@@ -146,12 +145,6 @@ namespace UnityEngine
                 return null;
             }
             return Call(b, m, arg);
-        }
-
-        internal static void SendMessage(GameObject go, string name, object value)
-        {
-            foreach (Component c in go.m_components.ToArray())
-                if (c is MonoBehaviour && !c.m_destroyed) Call(c, FindMethod(c.GetType(), name), value);
         }
 
         // ---- lifecycle ----
@@ -373,13 +366,6 @@ namespace UnityEngine
                 if (e.Owner == owner && (method == null || e.Method == method)) e.Cancelled = true;
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_invokes)
-                if (!e.Cancelled && e.Owner == owner && (method == null || e.Method == method)) return true;
-            return false;
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry e in s_invokes.ToArray())
@@ -465,7 +451,6 @@ namespace UnityEngine
         }
 
         internal static SceneDef ActiveScene { get { return s_activeScene; } }
-        internal static int SceneCount { get { return s_scenes.Count; } }
 
         internal static SceneDef FindScene(string name, int index)
         {
@@ -485,7 +470,6 @@ namespace UnityEngine
             foreach (GameObject go in s_objects.ToArray())
                 if (!go.m_destroyed && (object)go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
             s_activeScene = scene;
-            s_levelLoadTime = s_time;
             Debug.Log("Scene loaded: " + scene.Name);
 
             List<GameObject> roots = new List<GameObject>();
@@ -748,7 +732,7 @@ namespace UnityEngine
             s_sharedAssets.Clear();
             s_activeScene = null;
             s_pendingScene = null;
-            s_time = s_deltaTime = s_fixedAccum = s_levelLoadTime = 0;
+            s_time = s_deltaTime = s_fixedAccum = 0;
             s_frame = 0;
         }
     }

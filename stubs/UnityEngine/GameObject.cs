@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_activeSelf = true;
         [NonSerialized] internal bool m_dontDestroyOnLoad;
         [NonSerialized] internal bool m_placeholder;
-        [NonSerialized] internal string m_scene;
         [NonSerialized] Transform m_transform;
 
         public int layer { get; set; }

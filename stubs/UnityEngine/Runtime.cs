@@ -41,7 +41,6 @@ namespace UnityEngine
 
         internal static bool s_quit;
         internal static string s_persistentDataPath = ".";
-        internal static string s_version = "1.0";
         internal static NetworkReachability s_reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         internal static void RaiseLog(string text, LogType type)
@@ -51,7 +50,7 @@ namespace UnityEngine
         }
 
         public static string persistentDataPath { get { return s_persistentDataPath; } }
-        public static string version { get { return s_version; } }
+        public static string version { get { return "1.0"; } }
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return s_reachability; } }

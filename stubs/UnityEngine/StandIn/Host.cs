@@ -22,7 +22,6 @@ namespace UnityEngine.StandIn
             RemoteSettings.Open(remoteSettingsFile);
         }
 
-        public static string Version { get { return Application.s_version; } set { Application.s_version = value; } }
         public static NetworkReachability InternetReachability { get { return Application.s_reachability; } set { Application.s_reachability = value; } }
 
         /// <summary>Adds a scene at the next build index, built as one root object per component type.</summary>
