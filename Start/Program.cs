@@ -8,7 +8,8 @@ namespace GameStart
     /// <summary>
     /// Starts the game as the engine would: PlayerPrefs and RemoteSettings in files beside this
     /// program, scene 0 loaded, frames run until Application.Quit or the limits given as
-    /// --frames N and --seconds S.
+    /// --frames N and --seconds S; lines typed on the standard input are carried out between
+    /// frames (TypedInput).
     /// </summary>
     public static class Program
     {
@@ -28,7 +29,12 @@ namespace GameStart
             Host.Reset(here, Path.Combine(here, "settings.json"));
             Scenes.Register();
             Host.LoadScene(0);
-            Host.Run(frames, seconds, null);
+            TypedInput.Start();
+            Host.Run(frames, seconds, () =>
+            {
+                TypedInput.Drain();
+                return false;
+            });
             return 0;
         }
     }

@@ -6,18 +6,26 @@ using UnityEngine;
 namespace MMO.Client.Unity
 {
     /// <summary>
-    /// The Photon peer of the reception server: sends Rc's operations and hands what arrives back
-    /// to Rc when Rc services it.
+    /// The Photon peer of the reception server or of a battle server: sends the operations of Rc
+    /// or NetGame and hands what arrives back to it when it services the peer.
     /// </summary>
     public class Peer : IPhotonPeerListener
     {
         private readonly Rc m_rc;
+        private readonly NetGame m_game;
         private readonly PhotonPeer m_peer;
         private readonly bool m_reliable;
 
         public Peer(Rc rc, ConnectionProtocol protocol, bool reliable)
         {
             m_rc = rc;
+            m_peer = new PhotonPeer(this, protocol);
+            m_reliable = reliable;
+        }
+
+        public Peer(NetGame game, ConnectionProtocol protocol, bool reliable)
+        {
+            m_game = game;
             m_peer = new PhotonPeer(this, protocol);
             m_reliable = reliable;
         }
@@ -49,17 +57,26 @@ namespace MMO.Client.Unity
 
         public void OnOperationResponse(OperationResponse operationResponse)
         {
-            m_rc.OnOperationResponse(operationResponse);
+            if (m_rc != null)
+                m_rc.OnOperationResponse(operationResponse);
+            else
+                m_game.OnOperationResponse(operationResponse);
         }
 
         public void OnStatusChanged(StatusCode statusCode)
         {
-            m_rc.OnStatusChanged(statusCode);
+            if (m_rc != null)
+                m_rc.OnStatusChanged(statusCode);
+            else
+                m_game.OnStatusChanged(statusCode);
         }
 
         public void OnEvent(EventData eventData)
         {
-            m_rc.OnEvent(eventData);
+            if (m_rc != null)
+                m_rc.OnEvent(eventData);
+            else
+                m_game.OnEvent(eventData);
         }
     }
 }

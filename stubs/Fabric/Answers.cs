@@ -13,5 +13,11 @@ namespace Fabric.Answers
             string attributes = customAttributes == null ? "" : string.Join(", ", customAttributes.Select(kv => kv.Key + "=" + kv.Value));
             Debug.Log("Answers event " + eventName + " " + attributes);
         }
+
+        public static void LogPurchase(decimal? itemPrice, string currency, bool? success, string itemName, string itemType, string itemId, Dictionary<string, object> customAttributes)
+        {
+            string attributes = customAttributes == null ? "" : string.Join(", ", customAttributes.Select(kv => kv.Key + "=" + kv.Value));
+            Debug.Log("Answers purchase " + itemId + " " + itemPrice + " " + currency + " success=" + success + " " + attributes);
+        }
     }
 }

@@ -2,10 +2,37 @@
 // device token a client logs in with.
 using System;
 using System.Collections.Generic;
+using MMO.Common.Operations;
+using MMO.Common.World.Rules;
 using StaticData;
+using StaticData.Upgrades;
 
 namespace GameServer
 {
+    /// <summary>A battle reward waiting to be taken once by its token.</summary>
+    public class Reward
+    {
+        public string Token;
+        public int Gold;
+        public int Xp;
+        /// <summary>0 for none.</summary>
+        public int BoxId;
+    }
+
+    /// <summary>A question the server asks the player (Rc2Cl_QuestionTask).</summary>
+    public class Question
+    {
+        public string Guid;
+        public string Text;
+    }
+
+    /// <summary>Players who start battles together; the leader first.</summary>
+    public class Group
+    {
+        public List<Account> Members = new List<Account>();
+        public HashSet<Account> Ready = new HashSet<Account>();
+    }
+
     public class Account
     {
         public int Id;
@@ -17,16 +44,66 @@ namespace GameServer
         public DateTime Created;
         public DateTime VipEnd;
         public List<item> Items = new List<item>();
+        /// <summary>The item id in each equipped slot, by EWeaponSlotType.</summary>
+        public Dictionary<int, int> Equip = new Dictionary<int, int>();
+
+        /// <summary>The box id in each chest slot, -1 for empty.</summary>
+        public int[] Boxes = { -1, -1, -1, -1 };
+        public bool[] BoxReady = new bool[BoxSlotsInfo.SLOTS_COUNT];
+        /// <summary>The slot whose chest is opening, -1 for none, ready at OpenEnd.</summary>
+        public int OpeningSlot = -1;
+        public DateTime OpenEnd;
+
+        /// <summary>The item of the running upgrade, -1 for none.</summary>
+        public int UpgradeItemId = -1;
+        public EUpgradeType UpgradeType;
+        public DateTime UpgradeStart;
+
+        public SalesInfo Sales = new SalesInfo();
+        /// <summary>When each account event (EAccountEvents) last ran.</summary>
+        public Dictionary<int, DateTime> EventTimes = new Dictionary<int, DateTime>();
+        public List<Reward> Rewards = new List<Reward>();
+        public List<Question> Questions = new List<Question>();
+        /// <summary>The answers given, by question guid.</summary>
+        public Dictionary<string, bool> Answers = new Dictionary<string, bool>();
+        /// <summary>Ids of the accounts that asked this one to be a friend.</summary>
+        public List<int> FriendRequests = new List<int>();
+        /// <summary>The sign-in (Google Play) id the account is saved under.</summary>
+        public string SignInId;
+        public List<int> BoughtBundles = new List<int>();
+        public Group Group;
+
+        /// <summary>The mech and rules of the account's last GameRequest, for the battle room.</summary>
+        public int GameVehicleId;
+        public EGameRules GameRules;
+        /// <summary>The pings the client last reported, by server name.</summary>
+        public Dictionary<string, int> Pings = new Dictionary<string, int>();
+
+        /// <summary>Queues a reward, as a finished battle does; the client takes it by its token.</summary>
+        public Reward AddReward(int gold, int xp, int boxId)
+        {
+            Reward reward = new Reward { Token = System.Guid.NewGuid().ToString("N"), Gold = gold, Xp = xp, BoxId = boxId };
+            Rewards.Add(reward);
+            return reward;
+        }
+
+        public item FindWeapon(int weaponId)
+        {
+            return Items.Find(it => !it.weapon_id.IsNull && it.weapon_id.Value == weaponId);
+        }
     }
 
     public class Accounts
     {
-        public const int START_MONEY = 30;
-        public const int START_GOLDS = 1000;
-
+        readonly ServerOptions m_options;
         readonly Dictionary<string, Account> m_byToken = new Dictionary<string, Account>();
         readonly List<Account> m_all = new List<Account>();
         int m_lastItemId;
+
+        public Accounts(ServerOptions options)
+        {
+            m_options = options;
+        }
 
         public IList<Account> All { get { return m_all; } }
 
@@ -36,7 +113,15 @@ namespace GameServer
             return token != null && m_byToken.TryGetValue(token, out a) ? a : null;
         }
 
-        /// <summary>A new account with a name, starting gems and gold, and the default weapon.</summary>
+        public Account FindById(int id)
+        {
+            return id > 0 && id <= m_all.Count ? m_all[id - 1] : null;
+        }
+
+        /// <summary>
+        /// A new account with a name, the starting gems and gold, the default weapon equipped, and
+        /// the questions and rewards the options queue for every account.
+        /// </summary>
         public Account Create(string token)
         {
             Account a = new Account
@@ -44,20 +129,48 @@ namespace GameServer
                 Id = m_all.Count + 1,
                 Token = token,
                 Name = "Pilot" + (m_all.Count + 1),
-                Money = START_MONEY,
-                Golds = START_GOLDS,
+                Money = m_options.StartMoney,
+                Golds = m_options.StartGolds,
                 Created = DateTime.UtcNow,
             };
-            AddItem(a, (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID, 1);
+            item weapon = AddItem(a, (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID, 1);
+            a.Equip[StaticDb.Instance.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
+            foreach (string text in m_options.Questions)
+                a.Questions.Add(new Question { Guid = Guid.NewGuid().ToString("N"), Text = text });
+            foreach (Reward reward in m_options.Rewards)
+                a.AddReward(reward.Gold, reward.Xp, reward.BoxId);
             m_byToken[token] = a;
             m_all.Add(a);
             return a;
         }
 
+        /// <summary>Adds count of a weapon to the account's item of it, or to a new item.</summary>
         public item AddItem(Account a, int weaponId, int count)
         {
-            item it = new item { id = ++m_lastItemId, weapon_id = weaponId, count = count };
-            a.Items.Add(it);
+            return Add(a, it => !it.weapon_id.IsNull && it.weapon_id.Value == weaponId, new item { weapon_id = weaponId }, count);
+        }
+
+        public item AddVehicleParts(Account a, int vehicleId, int count)
+        {
+            return Add(a, it => !it.vehicle_id.IsNull && it.vehicle_id.Value == vehicleId, new item { vehicle_id = vehicleId }, count);
+        }
+
+        public item AddCustomItemParts(Account a, int customItemId, int count)
+        {
+            return Add(a, it => !it.custom_item_id.IsNull && it.custom_item_id.Value == customItemId, new item { custom_item_id = customItemId }, count);
+        }
+
+        item Add(Account a, Predicate<item> same, item created, int count)
+        {
+            item it = a.Items.Find(same);
+            if (it == null)
+            {
+                it = created;
+                it.id = ++m_lastItemId;
+                it.count = 0;
+                a.Items.Add(it);
+            }
+            it.count = it.count.Value + count;
             return it;
         }
     }

@@ -1,7 +1,15 @@
 // Stand-in for the game's servers (not rebuilt): the console program. Options:
 //   --host 127.0.0.1  --port 5055  --http-port 1991  --data-version N  --protocol N
+//   --battle-port 5056  --level Map_3  --rules Deathmatch  the battle room and its game mode
+//   --bot N                     N bots walking in the battle room
+//   --round-seconds 300  --score 10   the round's length and the score that ends it
+//   --money N  --golds N        gems and gold of a new account (30, 1000)
+//   --question TEXT             asks every new account this question (repeatable)
+//   --reward GOLD,XP,BOX        queues this battle reward for every new account (repeatable)
+//   --offer NAME,SECONDS,PLACE,VALUE  runs a sale, e.g. "Gems sale,3600,@GEMS,X2" (repeatable)
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 
 namespace GameServer
@@ -21,12 +29,30 @@ namespace GameServer
                     case "--http-port": options.HttpPort = int.Parse(value, CultureInfo.InvariantCulture); break;
                     case "--data-version": options.DataVersion = int.Parse(value, CultureInfo.InvariantCulture); break;
                     case "--protocol": options.ProtocolId = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--battle-port": options.BattlePort = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--level": options.Level = value; break;
+                    case "--rules": options.GameRules = (MMO.Common.World.Rules.EGameRules)Enum.Parse(typeof(MMO.Common.World.Rules.EGameRules), value); break;
+                    case "--bot": options.Bots = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--round-seconds": options.RoundSeconds = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--score": options.ScoreToWin = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--money": options.StartMoney = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--golds": options.StartGolds = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--question": options.Questions.Add(value); break;
+                    case "--reward":
+                        int[] reward = value.Split(',').Select(v => int.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                        options.Rewards.Add(new Reward { Gold = reward[0], Xp = reward[1], BoxId = reward[2] });
+                        break;
+                    case "--offer":
+                        string[] offer = value.Split(',');
+                        options.Offers.Add(new SpecialOffer { Name = offer[0], End = DateTime.UtcNow.AddSeconds(int.Parse(offer[1], CultureInfo.InvariantCulture)), Place = offer[2], Value = offer[3] });
+                        break;
                     default: Console.Error.WriteLine("Unknown option " + args[i]); return 2;
                 }
             }
             Server server = new Server(options);
             server.Start();
             Console.WriteLine("Reception on " + options.Host + ":" + server.Port + ", static data on http://" + options.Host + ":" + options.HttpPort + "/");
+            Console.WriteLine("Battle room on " + server.BattleAddress + ": " + options.Level + ", " + options.GameRules);
             ManualResetEvent stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
             AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();

@@ -147,6 +147,13 @@ namespace UnityEngine
             return Call(b, m, arg);
         }
 
+        /// <summary>Calls the named method, if it has one, on each script of the object, as SendMessage does.</summary>
+        internal static void SendMessage(GameObject go, string name, object value)
+        {
+            foreach (Component c in go.m_components.ToArray())
+                if (c is MonoBehaviour && !c.m_destroyed) Call(c, FindMethod(c.GetType(), name), value);
+        }
+
         // ---- lifecycle ----
 
         static void Awaken(MonoBehaviour b)
@@ -386,6 +393,7 @@ namespace UnityEngine
             s_frame++;
             s_deltaTime = dt;
             s_time += dt;
+            Input.BeginFrame();
 
             foreach (MonoBehaviour b in s_startQueue.ToArray())
             {
@@ -734,6 +742,8 @@ namespace UnityEngine
             s_pendingScene = null;
             s_time = s_deltaTime = s_fixedAccum = 0;
             s_frame = 0;
+            Input.Reset();
+            Resources.s_assets.Clear();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Mathf, Random and Rect, computed for real.
+// Stand-in for the Unity engine: Mathf, Random, Rect, Bounds and Ray, computed for real.
 using System;
 
 namespace UnityEngine
@@ -9,7 +9,9 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
 
+        public static float Abs(float f) { return Math.Abs(f); }
         public static float Log(float f) { return (float)Math.Log(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
@@ -53,5 +55,23 @@ namespace UnityEngine
         public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
     }
 
+    public struct Bounds
+    {
+        public Vector3 center;
+        internal Vector3 extents;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        internal Vector3 min { get { return center - extents; } }
+        internal Vector3 max { get { return center + extents; } }
+        internal void Encapsulate(Vector3 p) { Vector3 a = Vector3.Min(min, p), b = Vector3.Max(max, p); center = (a + b) * 0.5f; extents = (b - a) * 0.5f; }
+        internal float SqrDistance(Vector3 p) { return (Vector3.Max(min, Vector3.Min(max, p)) - p).sqrMagnitude; }
+    }
 
+    public struct Ray
+    {
+        Vector3 m_direction;
+        public Vector3 origin;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_direction = direction.normalized; }
+        public Vector3 direction { get { return m_direction; } }
+        public Vector3 GetPoint(float distance) { return origin + m_direction * distance; }
+    }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: rendering, animation and audio components. Nothing is drawn or
-// played; each holds the values the scripts set and read.
+// Stand-in for the Unity engine: rendering, animation and audio components. Nothing is drawn,
+// animated or played; each holds the values the scripts set and read.
 using System;
 
 namespace UnityEngine
@@ -39,6 +39,7 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
+        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -49,6 +50,7 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; }
         public Texture mainTexture { get; set; }
+        public void SetFloat(int nameID, float value) { }
     }
 
     public static class Graphics
@@ -67,10 +69,39 @@ namespace UnityEngine
             get { if (m_materials.Length == 0) m_materials = new[] { new Material() }; return m_materials[0]; }
             set { m_materials = new[] { value }; }
         }
+        public Material[] materials { get { return m_materials; } set { m_materials = value; } }
+        /// <summary>With no mesh, a box of the transform's scale around its position.</summary>
+        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
 
     public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
 
+    public class LineRenderer : Renderer
+    {
+        public float widthMultiplier { get; set; } = 1f;
+        public void SetPosition(int index, Vector3 position) { }
+    }
+
+    public enum AnimatorCullingMode { AlwaysAnimate = 0 }
+
+    /// <summary>Nothing is animated: the parameters set are not kept, as nothing reads them back.</summary>
+    public class Animator : Behaviour
+    {
+        public AnimatorCullingMode cullingMode { get; set; }
+        public void SetInteger(string name, int value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetBool(string name, bool value) { }
+        public void SetTrigger(string name) { }
+        public void SetLayerWeight(int layerIndex, float weight) { }
+    }
+
+    public class Animation : Behaviour
+    {
+        bool m_playing;
+        public bool Play() { m_playing = true; return true; }
+        public void Stop() { m_playing = false; }
+    }
 
 
     public class AudioClip : Object

@@ -9,6 +9,9 @@ namespace UnityEngine
 
         public static float time { get { return Engine.s_time; } }
         public static float deltaTime { get { return Engine.s_inFixedUpdate ? Engine.s_fixedDeltaTime : Engine.s_deltaTime; } }
+        public static float smoothDeltaTime { get { return Engine.s_deltaTime; } }
+        public static float fixedDeltaTime { get { return Engine.s_fixedDeltaTime; } }
+        public static int frameCount { get { return Engine.s_frame; } }
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
@@ -25,10 +28,12 @@ namespace UnityEngine
 
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Write(LogType.Log, message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
@@ -51,6 +56,9 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return s_persistentDataPath; } }
         public static string version { get { return "1.0"; } }
+        public static string identifier { get { return "com.example.game"; } }
+        public static bool isEditor { get { return false; } }
+        public static int targetFrameRate { get; set; }
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return s_reachability; } }

@@ -89,6 +89,13 @@ namespace UnityEngine
             return t;
         }
 
+        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
+        public void SetSiblingIndex(int index)
+        {
+            if (m_parent == null) return;
+            m_parent.m_children.Remove(this);
+            m_parent.m_children.Insert(Math.Max(0, Math.Min(index, m_parent.m_children.Count)), this);
+        }
     }
 
 

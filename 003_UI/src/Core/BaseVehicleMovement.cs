@@ -1,6 +1,4 @@
 using System;
-using MMO.Client.Common;
-using MMO.Client.Pb;
 using MMO.Common;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using MMO.Client.Common;
-using MMO.Client.Pb;
 using MMO.Common;
 using MMO.Common.NetData;
 using UnityEngine;

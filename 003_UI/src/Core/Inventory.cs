@@ -1,5 +1,4 @@
 using System;
-using MMO.Client.Pb;
 using MMO.Client.Unity;
 using MMO.Common;
 using UnityEngine;
@@ -8,8 +7,9 @@ using Object = UnityEngine.Object;
 
 namespace Core {
     /// <summary>
-    /// Empty type with no members.
+    /// A mech's weapons, indexed by slot (EWeaponSlotType); an empty slot is null.
     /// </summary>
     public class Inventory {
+        public MMO.Client.Unity.Weapon.BaseWeapon[] WeaponsBySlots { get; set; }
     }
 }

@@ -1,6 +1,5 @@
 using Core.Weapon;
 using LevelObjects;
-using MMO.Client.Pb;
 using UnityEngine;
 
 namespace Core {

@@ -13,9 +13,23 @@ namespace Core
         private static LocalStorage s_instance;
 
         /// <summary>
+        /// The mech a new device starts with.
+        /// </summary>
+        public const int DEF_VEHICLE = 1;
+
+        /// <summary>
         /// The device token the account is logged in with.
         /// </summary>
         public string m_accessToken;
+        /// <summary>
+        /// The mech shown in the hangar and taken to battle.
+        /// </summary>
+        public int m_selectedMech = DEF_VEHICLE;
+        /// <summary>
+        /// The hat and parachute worn (custom item ids); 0 for none.
+        /// </summary>
+        public int m_hatId;
+        public int m_parachuteId;
 
         public static LocalStorage Instance
         {

@@ -1,5 +1,4 @@
 using System;
-using MMO.Client.Pb;
 using MMO.Common;
 using MMO.Common.NetData;
 using UnityEngine;

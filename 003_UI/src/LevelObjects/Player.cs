@@ -389,7 +389,7 @@ public class Player : ItemView {
     ///  Эвент выстрела пушки.
     /// </summary>
     /// <param name="bullet"></param>
-    public override void OnCastBullet(Bullet bullet)
+    public override void OnCastBullet(MMO.Client.Unity.Items.Bullet bullet)
     {
         // A negative slot means the bullet has no weapon slot, so no weapon effect or animation
         // runs.

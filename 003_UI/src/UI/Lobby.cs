@@ -11,7 +11,6 @@ using Reseption;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Core.GameItems;
 
 
 namespace UI

@@ -533,7 +533,7 @@ namespace UI
 		{
 			m_serverQuestionDlg.Show(obj.m_text, obj.m_guid);
 		}
-		void OnReleaseBox(Cl2Rc_TryReleaseBox.Response responce)
+		void OnReleaseBox(MMO.Common.Operations.Cl2Rc_TryReleaseBox.Response responce)
 		{
 			m_openBox.Init(responce);
 			m_openBox.gameObject.SetActive(true);

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core;
 using System.Collections.Generic;
-using MMO.Common.Top;
 using MMO.Client.Unity;
 
 namespace UI

@@ -29,7 +29,7 @@ namespace UI
         public void SynchAccWithCloud()
         {
             GooglePlayGames.PlayGamesPlatform.Activate();
-            Social.localUser.Authenticate((bool success) =>
+            UnityEngine.Social.localUser.Authenticate((bool success) =>
             {
                 if (success)
                 {
@@ -79,7 +79,7 @@ namespace UI
         {
             GooglePlayGames.PlayGamesPlatform.Activate();
 
-            Social.localUser.Authenticate((bool success) =>
+            UnityEngine.Social.localUser.Authenticate((bool success) =>
             {
                 if (success)
                 {
@@ -93,7 +93,7 @@ namespace UI
             //LocalUser uses the implicit SignIn Client so we use its value like id
             string userID = string.Empty;
             // The Google Play user id serves as the account key for the sync request.
-            userID = Social.localUser.id;
+            userID = UnityEngine.Social.localUser.id;
             Cl2Rc_TrySaveLoadAcc.SendRequest(Reseption.RcClient.Instance.Rc, EAccSynchType.GooglePlay, userID, onSuccess);
         }
 

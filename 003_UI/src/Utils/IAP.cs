@@ -8,6 +8,7 @@ using MMO.Client.Unity.Reseption;
 using MMO.Common;
 using MMO.Common.Operations;
 using MiniJSON;
+using Reseption;
 using StaticData;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -322,7 +323,7 @@ namespace Utils
             if (Rc.Instance.ConnectState != ERcConnectState.Authed)
                 return false;
 
-            if (StaticDb.Instance.bundles.HasAny(bdl => bdl.Value.store_id.Value == e.purchasedProduct.definition.id))
+            if (StaticDb.Instance.bundles.Any(bdl => bdl.Value.store_id.Value == e.purchasedProduct.definition.id))
             {
                 var purchasedBundle = StaticDb.Instance.bundles.FirstOrDefault(bdl => bdl.Value.store_id.Value == e.purchasedProduct.definition.id);
                 Rc.Instance.TryBuyBundle(purchasedBundle.Value.id.Value, transactionId, token,

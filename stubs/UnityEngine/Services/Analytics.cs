@@ -15,10 +15,18 @@ namespace UnityEngine.Analytics
             return AnalyticsResult.Ok;
         }
 
+        public static AnalyticsResult CustomEvent(string customEventName) { return CustomEvent(customEventName, null); }
+
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             string data = eventData == null ? "" : string.Join(", ", eventData.Select(kv => kv.Key + "=" + kv.Value));
             Debug.Log("Analytics event " + customEventName + " " + data);
+            return AnalyticsResult.Ok;
+        }
+
+        public static AnalyticsResult Transaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature)
+        {
+            Debug.Log("Analytics transaction " + productId + " " + amount + " " + currency);
             return AnalyticsResult.Ok;
         }
     }

@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in, not of Unity's API: what the start (or a test) calls to play
-// Unity's part. It registers scenes, points PlayerPrefs, RemoteSettings and persistentDataPath at
-// files, loads a scene and drives the frame loop.
+// Unity's part. It registers scenes, resources and layer names, points PlayerPrefs, RemoteSettings
+// and persistentDataPath at files, loads a scene, drives the frame loop and works the Input.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -27,7 +27,28 @@ namespace UnityEngine.StandIn
         /// <summary>Adds a scene at the next build index, built as one root object per component type.</summary>
         public static void RegisterScene(string name, params Type[] rootComponents) { Engine.RegisterScene(name, rootComponents); }
 
+        /// <summary>Makes Resources.Load(name) return the asset, as an asset under a Resources folder would be.</summary>
+        public static void RegisterResource(string name, Object asset) { Resources.s_assets[name] = asset; }
+
+        /// <summary>Names one of the project's layers (8 to 31), as the project's tag manager does.</summary>
+        public static void SetLayerName(int layer, string name) { LayerMask.s_names[layer] = name; }
+
         public static void LoadScene(int index) { Engine.LoadSceneNow(Engine.FindScene(null, index)); }
+
+        /// <summary>Sets what Input.GetAxis(name) reads until set again.</summary>
+        public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
+
+        /// <summary>
+        /// Presses a button (or key, by its KeyCode name, or "Mouse0") for one frame: it reads as
+        /// down in the next frame only.
+        /// </summary>
+        public static void PressButton(string name) { Input.Press(name, false); }
+
+        /// <summary>Holds a button down from the next frame (which reads as its down frame) until released.</summary>
+        public static void HoldButton(string name, bool held)
+        {
+            if (held) Input.Press(name, true); else Input.Release(name);
+        }
 
         /// <summary>Runs one frame that advances the clock by deltaTime seconds.</summary>
         public static void Step(float deltaTime) { Engine.Step(deltaTime); }

@@ -17,6 +17,7 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<UnityAction> m_listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
         public void RemoveListener(UnityAction call) { m_listeners.Remove(call); }
+        public void RemoveAllListeners() { m_listeners.Clear(); }
         public void Invoke()
         {
             foreach (UnityAction a in m_listeners.ToArray()) a();

@@ -44,6 +44,7 @@ namespace UnityEngine.UI
         public Transition transition = Transition.ColorTint;
         public Graphic targetGraphic;
         [SerializeField] bool m_Interactable = true;
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public virtual bool IsInteractable() { return m_Interactable; }
 
@@ -95,6 +96,25 @@ namespace UnityEngine.UI
         }
     }
 
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public string text;
+        }
+
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public int value { get; set; }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public float verticalNormalizedPosition { get; set; }
+    }
+
+    public class CanvasScaler : UIBehaviour { }
+    public class GraphicRaycaster : UIBehaviour { }
 }
 
 namespace UnityEngine
@@ -107,5 +127,13 @@ namespace UnityEngine
     {
         float m_alpha = 1f;
         public float alpha { get { return m_alpha; } set { m_alpha = Mathf.Clamp01(value); } }
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public sealed class Canvas : Behaviour
+    {
+        public bool overrideSorting { get; set; }
+        public int sortingOrder { get; set; }
     }
 }

@@ -5,6 +5,9 @@ namespace MMO.Client.Unity.World.Rules
     /// </summary>
     public class PlayerInfo
     {
+        public int AvatarId { get; set; }
+        public string Name { get; set; }
+        public int Team { get; set; }
         public int Xp { get; set; }
         public int Golds { get; set; }
         public int Kills { get; set; }

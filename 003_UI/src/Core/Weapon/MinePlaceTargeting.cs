@@ -1,4 +1,3 @@
-using MMO.Client.Pb;
 using UnityEngine;
 
 namespace Core.Weapon {

@@ -1,5 +1,4 @@
 using LevelObjects;
-using MMO.Client.Pb;
 using UnityEngine;
 
 namespace Core.Weapon {

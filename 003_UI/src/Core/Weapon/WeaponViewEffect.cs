@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using MMO.Common;
 using Utils;
-using Core.Sound;
 namespace Core.Weapon
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Game.Shadows
+namespace Shadows
 {
     public class CameraShadows : MonoBehaviour
     {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MMO.Common.Operations;
 using MMO.Common;
-using MMO.Common.Camera;
 using Core;
 
 namespace LevelObjects.AI

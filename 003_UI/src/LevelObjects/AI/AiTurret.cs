@@ -1,10 +1,8 @@
 using UnityEngine;
 using MMO.Common.Operations;
 using MMO.Common;
-using MMO.Common.Camera;
 using Core;
 using MMO.Client.Unity.Operations;
-using Core.Sound;
 
 namespace LevelObjects.AI
 {

@@ -4,7 +4,6 @@ using LevelObjects;
 using UI;
 using StaticData;
 using Core;
-using Core.Store;
 
 
 namespace UI.MechSetup

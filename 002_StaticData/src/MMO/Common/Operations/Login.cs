@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace MMO.Common.Operations
 {
     public enum ELoginType
@@ -33,12 +31,9 @@ namespace MMO.Common.Operations
             public ELoginType m_eLoginType;
             public int m_accountId;
             public string m_userName;
-            public int m_xp;
-            public int m_money;
-            public int m_golds;
-            public int m_vipSeconds;
             public int m_accountAgeSeconds;
-            public List<StaticData.item> m_items = new List<StaticData.item>();
+            public AccountInfo m_account;
+            public SalesInfo m_sales;
         }
     }
 }

@@ -3,7 +3,6 @@ using MMO.Client.Unity;
 using MMO.Client.Unity.World.Objects;
 using MMO.Common;
 using UI.Battle;
-using UI.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 

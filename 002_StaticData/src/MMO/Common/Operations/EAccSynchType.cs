@@ -1,0 +1,7 @@
+namespace MMO.Common.Operations
+{
+    public enum EAccSynchType
+    {
+        GooglePlay = 0,
+    }
+}

@@ -1,0 +1,8 @@
+namespace MMO.Common.Operations
+{
+    public enum ESaveLoadError
+    {
+        Ok = 0,
+        NoId = 1,
+    }
+}
