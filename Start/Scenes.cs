@@ -4,17 +4,19 @@ using UnityEngine.StandIn;
 namespace GameStart
 {
     /// <summary>
-    /// The game's scenes in build order, each as the component types of its root objects.
+    /// The game's scenes in build order, each as the component types of its root objects, and the
+    /// resources the scripts load by name.
     /// </summary>
     public static class Scenes
     {
         public static void Register()
         {
             Host.RegisterScene("Start", typeof(EntryPoint.AppEntry), typeof(UI.StartScreen));
-            Host.RegisterScene("MechAngar");
+            Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen));
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");
             Host.RegisterScene("Map_3");
+            ObjectsFactory.Register();
         }
     }
 }

@@ -31,15 +31,27 @@ namespace GameStart
             reader.Start();
         }
 
-        /// <summary>Carries out the lines that came in since the last frame.</summary>
+        static string s_scene;
+        static float s_sceneStart;
+
+        /// <summary>
+        /// Carries out the next line that came in, one a frame, as touches come to what is on
+        /// screen: the boot scene ("Start") takes none, and a scene takes them once it has been up
+        /// for a second.
+        /// </summary>
         public static void Drain()
         {
+            if (Application.loadedLevelName != s_scene)
+            {
+                s_scene = Application.loadedLevelName;
+                s_sceneStart = Time.time;
+            }
             string line;
             float value;
-            while (s_lines.TryDequeue(out line))
+            if (s_scene != "Start" && Time.time - s_sceneStart >= 1f && s_lines.TryDequeue(out line))
             {
                 string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                if (words.Length == 0) continue;
+                if (words.Length == 0) return;
                 if (words[0] == "screen")
                 {
                     foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())

@@ -476,7 +476,7 @@ namespace UnityEngine
         internal static void LoadSceneNow(SceneDef scene)
         {
             foreach (GameObject go in s_objects.ToArray())
-                if (!go.m_destroyed && (object)go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
+                if (!go.m_destroyed && (object)go.transform.parent == null && !go.m_dontDestroyOnLoad && !go.m_asset) DestroyNow(go);
             s_activeScene = scene;
             Debug.Log("Scene loaded: " + scene.Name);
 
@@ -524,7 +524,7 @@ namespace UnityEngine
                 && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
-        /// <summary>As Unity's serializer does, a serialized field of a [Serializable] class is never null.</summary>
+        /// <summary>As Unity's serializer does, a serialized array, list or [Serializable] class is never null.</summary>
         internal static void InitSerializedFields(object o) { InitSerializedFields(o, 0); }
 
         static void InitSerializedFields(object o, int depth)
@@ -532,7 +532,11 @@ namespace UnityEngine
             if (depth > 7) return;
             foreach (FieldInfo f in ScriptFields(o.GetType()))
             {
-                if (f.GetValue(o) != null || !IsSerializableClass(f.FieldType)) continue;
+                if (f.GetValue(o) != null) continue;
+                Type ft = f.FieldType;
+                if (ft.IsArray) { f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(o, Activator.CreateInstance(ft)); continue; }
+                if (!IsSerializableClass(ft)) continue;
                 object v = Activator.CreateInstance(f.FieldType);
                 InitSerializedFields(v, depth + 1);
                 f.SetValue(o, v);
@@ -566,6 +570,14 @@ namespace UnityEngine
             }
         }
 
+        static Component FindInTree(GameObject go, Type type)
+        {
+            Component c = go.GetComponent(type);
+            foreach (Transform child in go.transform.Children)
+                if (c == null) c = FindInTree(child.gameObject, type);
+            return c;
+        }
+
         static readonly List<ScriptableObject> s_sharedAssets = new List<ScriptableObject>();
 
         static Object Placeholder(Type ft, string name, Transform holder, List<object> chain, List<GameObject> roots)
@@ -586,7 +598,7 @@ namespace UnityEngine
                         if (ft.IsInstanceOfType(o)) return (Object)o;
                     foreach (GameObject r in roots)
                     {
-                        Component found = r.GetComponent(ft);
+                        Component found = FindInTree(r, ft);
                         if (found != null) return found;
                     }
                     foreach (GameObject g0 in s_objects.ToArray())
@@ -619,6 +631,28 @@ namespace UnityEngine
             Object art = (Object)Activator.CreateInstance(ft, true);
             art.name = name;
             return art;
+        }
+
+        // ---- assets: prefabs and ScriptableObjects that the start makes for a resource ----
+
+        /// <summary>
+        /// An inactive object that stands for a prefab: it stays across scene loads, its references
+        /// are wired as a scene's are, and its clones come alive.
+        /// </summary>
+        internal static Component CreatePrefab(string name, Type type)
+        {
+            GameObject go = new GameObject(name, false) { m_placeholder = true, m_asset = true };
+            Component c = AddComponent(go, type);
+            Wire(c, go.transform, new List<object> { c }, new List<GameObject>());
+            return c;
+        }
+
+        internal static ScriptableObject CreateAsset(Type type)
+        {
+            ScriptableObject so = ScriptableObject.CreateInstance(type);
+            GameObject holder = new GameObject(type.Name, false) { m_asset = true };
+            Wire(so, holder.transform, new List<object> { so }, new List<GameObject>());
+            return so;
         }
 
         // ---- Instantiate ----
@@ -743,6 +777,8 @@ namespace UnityEngine
             s_time = s_deltaTime = s_fixedAccum = 0;
             s_frame = 0;
             Input.Reset();
+            // Whoever still holds a resource sees it destroyed, and loads it again.
+            foreach (Object asset in Resources.s_assets.Values) asset.m_destroyed = true;
             Resources.s_assets.Clear();
         }
     }

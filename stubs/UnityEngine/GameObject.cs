@@ -11,6 +11,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_activeSelf = true;
         [NonSerialized] internal bool m_dontDestroyOnLoad;
         [NonSerialized] internal bool m_placeholder;
+        /// <summary>Part of an asset (a prefab), not of a scene: scene loads keep it.</summary>
+        [NonSerialized] internal bool m_asset;
         [NonSerialized] Transform m_transform;
 
         public int layer { get; set; }

@@ -30,6 +30,15 @@ namespace UnityEngine.StandIn
         /// <summary>Makes Resources.Load(name) return the asset, as an asset under a Resources folder would be.</summary>
         public static void RegisterResource(string name, Object asset) { Resources.s_assets[name] = asset; }
 
+        /// <summary>
+        /// A blank prefab with one component of type T, its references wired as a scene's are;
+        /// Instantiate makes live copies of it.
+        /// </summary>
+        public static T CreatePrefab<T>(string name) where T : Component { return (T)Engine.CreatePrefab(name, typeof(T)); }
+
+        /// <summary>A ScriptableObject asset with its references wired to blank prefabs and art.</summary>
+        public static T CreateAsset<T>() where T : ScriptableObject { return (T)Engine.CreateAsset(typeof(T)); }
+
         /// <summary>Names one of the project's layers (8 to 31), as the project's tag manager does.</summary>
         public static void SetLayerName(int layer, string name) { LayerMask.s_names[layer] = name; }
 

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using Core.Weapon;
+using LevelObjects;
+using MMO.DbProxy.StaticData;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Utils;
+
+namespace GameStart
+{
+    /// <summary>
+    /// The "ObjectsFactory" resource that Factory.Instance loads, as the project's asset would be:
+    /// a blank prefab or blank art for every id the static data names (mechs by view id with a
+    /// weapon slot of each type, weapons, hats, chests, grades, bullets, interactors), and the
+    /// prefabs the battle makes by name.
+    /// </summary>
+    public static class ObjectsFactory
+    {
+        public static void Register()
+        {
+            StaticDb db = StaticDb.Instance;
+            Factory f = Host.CreateAsset<Factory>();
+
+            f.m_tanks = new TankView[MaxKey(db.vehicle.Values, v => v.view_id.Value) + 1];
+            for (int i = 0; i < f.m_tanks.Length; i++)
+                f.m_tanks[i] = Tank("Tank" + i);
+
+            f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
+            f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
+            foreach (long id in db.weapon.Keys)
+                f.m_weapons[id] = Host.CreatePrefab<WeaponController>("Weapon" + id);
+            foreach (long id in db.bullet.Keys)
+                f.m_bullets[id] = Bullet("Bullet" + id);
+
+            f.m_hats = new HatView[MaxKey(db.custom_item.Keys, k => (int)k) + 1];
+            f.m_parachuteTextures = new Texture[f.m_hats.Length];
+            foreach (StaticData.custom_item ci in db.custom_item.Values)
+            {
+                if (ci.type.Value > 0)
+                    f.m_hats[ci.id.Value] = Host.CreatePrefab<HatView>("Hat" + ci.id.Value);
+                else
+                    f.m_parachuteTextures[ci.id.Value] = new Texture();
+                f.m_customitems.Add(new CustomItem { id = ci.id.Value, sprite = new Sprite() });
+            }
+            foreach (StaticData.vehicle v in db.vehicle.Values)
+                f.m_vehicleimages.Add(new LevelObjects.Vehicle { id = v.id.Value, sprite = new Sprite() });
+            foreach (StaticData.bundles b in db.bundles.Values)
+                f.m_bundleimages.Add(new Bundle { id = b.id.Value, sprite = new Sprite() });
+
+            f.m_boxes = new BoxInfo[MaxKey(db.box.Keys, k => (int)k) + 1];
+            for (int i = 0; i < f.m_boxes.Length; i++)
+                f.m_boxes[i] = new BoxInfo { sprite = new Sprite(), openSprite = new Sprite() };
+            f.m_grades = new GradeInfo[Enum.GetValues(typeof(EItemGrade)).Length];
+            for (int i = 0; i < f.m_grades.Length; i++)
+                f.m_grades[i] = new GradeInfo { m_name = ((EItemGrade)i).ToString(), m_color = Color.white };
+            f.m_levelIcons = new Sprite[MaxKey(db.exp_info.Keys, k => (int)k) + 1];
+            for (int i = 0; i < f.m_levelIcons.Length; i++)
+                f.m_levelIcons[i] = new Sprite();
+
+            f.m_interactors = new InteractorView[MaxKey(db.interactor.Keys, k => (int)k) + 1];
+            foreach (long id in db.interactor.Keys)
+                f.m_interactors[id] = Interactor((EInteractorType)id);
+
+            Player player = Host.CreatePrefab<Player>("Player");
+            player.gameObject.AddComponent<CharacterController>();
+            f.m_arObjects = new[]
+            {
+                new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
+                new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = Host.CreatePrefab<ForeignPlayer>("ForeignPlayer").transform },
+            };
+
+            Host.RegisterResource("ObjectsFactory", f);
+        }
+
+        /// <summary>
+        /// A mech with one visible weapon slot of each slot type, and the hand slot that holds the
+        /// active weapon.
+        /// </summary>
+        private static TankView Tank(string name)
+        {
+            TankView tank = Host.CreatePrefab<TankView>(name);
+            List<WeaponSlot> slots = new List<WeaponSlot>();
+            foreach (EWeaponSlotType type in new[] { EWeaponSlotType.AUTO1, EWeaponSlotType.PISTOL, EWeaponSlotType.MELEE,
+                EWeaponSlotType.GRENADE, EWeaponSlotType.ARMOR_HEAD, EWeaponSlotType.ARMOR_BODY, EWeaponSlotType.ITEM, EWeaponSlotType.AUTO2 })
+            {
+                WeaponSlot slot = new GameObject("Slot" + type, typeof(WeaponSlot)).GetComponent<WeaponSlot>();
+                slot.m_type = type;
+                slot.m_visual = true;
+                slot.transform.SetParent(tank.transform, false);
+                slots.Add(slot);
+            }
+            tank.m_weaponSlots = slots.ToArray();
+            tank.m_activeWeapon = new GameObject("Hand", typeof(WeaponSlot)).GetComponent<WeaponSlot>();
+            tank.m_activeWeapon.transform.SetParent(tank.transform, false);
+            return tank;
+        }
+
+        private static Transform Bullet(string name)
+        {
+            LevelObjects.Bullet bullet = Host.CreatePrefab<LevelObjects.Bullet>(name);
+            bullet.gameObject.AddComponent<ObjectInPool>();
+            bullet.gameObject.AddComponent<Rigidbody>();
+            return bullet.transform;
+        }
+
+        private static InteractorView Interactor(EInteractorType type)
+        {
+            string name = "Interactor" + type;
+            switch (type)
+            {
+                case EInteractorType.JUMP: return Host.CreatePrefab<InteractorJump>(name);
+                case EInteractorType.SPEED: return Host.CreatePrefab<InteractorModuleMoveSpeed>(name);
+                case EInteractorType.MODULE_REPAIR: return Host.CreatePrefab<InteractorModuleRepair>(name);
+                case EInteractorType.SHIELD: return Host.CreatePrefab<ShieldInteractorView>(name);
+            }
+            return Host.CreatePrefab<InteractorView>(name);
+        }
+
+        private static int MaxKey<T>(IEnumerable<T> values, Func<T, int> key)
+        {
+            int max = 0;
+            foreach (T v in values)
+                max = Math.Max(max, key(v));
+            return max;
+        }
+    }
+}
