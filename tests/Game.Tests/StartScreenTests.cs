@@ -8,27 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class StartScreenTests : IDisposable
+    public class StartScreenTests : ServerStage
     {
-        private Server m_server;
-
-        private void StartServer(ServerOptions options)
-        {
-            options.Port = 0;
-            m_server = new Server(options);
-            m_server.Start();
-        }
-
-        private string ServerAddress
-        {
-            get { return "127.0.0.1:" + m_server.Port; }
-        }
-
-        public void Dispose()
-        {
-            if (m_server != null)
-                m_server.Stop();
-        }
 
         [Fact]
         public void NewTokenLogsInToANewAccountAndLoadsTheHangar()
@@ -39,7 +20,7 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
 
             string token = Core.LocalStorage.Instance.m_accessToken;
-            Account account = m_server.Accounts.Find(token);
+            Account account = Server.Accounts.Find(token);
             Assert.NotNull(account);
             Assert.Contains(token, File.ReadAllText(Path.Combine(Stage.Folder, "playerprefs.json")));
             Assert.Same(Reseption.RcClient.Instance.Rc, MMO.Client.Unity.Reseption.Rc.Instance);
@@ -92,12 +73,12 @@ namespace Game.Tests
             try
             {
                 StartServer(new ServerOptions { DataVersion = StaticData.Data.DATA_VERSION + 1 });
-                m_server.Db.weapon[16].price = 4321;
+                Server.Db.weapon[16].price = 4321;
                 Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
 
                 Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar", 30f));
                 Assert.Equal(4321, (int)StaticDb.Instance.weapon[16].price);
-                Assert.Equal(m_server.Options.DataVersion, StaticData.Data.DATA_VERSION);
+                Assert.Equal(Server.Options.DataVersion, StaticData.Data.DATA_VERSION);
                 Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "data" + Application.version + ".bin")));
             }
             finally
