@@ -570,11 +570,12 @@ namespace UnityEngine
             }
         }
 
-        static Component FindInTree(GameObject go, Type type)
+        /// <summary>A placeholder made for another field of the same owner (under holder) is its own object.</summary>
+        static Component FindInTree(GameObject go, Type type, Transform holder)
         {
-            Component c = go.GetComponent(type);
+            Component c = go.m_placeholder && go.transform.parent == holder ? null : go.GetComponent(type);
             foreach (Transform child in go.transform.Children)
-                if (c == null) c = FindInTree(child.gameObject, type);
+                if (c == null) c = FindInTree(child.gameObject, type, holder);
             return c;
         }
 
@@ -598,7 +599,7 @@ namespace UnityEngine
                         if (ft.IsInstanceOfType(o)) return (Object)o;
                     foreach (GameObject r in roots)
                     {
-                        Component found = FindInTree(r, ft);
+                        Component found = FindInTree(r, ft, holder);
                         if (found != null) return found;
                     }
                     foreach (GameObject g0 in s_objects.ToArray())
