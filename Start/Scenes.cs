@@ -12,7 +12,11 @@ namespace GameStart
         public static void Register()
         {
             Host.RegisterScene("Start", typeof(EntryPoint.AppEntry), typeof(UI.StartScreen));
-            Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen));
+            Host.RegisterScene("MechAngar",
+                typeof(UI.SelectCharacterScreen),
+                typeof(UI.MechSetup.Customize),
+                typeof(Bundles),
+                typeof(HangarScene));
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");
             Host.RegisterScene("Map_3");

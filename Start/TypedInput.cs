@@ -11,9 +11,9 @@ namespace GameStart
     /// <summary>
     /// Lines typed on the standard input, carried out between frames as the engine delivers
     /// touches: "press Type.Method [args]" calls a public method of the active object of that
-    /// component type (or a static one), as a button wired to it would; "screen" prints every
-    /// active UI Text; "axis name value" sets an Input axis; "button name" presses an Input button
-    /// for one frame.
+    /// component type (or a static one), as a button wired to it would; "click name" taps the active
+    /// button of that object name; "screen" prints every active UI Text; "axis name value" sets an
+    /// Input axis; "button name" presses an Input button for one frame.
     /// </summary>
     public static class TypedInput
     {
@@ -63,9 +63,25 @@ namespace GameStart
                     Host.PressButton(words[1]);
                 else if (words[0] == "press" && words.Length >= 2)
                     Press(words);
+                else if (words[0] == "click" && words.Length == 2)
+                    Click(words[1]);
                 else
                     Console.WriteLine("unknown input: " + line);
             }
+        }
+
+        /// <summary>A tap on the active button of that object name, such as one the code made and wired.</summary>
+        static void Click(string name)
+        {
+            foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
+            {
+                if (button.name == name)
+                {
+                    button.OnPointerClick(null);
+                    return;
+                }
+            }
+            Console.WriteLine("click: no active button " + name);
         }
 
         static void Press(string[] words)

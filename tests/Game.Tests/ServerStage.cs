@@ -32,6 +32,15 @@ namespace Game.Tests
         protected Account OpenHangar(ServerOptions options = null)
         {
             StartServer(options ?? new ServerOptions());
+            return OpenGame();
+        }
+
+        /// <summary>
+        /// Opens the game as on another device (its own PlayerPrefs) against the running server;
+        /// it logs in to a new account and opens the hangar; returns that account.
+        /// </summary>
+        protected Account OpenGame()
+        {
             Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
             if (!Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"))
                 throw new InvalidOperationException("The hangar did not open.");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
 using UnityEngine.StandIn;
 using Xunit;
@@ -33,6 +34,8 @@ namespace Game.Tests
 
             Host.Reset(Folder, file);
             Reseption.RcClient.Instance = null;
+            // A new run reads its LocalStorage from its own PlayerPrefs.
+            typeof(Core.LocalStorage).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GameStart.Scenes.Register();
             Host.LoadScene(0);
         }

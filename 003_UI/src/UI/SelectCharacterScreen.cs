@@ -53,6 +53,7 @@ namespace UI
 		Utils.IAP m_inapp;
 		EGarageScreenState m_eState = EGarageScreenState.eMAIN;
 		public LevelObjects.TankView CurrVehicleView { get { return m_currSelectedTankView; } }
+		public int CurrVehicleId { get; private set; }
 		public int SelectedVehicle
 		{
 			get { return LocalStorage.Instance.m_selectedMech; }
@@ -69,6 +70,7 @@ namespace UI
 			if (m_currSelectedTankView != null)
 				Destroy(m_currSelectedTankView.gameObject);
 			m_currSelectedTankView = Factory.Instance.InstanceTankView(iId, m_tankPivot);
+			CurrVehicleId = iId;
 			m_currSelectedTankView.transform.localScale = Vector3.one;
 
 			// init animator

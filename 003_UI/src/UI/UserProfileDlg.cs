@@ -113,9 +113,9 @@ namespace UI
                 return;
             }
 
-            Responce_Cl2Rc_TrySaveLoadAcc(handler, ret);
             // The dialog only opens automatically when other accounts are linked to the Google id.
             gameObject.SetActive(true);
+            Responce_Cl2Rc_TrySaveLoadAcc(handler, ret);
         }
 
         private void Responce_Cl2Rc_TrySaveLoadAcc(IOperationHandler handler, EOpRet ret)

@@ -31,7 +31,7 @@ namespace UI.MechSetup
 		/// </summary>
 		public void OnPressNextMech(int add = 0)
 		{
-			int id = m_owner.SelectedVehicle + 1 + add;
+			int id = m_owner.CurrVehicleId + 1 + add;
 			if(id >= Factory.Instance.m_tanks.Length)
 				id = 0;
 			if(StaticDb.Instance.vehicle[id].show_in_game.Value == 0)
@@ -44,7 +44,7 @@ namespace UI.MechSetup
 		}
 		public void OnPressPrevMech(int add = 0)
 		{
-			int id = m_owner.SelectedVehicle - 1 + add;
+			int id = m_owner.CurrVehicleId - 1 + add;
 			// When the index wraps to the end, the accumulated offset is added again. The table
 			// has to have an entry for every factory tank index.
 			if(id < 0)
@@ -73,7 +73,7 @@ namespace UI.MechSetup
 		{
             if (MMO.Client.Unity.Reseption.Rc.Instance.IsVip)
             {
-                LocalStorage.Instance.m_selectedMech = m_owner.SelectedVehicle;
+                LocalStorage.Instance.m_selectedMech = m_owner.CurrVehicleId;
                 LocalStorage.Instance.Save();
                 m_owner.OnPressBack();
             }
