@@ -29,7 +29,10 @@ namespace GameStart
             f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
             f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
             foreach (long id in db.weapon.Keys)
+            {
                 f.m_weapons[id] = Host.CreatePrefab<WeaponController>("Weapon" + id);
+                f.m_weapons[id].m_viewPref.name = "WeaponView" + id;
+            }
             foreach (long id in db.bullet.Keys)
                 f.m_bullets[id] = Bullet("Bullet" + id);
 

@@ -12,7 +12,9 @@ namespace GameStart
         public static void Register()
         {
             Host.RegisterScene("Start", typeof(EntryPoint.AppEntry), typeof(UI.StartScreen));
-            Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen));
+            Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen),
+                typeof(UI.UpgradeMiniWidget),
+                typeof(WeaponsPage));
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");
             Host.RegisterScene("Map_3");

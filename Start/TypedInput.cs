@@ -12,8 +12,8 @@ namespace GameStart
     /// Lines typed on the standard input, carried out between frames as the engine delivers
     /// touches: "press Type.Method [args]" calls a public method of the active object of that
     /// component type (or a static one), as a button wired to it would; "screen" prints every
-    /// active UI Text; "axis name value" sets an Input axis; "button name" presses an Input button
-    /// for one frame.
+    /// active UI Text, then the account's gold and gems (no script of the hangar shows them);
+    /// "axis name value" sets an Input axis; "button name" presses an Input button for one frame.
     /// </summary>
     public static class TypedInput
     {
@@ -56,6 +56,8 @@ namespace GameStart
                 {
                     foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
                         Console.WriteLine(text.name + ": " + text.text);
+                    if (MMO.Client.Unity.Reseption.Rc.Instance != null)
+                        Console.WriteLine("account: gold " + MMO.Client.Unity.Reseption.Rc.Instance.Golds + ", gems " + MMO.Client.Unity.Reseption.Rc.Instance.Money);
                 }
                 else if (words[0] == "axis" && words.Length == 3 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                     Host.SetAxis(words[1], value);

@@ -83,6 +83,7 @@ namespace UI.MechSetup
             // The scroll position is the sibling index divided by (childCount - 1). If the list is
             // empty, m_arItems[0] throws.
             m_list.verticalNormalizedPosition = 1.0f - ((float)m_arItems[startItem].transform.GetSiblingIndex() / ((float)m_content.childCount - 1));
+            Update();
         }
 
 
