@@ -16,7 +16,9 @@ namespace GameStart
                 typeof(UI.SelectCharacterScreen),
                 typeof(UI.MechSetup.Customize),
                 typeof(Bundles),
-                typeof(HangarScene));
+                typeof(HangarScene),
+                typeof(UI.UpgradeMiniWidget),
+                typeof(WeaponsPage));
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");
             Host.RegisterScene("Map_3");

@@ -37,14 +37,14 @@ namespace GameServer
             r.m_accountAgeSeconds = (int)(DateTime.UtcNow - account.Created).TotalSeconds;
             r.m_account = Info(account);
             r.m_sales = account.Sales;
+            foreach (Question question in account.Questions)
+                r.m_tasks.Add(new Rc2Cl_QuestionTask { m_text = question.Text, m_guid = question.Guid });
             return r;
         }
 
-        /// <summary>What the client hears right after its login: its questions and its group.</summary>
+        /// <summary>What the client hears right after its login: its group.</summary>
         public static void AfterLogin(Server server, Account account)
         {
-            foreach (Question question in account.Questions)
-                server.SendEvent(account, ERcEventCode.QuestionTask, new Rc2Cl_QuestionTask { m_text = question.Text, m_guid = question.Guid });
             if (account.Group != null)
                 server.SendEvent(account, ERcEventCode.ChangeGroupState, GroupState(account.Group, 1));
         }

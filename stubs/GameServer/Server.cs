@@ -22,6 +22,7 @@ namespace GameServer
         public string Host = "127.0.0.1";
         /// <summary>0 picks a free port.</summary>
         public int Port = 5055;
+        /// <summary>Where the static data is served (DownloadDb asks port 1991); 0 serves none.</summary>
         public int HttpPort = 1991;
         /// <summary>Version of the static data served; a client with another one must download it.</summary>
         public int DataVersion = StaticData.Data.DATA_VERSION;
@@ -81,6 +82,8 @@ namespace GameServer
         {
             m_listener.Start(OnConnect);
             Battle.Start();
+            if (m_options.HttpPort <= 0)
+                return;
             m_http.Start();
             new Thread(ServeHttp) { IsBackground = true }.Start();
         }
@@ -89,7 +92,8 @@ namespace GameServer
         {
             m_listener.Stop();
             Battle.Stop();
-            m_http.Close();
+            if (m_http.IsListening)
+                m_http.Close();
         }
 
         void ServeHttp()

@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Game.Tests
 {
     /// <summary>
-    /// Base of the tests that play against the server stand-in, started in-process on free ports
-    /// (the static data stays on its fixed HTTP port), and stopped after the test.
+    /// Base of the tests that play against the server stand-in, started in-process on free ports,
+    /// and stopped after the test. The static data is served (on DownloadDb's fixed port) only to a
+    /// game that must download it, one with another data version.
     /// </summary>
     public abstract class ServerStage : IDisposable
     {
@@ -21,6 +22,8 @@ namespace Game.Tests
         {
             options.Port = 0;
             options.BattlePort = 0;
+            if (options.DataVersion == StaticData.Data.DATA_VERSION)
+                options.HttpPort = 0;
             Server = new Server(options);
             Server.Start();
         }

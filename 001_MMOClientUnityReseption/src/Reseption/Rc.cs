@@ -268,6 +268,8 @@ namespace MMO.Client.Unity.Reseption
             Token = token;
             UserName = response.m_userName;
             Sales = response.m_sales;
+            m_tasks.Clear();
+            m_tasks.AddRange(response.m_tasks);
             m_accountAgeSeconds = response.m_accountAgeSeconds;
             LoginTime = Time.time;
             OnAccount(response.m_account);

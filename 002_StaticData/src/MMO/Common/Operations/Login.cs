@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace MMO.Common.Operations
 {
     public enum ELoginType
@@ -34,6 +36,8 @@ namespace MMO.Common.Operations
             public int m_accountAgeSeconds;
             public AccountInfo m_account;
             public SalesInfo m_sales;
+            /// <summary>The questions waiting for the player's answer.</summary>
+            public List<NetData.Rc2Cl_QuestionTask> m_tasks = new List<NetData.Rc2Cl_QuestionTask>();
         }
     }
 }
