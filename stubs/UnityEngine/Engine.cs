@@ -682,14 +682,14 @@ namespace UnityEngine
             root.transform.SetParent(parent, false);
             if (position.HasValue) root.transform.position = position.Value;
             if (rotation.HasValue) root.transform.rotation = rotation.Value;
-            // A placeholder may stand for a prefab: its clones come alive.
+            // A placeholder (or a copy of one) may stand for a prefab: its clones come alive.
             root.SetActive(src.m_activeSelf || src.m_placeholder);
             return (Object)map[original];
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            GameObject go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag };
+            GameObject go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, m_placeholder = src.m_placeholder };
             map[src] = go;
             map[src.transform] = go.transform;
             pairs.Add(new KeyValuePair<Component, Component>(src.transform, go.transform));
