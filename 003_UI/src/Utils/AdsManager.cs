@@ -159,7 +159,7 @@ namespace Utils
                 Analytics.AnalyticsManager.Instance.OnRequestShowAds("PELSARA Ad Network");
                 NoAdsCount++;
             }
-            return false;
+            return isNoAd;
         }
     }
 }
