@@ -70,8 +70,8 @@ namespace UI
             }
 
             // A player entry with zero xp counts as absent. The neighbour and own-position rows
-            // are only filled when the entry above has xp.
-            if(Reseption.RcClient.Instance.Rc.Top5Info.RelativeTop.xp > 0)
+            // are only filled when the player's own entry has xp.
+            if(Reseption.RcClient.Instance.Rc.Top5Info.MyPos.xp > 0)
             {
                 if (Reseption.RcClient.Instance.Rc.Top5Info.RelativeTop.xp > 0)
                 {
