@@ -12,7 +12,10 @@ namespace GameStart
         public static void Register()
         {
             Host.RegisterScene("Start", typeof(EntryPoint.AppEntry), typeof(UI.StartScreen));
-            Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen));
+            Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen),
+                typeof(UI.RewardEndGameDlg),
+                typeof(UI.TopPlayerView),
+                typeof(HangarFill));
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");
             Host.RegisterScene("Map_3");

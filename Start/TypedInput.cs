@@ -12,8 +12,8 @@ namespace GameStart
     /// Lines typed on the standard input, carried out between frames as the engine delivers
     /// touches: "press Type.Method [args]" calls a public method of the active object of that
     /// component type (or a static one), as a button wired to it would; "screen" prints every
-    /// active UI Text; "axis name value" sets an Input axis; "button name" presses an Input button
-    /// for one frame.
+    /// active UI Text; "click name" taps the active UI Button of that name; "axis name value" sets
+    /// an Input axis; "button name" presses an Input button for one frame.
     /// </summary>
     public static class TypedInput
     {
@@ -63,9 +63,25 @@ namespace GameStart
                     Host.PressButton(words[1]);
                 else if (words[0] == "press" && words.Length >= 2)
                     Press(words);
+                else if (words[0] == "click" && words.Length == 2)
+                    Click(words[1]);
                 else
                     Console.WriteLine("unknown input: " + line);
             }
+        }
+
+        /// <summary>Taps the active UI Button whose object has this name.</summary>
+        static void Click(string name)
+        {
+            foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
+            {
+                if (button.name == name)
+                {
+                    button.OnPointerClick(null);
+                    return;
+                }
+            }
+            Console.WriteLine("click: no active button " + name);
         }
 
         static void Press(string[] words)

@@ -5,19 +5,14 @@ using UnityEngine.UI;
 namespace UI.Social.Chat
 {
     /// <summary>
-    /// The chat page of the social window: the channel it shows, under its header.
+    /// The chat page of the social window, headed by the channel it opens.
     /// </summary>
     public class ChatView : MonoBehaviour
     {
         public Text m_header;
 
-        public EChatMessageType MessageType { get; private set; }
-        public int ChannelId { get; private set; }
-
         public void OpenChannel(EChatMessageType type, int iChannelId, string header)
         {
-            MessageType = type;
-            ChannelId = iChannelId;
             m_header.text = header;
         }
     }
