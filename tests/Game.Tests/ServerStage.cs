@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using GameServer;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -26,17 +28,30 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Starts a server with these options, then the game, which logs in to a new account and
-        /// opens the hangar; returns that account.
+        /// Starts a server with these options, then the game (with these remote settings too),
+        /// which logs in to a new account and opens the hangar; returns that account.
         /// </summary>
-        protected Account OpenHangar(ServerOptions options = null)
+        protected Account OpenHangar(ServerOptions options = null, params KeyValuePair<string, object>[] settings)
         {
             StartServer(options ?? new ServerOptions());
-            Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
+            List<KeyValuePair<string, object>> all = new List<KeyValuePair<string, object>>(settings);
+            all.Add(Stage.Setting("Server_v1.0", ServerAddress));
+            Stage.Open(all.ToArray());
             if (!Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"))
                 throw new InvalidOperationException("The hangar did not open.");
             Stage.Play(0.5f);
             return Server.Accounts.Find(Core.LocalStorage.Instance.m_accessToken);
+        }
+
+        /// <summary>
+        /// Asserts that the analytics event reached Unity Analytics, Fabric Answers and Firebase
+        /// (their stand-ins write to the log) with the fields every event shares.
+        /// </summary>
+        protected static void AssertEventSent(string name)
+        {
+            string[] lines = EntryPoint.AppEntry.Instance.Log.Split('\n');
+            foreach (string service in new[] { "Analytics event ", "Answers event ", "Firebase.Analytics event " })
+                Assert.Contains(lines, l => l.StartsWith(service + name + " ") && l.Contains("__ingame_time=") && l.Contains("__battle_counts=") && l.Contains("__level="));
         }
 
         public void Dispose()
