@@ -18,7 +18,10 @@ namespace GameStart
                 typeof(Bundles),
                 typeof(HangarScene),
                 typeof(UI.UpgradeMiniWidget),
-                typeof(WeaponsPage));
+                typeof(WeaponsPage),
+                typeof(UI.RewardEndGameDlg),
+                typeof(UI.TopPlayerView),
+                typeof(HangarFill));
             Host.RegisterScene("SelectGameRules");
             Host.RegisterScene("Lobby");
             Host.RegisterScene("Map_3");
