@@ -29,7 +29,7 @@ namespace GameStart
             f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
             f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
             foreach (long id in db.weapon.Keys)
-                f.m_weapons[id] = Host.CreatePrefab<WeaponController>("Weapon" + id);
+                f.m_weapons[id] = Sounds(Host.CreatePrefab<WeaponController>("Weapon" + id));
             foreach (long id in db.bullet.Keys)
                 f.m_bullets[id] = Bullet("Bullet" + id);
 
@@ -62,12 +62,14 @@ namespace GameStart
             foreach (long id in db.interactor.Keys)
                 f.m_interactors[id] = Interactor((EInteractorType)id);
 
-            Player player = Host.CreatePrefab<Player>("Player");
+            Player player = Sounds(Host.CreatePrefab<Player>("Player"));
             player.gameObject.AddComponent<CharacterController>();
+            ForeignPlayer foreign = Sounds(Host.CreatePrefab<ForeignPlayer>("ForeignPlayer"));
+            foreign.gameObject.layer = LayerMask.NameToLayer("other player");
             f.m_arObjects = new[]
             {
                 new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
-                new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = Host.CreatePrefab<ForeignPlayer>("ForeignPlayer").transform },
+                new ObjectInfo { m_strName = "ForeignPlayer", m_prefab = foreign.transform },
             };
 
             Host.RegisterResource("ObjectsFactory", f);
@@ -94,6 +96,22 @@ namespace GameStart
             tank.m_activeWeapon = new GameObject("Hand", typeof(WeaponSlot)).GetComponent<WeaponSlot>();
             tank.m_activeWeapon.transform.SetParent(tank.transform, false);
             return tank;
+        }
+
+        /// <summary>
+        /// The prefab's sounds as the project's prefabs hold them: each on its own AudioSource
+        /// with a clip, played when asked.
+        /// </summary>
+        private static T Sounds<T>(T prefab) where T : Component
+        {
+            foreach (SoundLooper sound in prefab.GetComponentsInChildren<SoundLooper>(true))
+            {
+                sound.m_source = sound.gameObject.AddComponent<AudioSource>();
+                sound.m_randomClips = new[] { new AudioClip() };
+                sound.m_loop = false;
+                sound.gameObject.SetActive(true);
+            }
+            return prefab;
         }
 
         private static Transform Bullet(string name)

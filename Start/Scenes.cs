@@ -4,19 +4,33 @@ using UnityEngine.StandIn;
 namespace GameStart
 {
     /// <summary>
-    /// The game's scenes in build order, each as the component types of its root objects, and the
-    /// resources the scripts load by name.
+    /// The game's layer names, its scenes in build order, each as the component types of its root
+    /// objects, and the resources the scripts load by name.
     /// </summary>
     public static class Scenes
     {
         public static void Register()
         {
+            Host.SetLayerName(10, "other player");
             Host.RegisterScene("Start", typeof(EntryPoint.AppEntry), typeof(UI.StartScreen));
             Host.RegisterScene("MechAngar", typeof(UI.SelectCharacterScreen));
-            Host.RegisterScene("SelectGameRules");
-            Host.RegisterScene("Lobby");
-            Host.RegisterScene("Map_3");
+            Host.RegisterScene("SelectGameRules", typeof(UI.SelectGameRules));
+            Host.RegisterScene("Lobby", typeof(UI.Lobby));
+            Level("Map_3", typeof(Rules.Deathmatch));
+            Level("Map_3_TeamDeathmatch", typeof(Rules.TeamDeathmatch));
+            Level("Map_3_CaptureTheFlag", typeof(Rules.CTFView));
+            Level("Map_3_DestroyBase", typeof(Rules.DestroyBase));
+            Level("Map_3_Domination", typeof(Rules.Domination));
             ObjectsFactory.Register();
+        }
+
+        /// <summary>
+        /// A battle level: its camera, the HUD, the rules view of its game mode and what tells
+        /// the battle that the level has loaded.
+        /// </summary>
+        private static void Level(string name, Type rules)
+        {
+            Host.RegisterScene(name, typeof(UnityEngine.Camera), typeof(UI.Battle.BattleUi), rules, typeof(LevelObjects.EnterToWorldListener));
         }
     }
 }

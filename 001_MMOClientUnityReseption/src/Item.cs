@@ -89,7 +89,7 @@ namespace MMO.Client.Unity
 
         public void RequestJump()
         {
-            m_game.SendItemRequest(EItemRequestCode.ItemJump, null);
+            m_game.SendItemRequest(EItemRequestCode.ItemJump, new object());
         }
 
         internal void ApplyProperties()

@@ -47,6 +47,8 @@ namespace GameServer
         public int ActiveWeaponId = -1;
         public float DeathTime;
         public int PathPoint;
+        /// <summary>Where the log last told the player moved to.</summary>
+        public Vector3 LoggedPosition;
     }
 
     /// <summary>A weapon of a player, in its slot.</summary>
@@ -308,7 +310,7 @@ namespace GameServer
             Spawn(player, SpawnPoint(player));
             connection.UserData = player;
             m_players[player.Id] = player;
-            Console.WriteLine("Battle: " + player.Name + " entered " + m_server.Options.Level + " (" + GameRules + ") as item " + player.Id + ", team " + player.Team);
+            Console.WriteLine("Battle: " + player.Name + " entered " + m_server.Options.LevelName + " (" + GameRules + ") as item " + player.Id + ", team " + player.Team);
 
             foreach (DictionaryEntry property in m_rules)
                 SendRulesProperty(player, (string)property.Key, property.Value);
@@ -366,7 +368,7 @@ namespace GameServer
         void Spawn(BattlePlayer player, Vector3 position)
         {
             player.State = EItemStates.Normal;
-            player.Position = position;
+            player.Position = player.LoggedPosition = position;
             player.HpMax = Db.vehicle[player.VehicleId].hardness.Value;
             player.Hp = player.HpMax;
         }
@@ -396,8 +398,11 @@ namespace GameServer
         void Move(BattlePlayer player, ItemMoved moved)
         {
             Vector3 position = ToVector(moved.m_position);
-            if (Vector3.Distance(position, player.Position) > 0.5f)
+            if (Vector3.Distance(position, player.LoggedPosition) > 0.5f)
+            {
                 Console.WriteLine("Battle: " + player.Name + " moved to " + position.x.ToString("0.0") + ", " + position.y.ToString("0.0") + ", " + position.z.ToString("0.0"));
+                player.LoggedPosition = position;
+            }
             player.Position = position;
             Broadcast(EEventCode.ItemMoved, player.Id, JSON.Serialize(moved), null, player);
         }

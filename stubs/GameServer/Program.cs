@@ -1,6 +1,7 @@
 // Stand-in for the game's servers (not rebuilt): the console program. Options:
 //   --host 127.0.0.1  --port 5055  --http-port 1991  --data-version N  --protocol N
-//   --battle-port 5056  --level Map_3  --rules Deathmatch  the battle room and its game mode
+//   --battle-port 5056  --rules Deathmatch  --level L   the battle room, its game mode and level
+//                               (Map_3 by default, Map_3_<rules> for another mode)
 //   --bot N                     N bots walking in the battle room
 //   --round-seconds 300  --score 10   the round's length and the score that ends it
 //   --money N  --golds N        gems and gold of a new account (30, 1000)
@@ -52,7 +53,7 @@ namespace GameServer
             Server server = new Server(options);
             server.Start();
             Console.WriteLine("Reception on " + options.Host + ":" + server.Port + ", static data on http://" + options.Host + ":" + options.HttpPort + "/");
-            Console.WriteLine("Battle room on " + server.BattleAddress + ": " + options.Level + ", " + options.GameRules);
+            Console.WriteLine("Battle room on " + server.BattleAddress + ": " + options.LevelName + ", " + options.GameRules);
             ManualResetEvent stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
             AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();

@@ -467,7 +467,7 @@ namespace GameServer
             server.SendEvent(a, ERcEventCode.RequestJoinGame, new Rc2Cl_RequestJoinGame
             {
                 m_host = server.BattleAddress,
-                m_level = server.Options.Level,
+                m_level = server.Options.LevelName,
                 m_rules = server.Options.GameRules,
             });
             return new GameRequest.Response();

@@ -43,8 +43,14 @@ namespace GameServer
         public int RoundSeconds = 300;
         public int ScoreToWin = 10;
         /// <summary>The level and rules of the battle room, sent with each join.</summary>
-        public string Level = "Map_3";
+        public string Level;
         public EGameRules GameRules = EGameRules.Deathmatch;
+
+        /// <summary>The level given, else the start's level of the rules: "Map_3", "Map_3_" + the rules of another mode.</summary>
+        public string LevelName
+        {
+            get { return Level ?? (GameRules == EGameRules.Deathmatch ? "Map_3" : "Map_3_" + GameRules); }
+        }
     }
 
     public class Server

@@ -485,6 +485,8 @@ namespace UnityEngine
             {
                 GameObject go = new GameObject(t.Name, false);
                 AddComponent(go, t);
+                // A scene's camera is tagged as the camera of a new Unity scene is.
+                if (t == typeof(Camera)) go.tag = "MainCamera";
                 roots.Add(go);
             }
             foreach (GameObject go in roots)
@@ -689,7 +691,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            GameObject go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag };
+            GameObject go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, m_placeholder = src.m_placeholder };
             map[src] = go;
             map[src.transform] = go.transform;
             pairs.Add(new KeyValuePair<Component, Component>(src.transform, go.transform));

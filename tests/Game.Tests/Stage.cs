@@ -33,6 +33,8 @@ namespace Game.Tests
 
             Host.Reset(Folder, file);
             Reseption.RcClient.Instance = null;
+            Core.Game.Instance.EndGame();
+            Core.Game.Instance.Rules = null;
             GameStart.Scenes.Register();
             Host.LoadScene(0);
         }

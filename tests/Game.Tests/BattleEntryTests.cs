@@ -1,0 +1,179 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using LevelObjects;
+using MMO.Client.Unity.Reseption;
+using MMO.Common.World.Rules;
+using UI;
+using UI.Battle;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleEntryTests : ServerStage
+    {
+        static Rc Rc
+        {
+            get { return Reseption.RcClient.Instance.Rc; }
+        }
+
+        static bool LevelIs(string name)
+        {
+            return Application.loadedLevelName == name;
+        }
+
+        [Fact]
+        public void WithNoGroupTheStartGoesThroughTheRulesChoiceToTheLobbyWhichAsksForThatMode()
+        {
+            Account account = OpenHangar();
+            SelectCharacterScreen hangar = Object.FindObjectOfType<SelectCharacterScreen>();
+
+            hangar.OnPressStartBtn();
+            Assert.True(Stage.PlayUntil(() => LevelIs("SelectGameRules")));
+            Object.FindObjectOfType<SelectGameRules>().OnPressBack();
+            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
+
+            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Assert.True(Stage.PlayUntil(() => LevelIs("SelectGameRules")));
+            Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.TeamDeathmatch);
+            Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
+            Assert.Equal(EGameRules.TeamDeathmatch, Lobby.SelectedRules);
+            Assert.True(Stage.PlayUntil(() => account.GameVehicleId == Core.LocalStorage.Instance.m_selectedMech && account.GameRules == EGameRules.TeamDeathmatch));
+            Assert.Equal(0, account.Pings["Battle"]);
+        }
+
+        [Fact]
+        public void InAGroupTheLeadersStartNeedsAReadyMemberAndLoadsTheLobby()
+        {
+            Account account = OpenHangar();
+            Account friend = Server.Accounts.Create("friend");
+            Server.MakeGroup(account, friend);
+            Assert.True(Stage.PlayUntil(() => Rc.Group != null));
+            SelectCharacterScreen hangar = Object.FindObjectOfType<SelectCharacterScreen>();
+
+            hangar.OnPressStartBtn();
+            Stage.PlayUntil(() => !LevelIs("MechAngar"), 1f);
+            Assert.True(LevelIs("MechAngar"));
+
+            hangar.OnPressStartReady();
+            Assert.True(Stage.PlayUntil(() => Rc.Group.Members[0].ready));
+            hangar.OnPressStartBtn();
+            Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
+        }
+
+        [Fact]
+        public void TheJoinLoadsTheLevelWithThePlayerBuiltFromTheAccountsMechAndWeaponsAndTheHud()
+        {
+            Account account = OpenBattle();
+
+            Assert.True(LevelIs("Map_3"));
+            Assert.IsType<Rules.Deathmatch>(Core.Game.Instance.Rules);
+            int vehicleId = Core.LocalStorage.Instance.m_selectedMech;
+            Assert.Equal(vehicleId, (int)LocalPlayer.Item.Property["vehicleId"]);
+            Assert.Equal(Factory.Instance.m_tanks[StaticDb.Instance.vehicle[vehicleId].view_id.Value].name + "(Clone)", LocalPlayer.View.name);
+            List<KeyValuePair<int, int>> weapons = account.Equip
+                .Select(slot => new KeyValuePair<int, int>(slot.Key, account.Items.Find(it => it.id.Value == slot.Value).weapon_id.Value))
+                .ToList();
+            Assert.NotEmpty(weapons);
+            foreach (KeyValuePair<int, int> weapon in weapons)
+                Assert.Equal(weapon.Value, LocalPlayer.WeaponControllers[weapon.Key].Id);
+            Assert.Equal(weapons.Count, LocalPlayer.WeaponControllers.Count(w => w != null));
+            Assert.NotNull(LocalPlayer.ActiveWeapon);
+
+            Assert.True(Object.FindObjectOfType<BattleUi>().m_inGameGui.gameObject.activeSelf);
+            Stage.Play(0.1f);
+            Vector3 camera = LevelObjects.Player.ActiveCamera.transform.position;
+            Assert.InRange(Vector3.Distance(camera, LocalPlayer.transform.position), 5f, 20f);
+        }
+
+        [Theory]
+        [InlineData(EGameRules.TeamDeathmatch, typeof(Rules.TeamDeathmatch))]
+        [InlineData(EGameRules.CaptureTheFlag, typeof(Rules.CTFView))]
+        [InlineData(EGameRules.DestroyBase, typeof(Rules.DestroyBase))]
+        [InlineData(EGameRules.Domination, typeof(Rules.Domination))]
+        public void EachOtherModeIsPlayedOnItsOwnLevelWithItsRulesView(EGameRules rules, System.Type view)
+        {
+            OpenBattle(new ServerOptions { GameRules = rules });
+
+            Assert.True(LevelIs("Map_3_" + rules));
+            Assert.IsType(view, Core.Game.Instance.Rules);
+            Assert.True(Object.FindObjectOfType<BattleUi>().m_inGameGui.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void MovingForwardMovesThePlayerAndTheServerGetsItsMovesAndJumps()
+        {
+            OpenBattle();
+            Vector3 start = LocalPlayer.transform.position;
+
+            Host.SetAxis("Vertical", 1);
+            Stage.Play(2f);
+            Host.SetAxis("Vertical", 0);
+
+            Vector3 moved = LocalPlayer.transform.position;
+            Assert.True(Vector3.Dot(moved - start, LocalPlayer.transform.forward) > 2f);
+            BattlePlayer me = null;
+            Assert.True(Stage.PlayUntil(() =>
+            {
+                me = Server.Battle.Players.Single(p => !p.IsBot);
+                return Vector3.Distance(me.Position, moved) < 0.1f;
+            }));
+
+            Object.FindObjectOfType<BattleUi>().OnHoldJumpBtn();
+            Stage.Play(0.3f);
+            Assert.True(LocalPlayer.transform.position.y > 1f);
+            Stage.Play(2f);
+            Assert.True(LocalPlayer.MovementCtrl.IsGrounded);
+        }
+
+        [Fact]
+        public void AnotherPlayerInTheRoomIsAForeignPlayerThatFollowsItsMovesUnderItsLabel()
+        {
+            OpenBattle();
+            BattlePlayer bot = Server.Battle.AddBot();
+
+            ForeignPlayer foreign = null;
+            Assert.True(Stage.PlayUntil(() => (foreign = Object.FindObjectOfType<ForeignPlayer>()) != null && foreign.View != null));
+            Assert.Equal(bot.Id, foreign.Item.Id);
+            ObjectLable label = Object.FindObjectsOfType<ObjectLable>().Single();
+            Assert.Equal(bot.Name, label.m_name.text);
+            Assert.Equal(1f, label.m_hpProgress.fillAmount);
+            Assert.Same(Factory.Instance.m_levelIcons[StaticData.Player.PlayerUtils.Xp2Level(0)], label.m_levelIconMin.sprite);
+
+            Vector3 seen = foreign.transform.position;
+            Assert.True(Stage.PlayUntil(() => Vector3.Distance(foreign.transform.position, seen) > 2f));
+            Vector3 server = Server.Battle.Players.Single(p => p.Id == bot.Id).Position;
+            Assert.InRange(Vector3.Distance(foreign.transform.position, server), 0f, 1.5f);
+        }
+
+        [Fact]
+        public void ABattleServerThatCannotBeReachedSendsTheGameBackToStart()
+        {
+            OpenHangar();
+            Server.Battle.Stop();
+
+            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Stage.Play(0.1f);
+            Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.Deathmatch);
+            Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
+            Assert.True(Stage.PlayUntil(() => LevelIs("Start")));
+            Assert.False(Core.Game.Instance.NetGame.IsConnected);
+        }
+
+        [Fact]
+        public void TheAppleReviewGamePlaysOnMap3OnThisDevicesServer()
+        {
+            OpenHangar(null, Stage.Setting("AppleReview", true));
+            MMO.Client.Unity.LocalGame.PeerLocalServer.LocalPort = Server.BattlePort;
+
+            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Assert.True(Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null));
+
+            Assert.True(LevelIs("Map_3"));
+            Assert.True(MMO.Client.Unity.NetSettings.IsLocalGame);
+            Assert.Equal(Rc.AccountId, Server.Battle.Players.Single().Account.Id);
+        }
+    }
+}
