@@ -485,6 +485,8 @@ namespace UnityEngine
             {
                 GameObject go = new GameObject(t.Name, false);
                 AddComponent(go, t);
+                // A scene's camera is tagged as the camera of a new Unity scene is.
+                if (t == typeof(Camera)) go.tag = "MainCamera";
                 roots.Add(go);
             }
             foreach (GameObject go in roots)

@@ -67,6 +67,28 @@ namespace Game.Tests
                 Assert.Contains(lines, l => l.StartsWith(service + name + " ") && l.Contains("__ingame_time=") && l.Contains("__battle_counts=") && l.Contains("__level="));
         }
 
+        /// <summary>
+        /// Opens the hangar, starts a battle from it in the server's game mode, and plays until
+        /// the level has loaded and holds the local player; returns the account.
+        /// </summary>
+        protected Account OpenBattle(ServerOptions options = null)
+        {
+            options = options ?? new ServerOptions();
+            Account account = OpenHangar(options);
+            UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>().OnPressStartBtn();
+            Stage.Play(0.1f);
+            UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(options.GameRules);
+            if (!Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null))
+                throw new InvalidOperationException("The battle did not start.");
+            return account;
+        }
+
+        /// <summary>The local player of the level loaded, null before it is made.</summary>
+        protected static LevelObjects.Player LocalPlayer
+        {
+            get { return Core.Game.Instance.Rules != null ? Core.Game.Instance.Rules.LocalPlayer : null; }
+        }
+
         public void Dispose()
         {
             if (Server != null)

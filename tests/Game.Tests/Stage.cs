@@ -36,6 +36,8 @@ namespace Game.Tests
             Reseption.RcClient.Instance = null;
             // A new run reads its LocalStorage from its own PlayerPrefs.
             typeof(Core.LocalStorage).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Core.Game.Instance.EndGame();
+            Core.Game.Instance.Rules = null;
             GameStart.Scenes.Register();
             Host.LoadScene(0);
         }
