@@ -120,7 +120,7 @@ namespace GameServer
 
         /// <summary>
         /// A new account with a name, the starting gems and gold, the default weapon equipped, and
-        /// the questions and rewards the options queue for every account.
+        /// the questions, rewards and chests the options give every account.
         /// </summary>
         public Account Create(string token)
         {
@@ -139,6 +139,8 @@ namespace GameServer
                 a.Questions.Add(new Question { Guid = Guid.NewGuid().ToString("N"), Text = text });
             foreach (Reward reward in m_options.Rewards)
                 a.AddReward(reward.Gold, reward.Xp, reward.BoxId);
+            for (int i = 0; i < m_options.Boxes.Count && i < a.Boxes.Length; i++)
+                a.Boxes[i] = m_options.Boxes[i];
             m_byToken[token] = a;
             m_all.Add(a);
             return a;

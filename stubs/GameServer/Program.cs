@@ -7,6 +7,7 @@
 //   --money N  --golds N        gems and gold of a new account (30, 1000)
 //   --question TEXT             asks every new account this question (repeatable)
 //   --reward GOLD,XP,BOX        queues this battle reward for every new account (repeatable)
+//   --box ID                    puts this chest in the next slot of every new account (up to 4)
 //   --offer NAME,SECONDS,PLACE,VALUE  runs a sale, e.g. "Gems sale,3600,@GEMS,X2" (repeatable)
 using System;
 using System.Globalization;
@@ -43,6 +44,7 @@ namespace GameServer
                         int[] reward = value.Split(',').Select(v => int.Parse(v, CultureInfo.InvariantCulture)).ToArray();
                         options.Rewards.Add(new Reward { Gold = reward[0], Xp = reward[1], BoxId = reward[2] });
                         break;
+                    case "--box": options.Boxes.Add(int.Parse(value, CultureInfo.InvariantCulture)); break;
                     case "--offer":
                         string[] offer = value.Split(',');
                         options.Offers.Add(new SpecialOffer { Name = offer[0], End = DateTime.UtcNow.AddSeconds(int.Parse(offer[1], CultureInfo.InvariantCulture)), Place = offer[2], Value = offer[3] });

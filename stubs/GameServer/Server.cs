@@ -34,6 +34,8 @@ namespace GameServer
         public List<string> Questions = new List<string>();
         /// <summary>Rewards queued for every new account (their tokens are made anew).</summary>
         public List<Reward> Rewards = new List<Reward>();
+        /// <summary>Chests put in the slots of every new account.</summary>
+        public List<int> Boxes = new List<int>();
         /// <summary>The sales running (Cl2Rc_GetSpecialOffers).</summary>
         public List<SpecialOffer> Offers = new List<SpecialOffer>();
         /// <summary>Port of the battle room; 0 picks a free port.</summary>

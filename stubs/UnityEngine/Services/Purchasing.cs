@@ -160,7 +160,8 @@ namespace UnityEngine.Purchasing
             string json = JsonSerializer.Serialize(new Dictionary<string, string> { { "orderId", transactionId }, { "productId", product.definition.id } });
             string payload = JsonSerializer.Serialize(new Dictionary<string, string> { { "json", json }, { "signature", "" } });
             product.receipt = JsonSerializer.Serialize(new Dictionary<string, string> { { "Store", "StandIn" }, { "TransactionID", transactionId }, { "Payload", payload } });
-            Debug.Log("UnityPurchasing: " + product.definition.id + " delivered, " + m_listener.ProcessPurchase(new PurchaseEventArgs(product)));
+            StandIn.Billing.LastDelivered = new PurchaseEventArgs(product);
+            Debug.Log("UnityPurchasing: " + product.definition.id + " delivered, " + m_listener.ProcessPurchase(StandIn.Billing.LastDelivered));
         }
 
         public void ConfirmPendingPurchase(Product product)
@@ -179,5 +180,8 @@ namespace UnityEngine.Purchasing.StandIn
 
         /// <summary>The next purchase is delivered (ProcessPurchase) instead of answered unpaid.</summary>
         public static void DeliverNextPurchase() { s_deliverNext = true; }
+
+        /// <summary>The purchase delivered last, as ProcessPurchase got it; null before.</summary>
+        public static PurchaseEventArgs LastDelivered { get; internal set; }
     }
 }

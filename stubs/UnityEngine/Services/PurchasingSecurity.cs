@@ -20,10 +20,16 @@ namespace UnityEngine.Purchasing.Security
         string transactionID { get; }
     }
 
-    /// <summary>Never made here: no receipt validates.</summary>
+    /// <summary>Never made by the validator (no receipt validates); a test may make one.</summary>
     public class GooglePlayReceipt : IPurchaseReceipt
     {
-        GooglePlayReceipt() { }
+        public GooglePlayReceipt(string productID, string transactionID, string purchaseToken)
+        {
+            this.productID = productID;
+            this.transactionID = transactionID;
+            this.purchaseToken = purchaseToken;
+        }
+
         public string productID { get; private set; }
         public DateTime purchaseDate { get; private set; }
         public string transactionID { get; private set; }
