@@ -22,7 +22,13 @@ namespace GameStart
                 typeof(WeaponsPage),
                 typeof(UI.RewardEndGameDlg),
                 typeof(UI.TopPlayerView),
-                typeof(HangarFill));
+                typeof(HangarFill),
+                typeof(UI.BoxSlotsPanel),
+                typeof(UI.StarterPackBanner),
+                typeof(UI.PromoBannersManager),
+                typeof(UI.ShopBtnWithOffer),
+                typeof(UI.VipTimer),
+                typeof(HangarShop));
             Host.RegisterScene("SelectGameRules", typeof(UI.SelectGameRules));
             Host.RegisterScene("Lobby", typeof(UI.Lobby));
             Level("Map_3", typeof(Rules.Deathmatch));

@@ -11,10 +11,11 @@ namespace GameStart
     /// <summary>
     /// Lines typed on the standard input, carried out between frames as the engine delivers
     /// touches: "press Type.Method [args]" calls a public method of the active object of that
-    /// component type (or a static one), as a button wired to it would; "click name" taps the active
-    /// button of that object name; "screen" prints every active UI Text, then the account's gold
-    /// and gems (no script of the hangar shows them); "axis name value" sets an Input axis;
-    /// "button name" presses an Input button for one frame.
+    /// component type (or of the one named, "Type.Method@name"; or a static one), as a button
+    /// wired to it would; "click name" taps the active button of that object name; "screen"
+    /// prints every active UI Text, then the account's gold and gems (no script of the hangar
+    /// shows them); "axis name value" sets an Input axis; "button name" presses an Input button
+    /// for one frame.
     /// </summary>
     public static class TypedInput
     {
@@ -89,6 +90,8 @@ namespace GameStart
 
         static void Press(string[] words)
         {
+            string[] target = words[1].Split('@');
+            words[1] = target[0];
             int dot = words[1].LastIndexOf('.');
             Type type = dot > 0 ? typeof(EntryPoint.AppEntry).Assembly.GetType(words[1].Substring(0, dot)) : null;
             if (type == null)
@@ -102,10 +105,10 @@ namespace GameStart
             {
                 ParameterInfo[] ps = m.GetParameters();
                 if (m.Name != name || ps.Length != count) continue;
-                object target = m.IsStatic ? null : UnityEngine.Object.FindObjectOfType(type);
-                if (!m.IsStatic && target == null)
+                object on = m.IsStatic ? null : target.Length > 1 ? Named(type, target[1]) : UnityEngine.Object.FindObjectOfType(type);
+                if (!m.IsStatic && on == null)
                 {
-                    Console.WriteLine("press: no active " + type.FullName);
+                    Console.WriteLine("press: no active " + type.FullName + (target.Length > 1 ? " on " + target[1] : ""));
                     return;
                 }
                 object[] args = new object[count];
@@ -125,7 +128,7 @@ namespace GameStart
                 }
                 try
                 {
-                    m.Invoke(target, args);
+                    m.Invoke(on, args);
                 }
                 catch (TargetInvocationException e)
                 {
@@ -134,6 +137,15 @@ namespace GameStart
                 return;
             }
             Console.WriteLine("press: no public method " + words[1] + " taking " + count + " arguments");
+        }
+
+        /// <summary>The component of that type on the active object of that name.</summary>
+        static UnityEngine.Object Named(Type type, string name)
+        {
+            foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
+                if (c.name == name && type.IsInstanceOfType(c))
+                    return c;
+            return null;
         }
     }
 }
