@@ -89,6 +89,15 @@ namespace Game.Tests
             get { return Core.Game.Instance.Rules != null ? Core.Game.Instance.Rules.LocalPlayer : null; }
         }
 
+        /// <summary>Runs frames until the server has answered every request sent before.</summary>
+        protected static void PlayUntilAnswered()
+        {
+            bool answered = false;
+            MMO.Client.Unity.Reseption.Rc.Instance.BoxSlots.LoadAsynch(() => answered = true);
+            if (!Stage.PlayUntil(() => answered))
+                throw new InvalidOperationException("The server did not answer.");
+        }
+
         public void Dispose()
         {
             if (Server != null)

@@ -34,8 +34,9 @@ namespace Game.Tests
 
             Host.Reset(Folder, file);
             Reseption.RcClient.Instance = null;
-            // A new run reads its LocalStorage from its own PlayerPrefs.
-            typeof(Core.LocalStorage).GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // A new run reads its LocalStorage from its own PlayerPrefs, and has its own store.
+            foreach (Type type in new[] { typeof(Core.LocalStorage), typeof(Utils.IAP) })
+                type.GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Core.Game.Instance.EndGame();
             Core.Game.Instance.Rules = null;
             GameStart.Scenes.Register();
