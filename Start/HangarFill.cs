@@ -56,7 +56,7 @@ namespace GameStart
             return rows;
         }
 
-        private static T Add<T>(Transform parent, string name) where T : Component
+        internal static T Add<T>(Transform parent, string name) where T : Component
         {
             T c = new GameObject(name, typeof(T)).GetComponent<T>();
             c.transform.SetParent(parent, false);

@@ -198,9 +198,11 @@ namespace Game.Tests
             PlayUntilAnswered();
             Assert.Equal(35, account.Money);
 
-            // The rewarded video needs Utils.AdsManager.Init, which nothing calls yet: its reward
-            // goes through the same account event the video's end sends.
-            Cl2Rc_TryExecAccountEvent.SendRequest(Rc.Instance, (int)EAccountEvents.REWARDED_VIDEO, false, null);
+            video.OnPress();
+            PlayUntilAnswered();
+            Assert.Equal(37, account.Money);
+            Assert.Contains("AdsManager::ShowRewarded - success", EntryPoint.AppEntry.Instance.Log);
+            video.OnPress();
             Cl2Rc_TryExecAccountEvent.SendRequest(Rc.Instance, (int)EAccountEvents.REWARDED_VIDEO, false, null);
             PlayUntilAnswered();
             Assert.Equal(37, account.Money);
