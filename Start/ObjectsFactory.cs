@@ -28,10 +28,18 @@ namespace GameStart
 
             f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
             f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
+            SniperTargeting sniper = Host.CreatePrefab<SniperTargeting>("SniperTargeting");
+            MinePlaceTargeting mine = Host.CreatePrefab<MinePlaceTargeting>("MinePlaceTargeting");
             foreach (long id in db.weapon.Keys)
             {
-                f.m_weapons[id] = Sounds(Host.CreatePrefab<WeaponController>("Weapon" + id));
-                f.m_weapons[id].m_viewPref.name = "WeaponView" + id;
+                WeaponController weapon = f.m_weapons[id] = Sounds(Host.CreatePrefab<WeaponController>("Weapon" + id));
+                weapon.m_viewPref.name = "WeaponView" + id;
+                weapon.m_viewPref.m_animationTime = 0.1f;
+                StaticData.weapon record = db.weapon[id];
+                EBulletType type = (EBulletType)db.bullet[record.bullet_id.Value].bullet_type_id.Value;
+                weapon.m_shootType = type == EBulletType.RAY ? EWeaponShootType.RAY : EWeaponShootType.BULLET;
+                weapon.m_targetingPref = record.reticle_zoom.Value > 1 ? sniper : type == EBulletType.MINE ? (TargeringModule)mine : null;
+                weapon.m_oneShoot = record.is_consumable.Value != 0;
             }
             foreach (long id in db.bullet.Keys)
                 f.m_bullets[id] = Bullet("Bullet" + id);
@@ -67,8 +75,11 @@ namespace GameStart
 
             Player player = Sounds(Host.CreatePrefab<Player>("Player"));
             player.gameObject.AddComponent<CharacterController>();
+            player.m_weaponsRayMode = Hittable;
             ForeignPlayer foreign = Sounds(Host.CreatePrefab<ForeignPlayer>("ForeignPlayer"));
             foreign.gameObject.layer = LayerMask.NameToLayer("other player");
+            foreign.gameObject.AddComponent<CharacterController>();
+            foreign.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             f.m_arObjects = new[]
             {
                 new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
@@ -98,6 +109,7 @@ namespace GameStart
             tank.m_weaponSlots = slots.ToArray();
             tank.m_activeWeapon = new GameObject("Hand", typeof(WeaponSlot)).GetComponent<WeaponSlot>();
             tank.m_activeWeapon.transform.SetParent(tank.transform, false);
+            tank.m_activeWeapon.transform.localPosition = new Vector3(0, 1.5f, 0);
             return tank;
         }
 
@@ -122,12 +134,21 @@ namespace GameStart
             LevelObjects.Bullet bullet = Host.CreatePrefab<LevelObjects.Bullet>(name);
             bullet.gameObject.AddComponent<ObjectInPool>();
             bullet.gameObject.AddComponent<Rigidbody>();
+            bullet.m_mask = Hittable;
+            bullet.m_explosionEffect.gameObject.AddComponent<ObjectInPool>();
+            bullet.m_hitExplosionEffect.gameObject.AddComponent<ObjectInPool>();
             return bullet.transform;
         }
 
         private static InteractorView Interactor(EInteractorType type)
         {
-            string name = "Interactor" + type;
+            InteractorView view = InteractorPrefab(type, "Interactor" + type);
+            view.m_effect.gameObject.AddComponent<ObjectInPool>();
+            return view;
+        }
+
+        private static InteractorView InteractorPrefab(EInteractorType type, string name)
+        {
             switch (type)
             {
                 case EInteractorType.JUMP: return Host.CreatePrefab<InteractorJump>(name);
@@ -136,6 +157,12 @@ namespace GameStart
                 case EInteractorType.SHIELD: return Host.CreatePrefab<ShieldInteractorView>(name);
             }
             return Host.CreatePrefab<InteractorView>(name);
+        }
+
+        /// <summary>What shots hit: the ground and scenery (Default) and the other players.</summary>
+        private static int Hittable
+        {
+            get { return LayerMask.GetMask("Default", "other player"); }
         }
 
         private static int MaxKey<T>(IEnumerable<T> values, Func<T, int> key)

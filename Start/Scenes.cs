@@ -25,21 +25,23 @@ namespace GameStart
                 typeof(HangarFill));
             Host.RegisterScene("SelectGameRules", typeof(UI.SelectGameRules));
             Host.RegisterScene("Lobby", typeof(UI.Lobby));
-            Level("Map_3", typeof(Rules.Deathmatch));
-            Level("Map_3_TeamDeathmatch", typeof(Rules.TeamDeathmatch));
-            Level("Map_3_CaptureTheFlag", typeof(Rules.CTFView));
-            Level("Map_3_DestroyBase", typeof(Rules.DestroyBase));
-            Level("Map_3_Domination", typeof(Rules.Domination));
+            Level("Map_3", typeof(Rules.Deathmatch), typeof(UI.Battle.DM.RulesInfoView));
+            Level("Map_3_TeamDeathmatch", typeof(Rules.TeamDeathmatch), typeof(UI.Battle.TeamDM.RulesInfoView));
+            Level("Map_3_CaptureTheFlag", typeof(Rules.CTFView), typeof(UI.Battle.TeamDM.RulesInfoView));
+            Level("Map_3_DestroyBase", typeof(Rules.DestroyBase), typeof(UI.Battle.TeamDM.RulesInfoView));
+            Level("Map_3_Domination", typeof(Rules.Domination), typeof(UI.Battle.TeamDM.RulesInfoView));
             ObjectsFactory.Register();
         }
 
         /// <summary>
-        /// A battle level: its camera, the HUD, the rules view of its game mode and what tells
-        /// the battle that the level has loaded.
+        /// A battle level: its camera, the HUD and its widgets, the rules of its game mode with
+        /// their view, and what tells the battle that the level has loaded.
         /// </summary>
-        private static void Level(string name, Type rules)
+        private static void Level(string name, Type rules, Type rulesView)
         {
-            Host.RegisterScene(name, typeof(UnityEngine.Camera), typeof(UI.Battle.BattleUi), rules, typeof(LevelObjects.EnterToWorldListener));
+            Host.RegisterScene(name, typeof(UnityEngine.Camera), typeof(UI.Battle.BattleUi), rules, rulesView,
+                typeof(UI.LocalPlayerHpBar), typeof(UI.LocalPLayerActiveSlotView), typeof(UI.Battle.Reticle),
+                typeof(LevelObjects.EnterToWorldListener), typeof(LevelFill));
         }
     }
 }

@@ -135,6 +135,11 @@ namespace GameServer
             };
             item weapon = AddItem(a, (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID, 1);
             a.Equip[StaticDb.Instance.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
+            foreach (int weaponId in m_options.Weapons)
+            {
+                weapon = AddItem(a, weaponId, Math.Max(1, StaticDb.Instance.weapon[weaponId].buy_count.Value));
+                a.Equip[StaticDb.Instance.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
+            }
             foreach (string text in m_options.Questions)
                 a.Questions.Add(new Question { Guid = Guid.NewGuid().ToString("N"), Text = text });
             foreach (Reward reward in m_options.Rewards)

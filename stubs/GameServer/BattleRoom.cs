@@ -514,7 +514,7 @@ namespace GameServer
                 {
                     hit.Add(target.Id);
                     Damage(target, record.power.Value, player);
-                    if (!record.interactor_id.IsNull && record.interactor_id.Value > 0)
+                    if (!record.interactor_id.IsNull && record.interactor_time.Value > 0)
                         AddInteractor(target, record.interactor_id.Value, record.interactor_time.Value);
                 }
             }

@@ -5,6 +5,7 @@
 //   --bot N                     N bots walking in the battle room
 //   --round-seconds 300  --score 10   the round's length and the score that ends it
 //   --money N  --golds N        gems and gold of a new account (30, 1000)
+//   --weapon ID                 equips this weapon on every new account too (repeatable)
 //   --question TEXT             asks every new account this question (repeatable)
 //   --reward GOLD,XP,BOX        queues this battle reward for every new account (repeatable)
 //   --offer NAME,SECONDS,PLACE,VALUE  runs a sale, e.g. "Gems sale,3600,@GEMS,X2" (repeatable)
@@ -39,6 +40,7 @@ namespace GameServer
                     case "--money": options.StartMoney = int.Parse(value, CultureInfo.InvariantCulture); break;
                     case "--golds": options.StartGolds = int.Parse(value, CultureInfo.InvariantCulture); break;
                     case "--question": options.Questions.Add(value); break;
+                    case "--weapon": options.Weapons.Add(int.Parse(value, CultureInfo.InvariantCulture)); break;
                     case "--reward":
                         int[] reward = value.Split(',').Select(v => int.Parse(v, CultureInfo.InvariantCulture)).ToArray();
                         options.Rewards.Add(new Reward { Gold = reward[0], Xp = reward[1], BoxId = reward[2] });

@@ -30,6 +30,8 @@ namespace GameServer
         /// <summary>Gems and gold of a new account.</summary>
         public int StartMoney = 30;
         public int StartGolds = 1000;
+        /// <summary>Weapons a new account has equipped besides the default one (its buy count of each).</summary>
+        public List<int> Weapons = new List<int>();
         /// <summary>Questions asked of every new account.</summary>
         public List<string> Questions = new List<string>();
         /// <summary>Rewards queued for every new account (their tokens are made anew).</summary>

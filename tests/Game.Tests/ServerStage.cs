@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -75,12 +76,34 @@ namespace Game.Tests
         {
             options = options ?? new ServerOptions();
             Account account = OpenHangar(options);
+            HoldFire(false);
             UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>().OnPressStartBtn();
             Stage.Play(0.1f);
             UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(options.GameRules);
             if (!Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null))
                 throw new InvalidOperationException("The battle did not start.");
             return account;
+        }
+
+        /// <summary>Turns the local player and its camera to a point, as a drag on the screen does.</summary>
+        protected static void Face(Vector3 point)
+        {
+            Vector3 to = point - LocalPlayer.transform.position;
+            to.y = 0;
+            LocalPlayer.transform.rotation = Quaternion.LookRotation(to);
+            LocalPlayer.Camera3d.OnPlayerTeleport();
+        }
+
+        /// <summary>Holds the fire stick down, or lets it go.</summary>
+        protected static void HoldFire(bool held)
+        {
+            Utils.Joystick.Joystick.SetValue("attack", held ? new Vector4(0, 0, 1, 0) : Vector4.zero);
+        }
+
+        /// <summary>The server's state of a player, by item id.</summary>
+        protected BattlePlayer ServerPlayer(int id)
+        {
+            return Server.Battle.Players.Single(p => p.Id == id);
         }
 
         /// <summary>The local player of the level loaded, null before it is made.</summary>

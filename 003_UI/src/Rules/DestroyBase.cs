@@ -20,6 +20,8 @@ namespace Rules
 
 	    public AudioSource m_audioBaseAttaked;
 
+        public override bool HaveEnamyTeam { get { return true; } }
+
 		float m_fOldAttackTime = 0;
 
 

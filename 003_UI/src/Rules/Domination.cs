@@ -10,6 +10,8 @@ namespace Rules
         public RectTransform m_dominationPointsParentInUi;
         public DominationPointView m_dominationPointsPref;
 
+        public override bool HaveEnamyTeam { get { return true; } }
+
 		protected override void Init()
 		{
 			

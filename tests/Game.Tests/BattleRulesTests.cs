@@ -1,0 +1,72 @@
+using System.Linq;
+using GameServer;
+using MMO.Client.Unity.World.Objects;
+using MMO.Common.World.Rules;
+using UI.Battle;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Each game mode's view shows the score or state the server's rules send.</summary>
+    public class BattleRulesTests : ServerStage
+    {
+        [Fact]
+        public void DeathmatchRanksThePlayerByKills()
+        {
+            OpenBattle();
+            BattlePlayer bot = Server.Battle.AddBot();
+            BattlePlayer me = ServerPlayer(LocalPlayer.Item.Id);
+            UI.Battle.DM.RulesInfoView view = Object.FindObjectOfType<UI.Battle.DM.RulesInfoView>();
+            Server.Battle.Damage(ServerPlayer(bot.Id), 100000, me);
+            Assert.True(Stage.PlayUntil(() => view.m_rank.GetComponent<UnityEngine.UI.Text>().text == "#1"));
+        }
+
+        [Fact]
+        public void TeamDeathmatchShowsBothTeamsScores()
+        {
+            OpenBattle(new ServerOptions { GameRules = EGameRules.TeamDeathmatch });
+            BattlePlayer bot = Server.Battle.AddBot();
+            Server.Battle.Damage(ServerPlayer(bot.Id), 100000, ServerPlayer(LocalPlayer.Item.Id));
+            UI.Battle.TeamDM.RulesInfoView view = Object.FindObjectOfType<UI.Battle.TeamDM.RulesInfoView>();
+            Assert.True(Stage.PlayUntil(() => view.m_myScore.GetComponent<UnityEngine.UI.Text>().text == "1"));
+            Assert.Equal("0", view.m_enamyScore.GetComponent<UnityEngine.UI.Text>().text);
+        }
+
+        [Fact]
+        public void CaptureTheFlagHandsTheEnemyFlagToItsCarrier()
+        {
+            OpenBattle(new ServerOptions { GameRules = EGameRules.CaptureTheFlag });
+            Rules.CTFView ctf = Object.FindObjectOfType<Rules.CTFView>();
+            TeamFlag enemy = LocalPlayer.Item.Team == 1 ? ctf.m_flagTeam2 : ctf.m_flagTeam1;
+            LocalPlayer.transform.position = enemy.transform.position;
+            Assert.True(Stage.PlayUntil(() => enemy.state == MMO.Common.INFO.TeamFlagInfo.STATE_CARRIED));
+            Assert.Same(LocalPlayer.View.GetWeaponSlot(0).transform, enemy.m_view.parent);
+        }
+
+        [Fact]
+        public void DestroyTheBaseShowsTheEnemyBaseHit()
+        {
+            OpenBattle(new ServerOptions { GameRules = EGameRules.DestroyBase });
+            Rules.DestroyBase rules = Object.FindObjectOfType<Rules.DestroyBase>();
+            int enemyTeam = LocalPlayer.Item.Team == 1 ? 2 : 1;
+            Vector3 enemyBase = new Vector3(enemyTeam == 1 ? 30 : 70, 0, 50);
+            LocalPlayer.transform.position = enemyBase + (enemyTeam == 1 ? 1 : -1) * new Vector3(10, 0, 0);
+            Face(enemyBase);
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => rules.m_redFlagHpView.fillAmount < 1));
+            HoldFire(false);
+            Assert.Equal(1f, rules.m_blueFlagHpView.fillAmount);
+        }
+
+        [Fact]
+        public void DominationShowsAPointBeingCaptured()
+        {
+            OpenBattle(new ServerOptions { GameRules = EGameRules.Domination });
+            MMO.Server.World.Objects.DominationPoint a = Object.FindObjectsOfType<MMO.Server.World.Objects.DominationPoint>().Single(p => p.m_name == "A");
+            LocalPlayer.transform.position = a.transform.position;
+            Assert.True(Stage.PlayUntil(() => a.captureProgress > 0.2f));
+            Assert.Contains(Object.FindObjectsOfType<DominationPointView>(), v => v.DominationPoint == a && v.m_progress.fillAmount > 0.2f);
+        }
+    }
+}
