@@ -1,3 +1,4 @@
+using LevelObjects;
 using MMO.DbProxy.StaticData;
 using UI;
 using UI.Battle;
@@ -10,7 +11,7 @@ namespace GameStart
     /// <summary>
     /// What a battle level's scene file holds besides its roots' references, put in when the
     /// level is built: the ground (a box on the Default layer whose top is y = 0, 100 x 100 round
-    /// the room's middle at 50, 50); the HUD's labels shown from the start, each text with its
+    /// the room's middle at 50, 50) and a crate that breaks when a player walks into it; the HUD's labels shown from the start, each text with its
     /// effects player on it; in the HUD, a weapon slot button for each slot type; and the objects of
     /// the level's game mode where the room has them: the teams' flags, or their bases (6 units wide, to be shot at), the capture points
     /// A, B and C with the two teams' score bars.
@@ -22,6 +23,16 @@ namespace GameStart
             Transform ground = new GameObject("Ground", typeof(BoxCollider)).transform;
             ground.position = new Vector3(50, -0.5f, 50);
             ground.localScale = new Vector3(100, 1, 100);
+
+            GameObject crate = new GameObject("Crate", typeof(Rigidbody), typeof(BoxCollider));
+            crate.SetActive(false);
+            crate.transform.position = new Vector3(50, 0.5f, 60);
+            crate.GetComponent<BoxCollider>().isTrigger = true;
+            DestructibleEnv env = crate.AddComponent<DestructibleEnv>();
+            env.m_eMoveMode = MMO.Utility.MoveMode.TRASH;
+            env.m_deathEffect = new GameObject("CrateBreak", typeof(Utils.ObjectInPool)).transform;
+            env.m_deathEffect.gameObject.SetActive(false);
+            crate.SetActive(true);
 
             BattleUi ui = FindObjectOfType<BattleUi>();
             ui.m_xpInfoView.gameObject.SetActive(true);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Weapon;
 using LevelObjects;
+using LevelObjects.AI;
 using MMO.DbProxy.StaticData;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -12,7 +13,8 @@ namespace GameStart
     /// <summary>
     /// The "ObjectsFactory" resource that Factory.Instance loads, as the project's asset would be:
     /// a blank prefab or blank art for every id the static data names (mechs by view id with a
-    /// weapon slot of each type, weapons, hats, chests, grades, bullets, interactors), and the
+    /// weapon slot of each type, weapons, hats, chests, grades, bullets, interactors; the AI
+    /// turret's mech drives its tower; a weapon lying in the level has its pick-up area), and the
     /// prefabs the battle makes by name.
     /// </summary>
     public static class ObjectsFactory
@@ -25,6 +27,7 @@ namespace GameStart
             f.m_tanks = new TankView[MaxKey(db.vehicle.Values, v => v.view_id.Value) + 1];
             for (int i = 0; i < f.m_tanks.Length; i++)
                 f.m_tanks[i] = Tank("Tank" + i);
+            Turret(f.m_tanks[db.vehicle[TurretVehicle].view_id.Value]);
 
             f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
             f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
@@ -76,10 +79,14 @@ namespace GameStart
             Player player = Sounds(Host.CreatePrefab<Player>("Player"));
             player.gameObject.AddComponent<CharacterController>();
             player.m_weaponsRayMode = Hittable;
+            player.gameObject.tag = "Player";
             ForeignPlayer foreign = Sounds(Host.CreatePrefab<ForeignPlayer>("ForeignPlayer"));
             foreign.gameObject.layer = LayerMask.NameToLayer("other player");
             foreign.gameObject.AddComponent<CharacterController>();
             foreign.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            f.m_weaponInLevelView = Host.CreatePrefab<LevelObjects.Weapon>("WeaponInLevel");
+            f.m_weaponInLevelView.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            f.m_weaponInLevelView.transform.localScale = new Vector3(4, 4, 4);
             f.m_arObjects = new[]
             {
                 new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
@@ -111,6 +118,29 @@ namespace GameStart
             tank.m_activeWeapon.transform.SetParent(tank.transform, false);
             tank.m_activeWeapon.transform.localPosition = new Vector3(0, 1.5f, 0);
             return tank;
+        }
+
+        /// <summary>The vehicle of the AI turret that a player places.</summary>
+        private const int TurretVehicle = 7;
+
+        /// <summary>
+        /// The AI turret's mech: its weapon in hand on a tower that turns to the target.
+        /// </summary>
+        private static void Turret(TankView tank)
+        {
+            AiTurret turret = tank.gameObject.AddComponent<AiTurret>();
+            turret.m_tower = new GameObject("Tower").transform;
+            turret.m_tower.SetParent(tank.transform, false);
+            turret.m_tower.localPosition = tank.m_activeWeapon.transform.localPosition;
+            tank.m_activeWeapon.transform.SetParent(turret.m_tower, false);
+            tank.m_activeWeapon.transform.localPosition = Vector3.zero;
+            turret.m_animation = new GameObject("Barrel").transform;
+            turret.m_animation.SetParent(turret.m_tower, false);
+            turret.m_destroyEffect = Host.CreatePrefab<Transform>("TurretExplosion");
+            turret.m_attackRadius = 30;
+            turret.m_rotateSpeed = 360;
+            turret.m_targetRaycastMask = LayerMask.GetMask("Default");
+            turret.m_rayWaponMask = Hittable;
         }
 
         /// <summary>

@@ -49,6 +49,11 @@ namespace MMO.Client.Unity
         public event Action<int, Hashtable> OnGameRulerEvent;
         public event Action<int, List<PlayerInfo>> OnGameEndResult;
 
+        static NetGame()
+        {
+            PhotonPeer.RegisterType(typeof(Mathv.Vec3), Mathv.Vec3.PHOTON_CODE, Mathv.Vec3.Serialize, Mathv.Vec3.Deserialize);
+        }
+
         public NetGame(NetSettings settings)
         {
             m_settings = settings;

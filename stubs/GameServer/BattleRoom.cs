@@ -49,6 +49,8 @@ namespace GameServer
         public int PathPoint;
         /// <summary>Where the log last told the player moved to.</summary>
         public Vector3 LoggedPosition;
+        /// <summary>For an AI turret, the player who placed it (and whose client drives it).</summary>
+        public BattlePlayer Owner;
     }
 
     /// <summary>A weapon of a player, in its slot.</summary>
@@ -63,7 +65,7 @@ namespace GameServer
         public float ReloadEnd;
     }
 
-    public class BattleRoom
+    public partial class BattleRoom
     {
         /// <summary>Hit radius of a bullet with no explosion radius.</summary>
         public const float HIT_RADIUS = 2f;
@@ -103,8 +105,8 @@ namespace GameServer
         readonly Dictionary<int, List<int>> m_bulletHits = new Dictionary<int, List<int>>();
         readonly Dictionary<int, BattleWeapon> m_droppedWeapons = new Dictionary<int, BattleWeapon>();
         readonly Dictionary<int, Vector3> m_droppedPositions = new Dictionary<int, Vector3>();
-        /// <summary>The player and end time of each interactor instance.</summary>
-        readonly Dictionary<int, KeyValuePair<int, float>> m_interactorEnds = new Dictionary<int, KeyValuePair<int, float>>();
+        /// <summary>The interactors on the players, by instance id.</summary>
+        readonly Dictionary<int, ActiveInteractor> m_interactors = new Dictionary<int, ActiveInteractor>();
         readonly Hashtable m_rules = new Hashtable();
         readonly int[] m_scores = new int[3];
         readonly int[] m_flagCarrier = { -1, -1, -1 };
@@ -275,7 +277,8 @@ namespace GameServer
                     Respawn(player);
                     return EOpRet.Success;
             }
-            // Cl2Sv_AiRequest fails too: the room has no AI items.
+            if (code == (byte)EOperationCode.Cl2Sv_AiRequest)
+                return AiRequest(player, JSON.Deserialize<MMO.Common.Operations.Cl2Sv_AiRequest.Request>(data));
             return EOpRet.Error;
         }
 
@@ -409,6 +412,7 @@ namespace GameServer
 
         EOpRet ChangeWeaponState(BattlePlayer player, WeaponReplicationSnapshot request)
         {
+            player = Shooter(player, request.m_id, request.m_slot, player.Position);
             BattleWeapon weapon = player.Weapons.Find(w => w.Id == request.m_id && w.Slot == request.m_slot);
             if (weapon == null || weapon.State == EWeaponState.Reloading)
                 return EOpRet.Error;
@@ -447,6 +451,7 @@ namespace GameServer
         /// </summary>
         EOpRet Attack(BattlePlayer player, Cl2Sv_Attack attack)
         {
+            player = Shooter(player, attack.m_weaponId, attack.m_slot, ToVector(attack.m_position));
             BattleWeapon weapon = player.Weapons.Find(w => w.Id == attack.m_weaponId && w.Slot == attack.m_slot);
             if (weapon == null || player.State != EItemStates.Normal || m_ended || weapon.State == EWeaponState.Reloading || weapon.Bullets <= 0)
                 return EOpRet.Error;
@@ -484,7 +489,7 @@ namespace GameServer
             m_bulletEnds[snapshot.m_id] = Now + bullet.life_time.Value + 1f;
             foreach (BattlePlayer to in Clients())
             {
-                snapshot.m_isMine = to == player;
+                snapshot.m_isMine = to == (player.Owner ?? player);
                 SendEvent(to, EEventCode.ItemCreated, snapshot.m_id, JSON.Serialize(snapshot), null, new Hashtable());
             }
             return EOpRet.Success;
@@ -497,7 +502,7 @@ namespace GameServer
         EOpRet Explode(BattlePlayer player, int bulletId, Vector3 position, int targetId)
         {
             ItemReplicationSnapshot snapshot;
-            if (!m_bullets.TryGetValue(bulletId, out snapshot) || snapshot.m_casterId != player.Id)
+            if (!m_bullets.TryGetValue(bulletId, out snapshot) || !m_players.Values.Any(p => p.Id == snapshot.m_casterId && (p == player || p.Owner == player)))
                 return EOpRet.Error;
             List<int> hit;
             if (!m_bulletHits.TryGetValue(bulletId, out hit))
@@ -506,18 +511,23 @@ namespace GameServer
                 return EOpRet.Error;
             StaticData.bullet record = Db.bullet[snapshot.m_dbId];
             float radius = Math.Max(record.explosion_radius.Value, HIT_RADIUS);
+            // A bullet with no power is an item used on its caster and the friends near.
+            bool use = record.power.Value <= 0;
             foreach (BattlePlayer target in m_players.Values.ToList())
             {
-                if (hit.Contains(target.Id) || target == player || target.Team == player.Team || target.State != EItemStates.Normal)
+                if (hit.Contains(target.Id) || target.State != EItemStates.Normal || (target.Team == player.Team) != use)
                     continue;
-                if (targetId >= 0 ? target.Id == targetId : Vector3.Distance(target.Position, position) <= radius)
+                if (target == player && use || (targetId >= 0 ? target.Id == targetId : Vector3.Distance(target.Position, position) <= radius))
                 {
                     hit.Add(target.Id);
-                    Damage(target, record.power.Value, player);
-                    if (!record.interactor_id.IsNull && record.interactor_time.Value > 0)
-                        AddInteractor(target, record.interactor_id.Value, record.interactor_time.Value);
+                    if (!use)
+                        Damage(target, record.power.Value, player);
+                    if (!record.interactor_id.IsNull && (use || record.interactor_time.Value > 0))
+                        Interact(target, record.interactor_id.Value, record.interactor_time.Value);
                 }
             }
+            if (record.interactor_id.Value == (int)MMO.DbProxy.StaticData.EInteractorType.PLACE_TURRET)
+                AddTurret(player, position);
             if (GameRules == EGameRules.DestroyBase && !m_ended)
             {
                 int enemy = player.Team == TEAM.Team1 ? TEAM.Team2 : TEAM.Team1;
@@ -542,14 +552,6 @@ namespace GameServer
             return hit;
         }
 
-        /// <summary>Puts an interactor (an effect of the bullet) on the player for its time, 1 s at least.</summary>
-        void AddInteractor(BattlePlayer target, int interactorId, float seconds)
-        {
-            int instanceId = ++m_lastInteractorId;
-            m_interactorEnds[instanceId] = new KeyValuePair<int, float>(target.Id, Now + Math.Max(seconds, 1f));
-            Broadcast(EEventCode.AddInteractor, target.Id, null, new[] { interactorId, instanceId });
-        }
-
         /// <summary>
         /// Takes hp off a player, pays the caster xp and gold for it and tells both; at 0 hp the
         /// player dies and the caster scores a kill.
@@ -558,7 +560,7 @@ namespace GameServer
         {
             lock (m_server.Lock)
             {
-                if (target.State != EItemStates.Normal || m_ended)
+                if (target.State != EItemStates.Normal || m_ended || Has(target, MMO.DbProxy.StaticData.EInteractorType.SHIELD))
                     return;
                 int damage = Math.Min(target.Hp, (int)Math.Round(power));
                 target.Hp -= damage;
@@ -654,14 +656,19 @@ namespace GameServer
                             BroadcastWeapon(player, weapon);
                         }
                     }
-                    if (player.State == EItemStates.Death && now - player.DeathTime >= DEATH_TIME)
+                    if (player.State == EItemStates.Death && now - player.DeathTime >= DEATH_TIME && player.Owner != null)
+                    {
+                        m_players.Remove(player.Id);
+                        Broadcast(EEventCode.ItemDestroyed, player.Id, null, null);
+                    }
+                    else if (player.State == EItemStates.Death && now - player.DeathTime >= DEATH_TIME)
                     {
                         player.State = EItemStates.Delete;
                         Broadcast(EEventCode.ItemState, player.Id, null, (byte)player.State);
                     }
                     if (player.State == EItemStates.Delete && now - player.DeathTime >= RESPAWN_DELAY && !m_ended)
                         Respawn(player);
-                    if (player.IsBot && player.State == EItemStates.Normal)
+                    if (player.IsBot && player.Owner == null && player.State == EItemStates.Normal)
                         WalkBot(player);
                 }
                 foreach (KeyValuePair<int, float> end in m_bulletEnds.ToList())
@@ -677,12 +684,10 @@ namespace GameServer
                     m_bullets.Remove(end.Key);
                     m_bulletHits.Remove(end.Key);
                 }
-                foreach (KeyValuePair<int, KeyValuePair<int, float>> end in m_interactorEnds.ToList())
+                foreach (KeyValuePair<int, ActiveInteractor> end in m_interactors.ToList())
                 {
-                    if (now < end.Value.Value)
-                        continue;
-                    m_interactorEnds.Remove(end.Key);
-                    Broadcast(EEventCode.RemoveInteractor, end.Value.Key, null, end.Key);
+                    if (now >= end.Value.End)
+                        EndInteractor(end.Key, end.Value);
                 }
                 if (m_ended)
                     return;
@@ -938,11 +943,16 @@ namespace GameServer
             properties[ItemPropertiesName.HatId] = player.HatId;
             properties[ItemPropertiesName.Hp] = player.Hp;
             properties[ItemPropertiesName.HpMax] = player.HpMax;
-            properties[ItemPropertiesName.MoveSpeed] = (int)(1 + 7 * Db.vehicle[player.VehicleId].speed.Value / 100f);
+            properties[ItemPropertiesName.MoveSpeed] = MoveSpeed(player);
             properties[ItemPropertiesName.DamageMult] = 100;
             properties[Base.Property_ItemTeam] = player.Team;
             properties[Base.Property_ItemKills] = player.Kills;
             properties[Base.Property_ItemDeads] = player.Deaths;
+            if (player.Owner != null)
+            {
+                properties[ItemPropertiesName.AiOwnerId] = player.Owner.Id;
+                properties[InitLook] = new Mathv.Vec3(0, 0, 1);
+            }
             SendEvent(to, EEventCode.ItemCreated, player.Id, JSON.Serialize(snapshot), null, properties);
         }
 

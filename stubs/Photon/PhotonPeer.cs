@@ -9,8 +9,17 @@ using System.Threading.Tasks;
 
 namespace ExitGames.Client.Photon
 {
+    public delegate byte[] SerializeMethod(object customObject);
+    public delegate object DeserializeMethod(byte[] serializedCustomObject);
+
     public class PhotonPeer
     {
+        /// <summary>Makes a class of the game's a parameter value, by a code of its own; false if either is taken.</summary>
+        public static bool RegisterType(Type customType, byte code, SerializeMethod serializeMethod, DeserializeMethod constructor)
+        {
+            return Protocol.RegisterType(customType, code, serializeMethod, constructor);
+        }
+
         readonly IPhotonPeerListener m_listener;
         readonly Queue<Action> m_incoming = new Queue<Action>();
         TcpClient m_client;

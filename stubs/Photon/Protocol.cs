@@ -1,6 +1,7 @@
 // Replacement for the Photon client library: the serialization of Photon's parameter values
 // (null, bool, byte, short, int, long, float, double, string, arrays of those, object[],
-// Dictionary<byte, object> and Hashtable) and the framing of messages on the stream.
+// Dictionary<byte, object>, Hashtable and the custom types registered) and the framing of
+// messages on the stream.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +13,25 @@ namespace ExitGames.Client.Photon
     public static class Protocol
     {
         const byte Null = 0, Bool = 1, Byte = 2, Short = 3, Int = 4, Long = 5, Float = 6, Double = 7, String = 8,
-            ByteArray = 9, IntArray = 10, StringArray = 11, ObjectArray = 12, ByteDictionary = 13, Table = 14;
+            ByteArray = 9, IntArray = 10, StringArray = 11, ObjectArray = 12, ByteDictionary = 13, Table = 14, Custom = 15;
+
+        static readonly Dictionary<Type, byte> s_customCodes = new Dictionary<Type, byte>();
+        static readonly Dictionary<byte, SerializeMethod> s_serializers = new Dictionary<byte, SerializeMethod>();
+        static readonly Dictionary<byte, DeserializeMethod> s_deserializers = new Dictionary<byte, DeserializeMethod>();
+
+        /// <summary>PhotonPeer.RegisterType: false if the type or its code is registered already.</summary>
+        internal static bool RegisterType(Type type, byte code, SerializeMethod serialize, DeserializeMethod deserialize)
+        {
+            lock (s_customCodes)
+            {
+                if (s_customCodes.ContainsKey(type) || s_serializers.ContainsKey(code))
+                    return false;
+                s_customCodes[type] = code;
+                s_serializers[code] = serialize;
+                s_deserializers[code] = deserialize;
+                return true;
+            }
+        }
 
         public static byte[] Serialize(object value)
         {
@@ -56,6 +75,16 @@ namespace ExitGames.Client.Photon
                 w.Write(Table); w.Write(h.Count);
                 foreach (DictionaryEntry e in h) { Write(w, e.Key); Write(w, e.Value); }
                 return;
+            }
+            byte code;
+            lock (s_customCodes)
+            {
+                if (s_customCodes.TryGetValue(v.GetType(), out code))
+                {
+                    byte[] b = s_serializers[code](v);
+                    w.Write(Custom); w.Write(code); w.Write(b.Length); w.Write(b);
+                    return;
+                }
             }
             throw new ArgumentException("Photon cannot serialize a value of type " + v.GetType());
         }
@@ -106,6 +135,13 @@ namespace ExitGames.Client.Photon
                         Hashtable h = new Hashtable();
                         for (int i = 0; i < n; i++) { object k = Read(r); h[k] = Read(r); }
                         return h;
+                    }
+                case Custom:
+                    {
+                        byte code = r.ReadByte();
+                        byte[] b = r.ReadBytes(r.ReadInt32());
+                        lock (s_customCodes)
+                            return s_deserializers[code](b);
                     }
             }
             throw new InvalidDataException("Unknown Photon type code " + t);

@@ -414,6 +414,7 @@ namespace UnityEngine
                 CallAll("FixedUpdate");
                 s_inFixedUpdate = false;
             }
+            Physics.UpdateTriggers();
 
             CallAll("Update");
             RunInvokes();

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: layer masks, colliders, rigidbodies, collisions and the scene
 // queries. There is no simulation: Raycast and OverlapSphere test the active, enabled colliders of
-// the scene by their world bounds and layers, and a CharacterController moves its transform by
-// the motion given, on the ground plane y = 0, stopped by the bounds of the solid colliders.
+// the scene by their world bounds and layers, a CharacterController moves its transform by the
+// motion given, on the ground plane y = 0, stopped by the bounds of the solid colliders, and a
+// trigger tells when a body (a collider with a rigidbody, or a character controller) comes into
+// its bounds or leaves them.
 using System;
 using System.Collections.Generic;
 
@@ -149,6 +151,38 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        static List<KeyValuePair<Collider, Collider>> s_touching = new List<KeyValuePair<Collider, Collider>>();
+
+        /// <summary>
+        /// Once a frame, after FixedUpdate: OnTriggerEnter on both objects when a body comes into a
+        /// trigger's bounds, OnTriggerExit when it leaves them (or one of them goes).
+        /// </summary>
+        internal static void UpdateTriggers()
+        {
+            List<Collider> all = new List<Collider>(Colliders(-1));
+            List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
+            foreach (Collider trigger in all)
+            {
+                if (!trigger.isTrigger) continue;
+                foreach (Collider body in all)
+                    if (!body.isTrigger && body.gameObject != trigger.gameObject && (body.attachedRigidbody != null || body is CharacterController)
+                        && CharacterController.Overlap(trigger.WorldBounds(), body.WorldBounds()))
+                        touching.Add(new KeyValuePair<Collider, Collider>(trigger, body));
+            }
+            List<KeyValuePair<Collider, Collider>> before = s_touching;
+            s_touching = touching;
+            foreach (KeyValuePair<Collider, Collider> p in touching)
+                if (!before.Contains(p)) Touch(p, "OnTriggerEnter");
+            foreach (KeyValuePair<Collider, Collider> p in before)
+                if (!touching.Contains(p) && p.Key && p.Value) Touch(p, "OnTriggerExit");
+        }
+
+        static void Touch(KeyValuePair<Collider, Collider> p, string message)
+        {
+            if (p.Key) Engine.SendMessage(p.Key.gameObject, message, p.Value);
+            if (p.Key && p.Value) Engine.SendMessage(p.Value.gameObject, message, p.Key);
+        }
+
         /// <summary>Slab test: the distance at which the ray enters the box and the face it enters by.</summary>
         static bool IntersectRay(Bounds b, Ray ray, out float distance, out Vector3 normal)
         {
@@ -200,7 +234,7 @@ namespace UnityEngine
 
         static Bounds Box(Vector3 feet) { return new Bounds(feet + new Vector3(0, Height / 2, 0), new Vector3(Radius * 2, Height, Radius * 2)); }
 
-        static bool Overlap(Bounds a, Bounds b)
+        internal static bool Overlap(Bounds a, Bounds b)
         {
             for (int i = 0; i < 3; i++)
                 if (a.max[i] <= b.min[i] || a.min[i] >= b.max[i]) return false;

@@ -11,6 +11,11 @@ namespace Game.Tests
 {
     public class BattleTests : ServerStage
     {
+        static LocalPlayerWeaponSlot Slot(MMO.DbProxy.StaticData.EWeaponSlotType type)
+        {
+            return Object.FindObjectsOfType<LocalPlayerWeaponSlot>().Single(s => s.m_weaponSlotType == type);
+        }
+
         [Fact]
         public void AShotAtTheBotHitsItAndTheShooterSeesTheDamageNumberAndTheXp()
         {
@@ -38,7 +43,7 @@ namespace Game.Tests
         public void ASwitchAndAReloadChangeTheSlotHud()
         {
             OpenBattle(new ServerOptions { Weapons = { 23 } });
-            LocalPlayerWeaponSlot pistol = Object.FindObjectsOfType<LocalPlayerWeaponSlot>().Single(s => s.m_weaponSlotType == MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL);
+            LocalPlayerWeaponSlot pistol = Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL);
 
             pistol.OnActivate();
             Assert.True(Stage.PlayUntil(() => ServerPlayer(LocalPlayer.Item.Id).ActiveWeaponId == 23));
@@ -52,6 +57,64 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => pistol.m_cooldown.fillAmount > 0));
             Assert.True(Stage.PlayUntil(() => pistol.m_bulletsCount.text == "12/47"));
             Assert.Equal(0, pistol.m_cooldown.fillAmount);
+        }
+
+        [Fact]
+        public void TheRepairKitSpendsOneAndRepairsAndTheJumpJetMakesTheMechFly()
+        {
+            Account account = OpenBattle(new ServerOptions { Weapons = { 55, 52 } });
+            BattlePlayer bot = Server.Battle.AddBot();
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 500, ServerPlayer(bot.Id));
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.HpProgress < 1));
+            int kits = account.FindWeapon(55).count.Value;
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Heal).OnActivate();
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.HpProgress == 1));
+            Assert.Equal(kits - 1, account.FindWeapon(55).count.Value);
+            Assert.NotNull(LocalPlayer.GetComponentInChildren<InteractorView>());
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Skill0).OnActivate();
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() != null && LocalPlayer.MovementCtrl.FlyMode));
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() == null));
+            Assert.False(LocalPlayer.MovementCtrl.FlyMode);
+        }
+
+        [Fact]
+        public void ADroppedWeaponLiesInTheLevelAndIsPickedUpInReach()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 23 } });
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL).DropWeapon();
+            LevelObjects.Weapon lying = null;
+            Assert.True(Stage.PlayUntil(() => (lying = Object.FindObjectOfType<LevelObjects.Weapon>()) != null));
+            Assert.Null(LocalPlayer.WeaponControllers[1]);
+            Assert.Equal(23, lying.Record.id.Value);
+
+            LocalPlayer.transform.position = lying.transform.position;
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.WeaponControllers[1] != null));
+            Assert.Equal(23, LocalPlayer.WeaponControllers[1].Id);
+            Assert.Null(Object.FindObjectOfType<LevelObjects.Weapon>());
+        }
+
+        [Fact]
+        public void ACrateBreaksWhenThePlayerWalksIntoIt()
+        {
+            OpenBattle();
+            DestructibleEnv crate = null;
+            Assert.True(Stage.PlayUntil(() => (crate = Object.FindObjectOfType<DestructibleEnv>()) != null));
+            LocalPlayer.transform.position = crate.transform.position - new Vector3(0, 0.5f, 0);
+            Assert.True(Stage.PlayUntil(() => crate == null));
+        }
+
+        [Fact]
+        public void APlacedTurretShootsTheBot()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 47 } });
+            BattlePlayer bot = Server.Battle.AddBot();
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Heal).OnActivate();
+            LevelObjects.AI.AiTurret turret = null;
+            Assert.True(Stage.PlayUntil(() => (turret = Object.FindObjectOfType<LevelObjects.AI.AiTurret>()) != null && turret.LocalControlled));
+            LocalPlayer.transform.position += new Vector3(0, 0, 10);
+            Assert.True(Stage.PlayUntil(() => ServerPlayer(bot.Id).Hp < bot.HpMax, 20));
         }
 
         [Theory]
