@@ -1,9 +1,12 @@
 using LevelObjects;
+using MMO.Client.Unity.World.Objects;
 using MMO.DbProxy.StaticData;
+using MMO.Server.World.Objects;
 using UI;
 using UI.Battle;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Utils.UiAnim;
 
 namespace GameStart
@@ -11,10 +14,12 @@ namespace GameStart
     /// <summary>
     /// What a battle level's scene file holds besides its roots' references, put in when the
     /// level is built: the ground (a box on the Default layer whose top is y = 0, 100 x 100 round
-    /// the room's middle at 50, 50) and a crate that breaks when a player walks into it; the HUD's labels shown from the start, each text with its
-    /// effects player on it; in the HUD, a weapon slot button for each slot type; and the objects of
-    /// the level's game mode where the room has them: the teams' flags, or their bases (6 units wide, to be shot at), the capture points
-    /// A, B and C with the two teams' score bars.
+    /// the room's middle at 50, 50) and a crate that breaks when a player walks into it; the HUD's
+    /// animated labels (each text with its own effects player), its overlays and dialogs hidden
+    /// until needed, the minimap's layer and marker, the radar's size, the emoji picker's items and
+    /// a weapon slot button (with its drop button) for each slot type; and the objects of the
+    /// level's game mode: the teams' flags, or their bases (6 units wide, to be shot at), or the
+    /// capture points A, B and C with the two teams' score bars.
     /// </summary>
     public class LevelFill : MonoBehaviour
     {
@@ -35,26 +40,57 @@ namespace GameStart
             crate.SetActive(true);
 
             BattleUi ui = FindObjectOfType<BattleUi>();
+            Hud(ui);
+            ModeObjects(ui);
+        }
+
+        private static void Hud(BattleUi ui)
+        {
             ui.m_xpInfoView.gameObject.SetActive(true);
             ui.m_xpInfoView.m_effect = Effects(ui.m_xpInfoView.m_text);
+            ui.m_xpInfoView.m_text.name = "reward";
             ui.m_hitPrefab.m_damage = Effects(ui.m_hitPrefab.m_text);
+            ui.m_hitPrefab.m_text.name = "damage";
             UI.Battle.DM.RulesInfoView dm = FindObjectOfType<UI.Battle.DM.RulesInfoView>();
             if (dm != null)
             {
-                dm.m_rank = Effects(Label(dm.transform, "m_rank"));
+                dm.m_rank = Effects(Add<Text>(dm.transform, "m_rank"));
                 Effects(dm.m_roundTime);
             }
             UI.Battle.TeamDM.RulesInfoView team = FindObjectOfType<UI.Battle.TeamDM.RulesInfoView>();
             if (team != null)
             {
-                team.m_myScore = Effects(Label(team.transform, "m_myScore"));
-                team.m_enamyScore = Effects(Label(team.transform, "m_enamyScore"));
+                team.m_myScore = Effects(Add<Text>(team.transform, "m_myScore"));
+                team.m_enamyScore = Effects(Add<Text>(team.transform, "m_enamyScore"));
                 Effects(team.m_roundTime);
             }
+            foreach (Component hidden in new Component[] { ui.m_sniperReticle, ui.m_blood, ui.m_bloodTarget, ui.m_connectionLostDlg, ui.m_map })
+                hidden.gameObject.SetActive(false);
+            Widget<SniperAutoAttackIndicator>(ui.m_sniperReticle, "SniperAim");
+
+            UI.MiniMap.View map = FindObjectOfType<Rules.GameRules>().m_miniMap;
+            Transform layer = new GameObject("MapLayer").transform;
+            layer.SetParent(map.transform, false);
+            map.m_layers = new[] { (RectTransform)layer };
+            map.m_arPrefabs = new[] { (RectTransform)Host.CreatePrefab<Transform>("MapMarker") };
+            map.gameObject.SetActive(true);
+            FindObjectOfType<UI.MiniMap.RadarView>().m_size = 100;
+            EmojiDlg emoji = FindObjectOfType<EmojiDlg>();
+            foreach (EmojiInfo info in Factory.Instance.m_emoji)
+                Add<EmojiItemView>(emoji.m_dialogView, "Emoji-" + info.m_tag).m_name = info.m_tag;
 
             for (EWeaponSlotType type = EWeaponSlotType.AUTO1; type <= EWeaponSlotType.AUTO2; type++)
-                Widget<LocalPlayerWeaponSlot>(ui.m_inGameGui, "Slot" + type).m_weaponSlotType = type;
+            {
+                LocalPlayerWeaponSlot slot = Widget<LocalPlayerWeaponSlot>(ui.m_inGameGui, "Slot" + type);
+                slot.m_weaponSlotType = type;
+                slot.gameObject.AddComponent<Button>().onClick.AddListener(slot.OnActivate);
+                slot.m_dropWeapon.name = "Drop" + type;
+                slot.m_dropWeapon.onClick.AddListener(slot.DropWeapon);
+            }
+        }
 
+        private static void ModeObjects(BattleUi ui)
+        {
             Rules.CTFView ctf = FindObjectOfType<Rules.CTFView>();
             if (ctf != null)
             {
@@ -64,7 +100,7 @@ namespace GameStart
             Rules.DestroyBase bases = FindObjectOfType<Rules.DestroyBase>();
             if (bases != null)
             {
-                foreach (MMO.Client.Unity.World.Objects.Destroyable teamBase in new[] { bases.m_redFlag, bases.m_blueFlag })
+                foreach (Destroyable teamBase in new[] { bases.m_redFlag, bases.m_blueFlag })
                 {
                     teamBase.gameObject.AddComponent<BoxCollider>();
                     teamBase.transform.localScale = new Vector3(6, 6, 6);
@@ -78,9 +114,8 @@ namespace GameStart
                 string[] names = { "A", "B", "C" };
                 for (int i = 0; i < names.Length; i++)
                 {
-                    MMO.Server.World.Objects.DominationPoint point = new GameObject("Point" + names[i]).AddComponent<MMO.Server.World.Objects.DominationPoint>();
+                    DominationPoint point = Add<DominationPoint>(domination.transform, "Point" + names[i]);
                     point.m_name = names[i];
-                    point.transform.SetParent(domination.transform, false);
                     point.transform.position = new Vector3(35 + 15 * i, 0, 35 + 15 * i);
                 }
                 Widget<TeamScoreProgressView>(ui.transform, "MyScore").m_isFriend = true;
@@ -96,15 +131,15 @@ namespace GameStart
             return teamObject;
         }
 
-        private static UnityEngine.UI.Text Label(Transform parent, string name)
+        private static T Add<T>(Transform parent, string name) where T : Component
         {
-            UnityEngine.UI.Text text = new GameObject(name, typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>();
-            text.transform.SetParent(parent, false);
-            return text;
+            T c = new GameObject(name, typeof(T)).GetComponent<T>();
+            c.transform.SetParent(parent, false);
+            return c;
         }
 
         /// <summary>The effects player of a label, on the label.</summary>
-        private static TextEffectsPlayer Effects(UnityEngine.UI.Text text)
+        private static TextEffectsPlayer Effects(Text text)
         {
             return text.gameObject.AddComponent<TextEffectsPlayer>();
         }

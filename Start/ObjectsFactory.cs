@@ -14,8 +14,9 @@ namespace GameStart
     /// The "ObjectsFactory" resource that Factory.Instance loads, as the project's asset would be:
     /// a blank prefab or blank art for every id the static data names (mechs by view id with a
     /// weapon slot of each type, weapons, hats, chests, grades, bullets, interactors; the AI
-    /// turret's mech drives its tower; a weapon lying in the level has its pick-up area), and the
-    /// prefabs the battle makes by name.
+    /// turret's mech drives its tower; a weapon lying in the level has its pick-up area), the emoji
+    /// a player can send, and the prefabs the battle makes by name (the player marked on the
+    /// minimap).
     /// </summary>
     public static class ObjectsFactory
     {
@@ -80,10 +81,17 @@ namespace GameStart
             player.gameObject.AddComponent<CharacterController>();
             player.m_weaponsRayMode = Hittable;
             player.gameObject.tag = "Player";
+            UI.MiniMap.SimpleElement marker = player.gameObject.AddComponent<UI.MiniMap.SimpleElement>();
+            marker.m_color = Color.white;
+            marker.m_updatePos = true;
             ForeignPlayer foreign = Sounds(Host.CreatePrefab<ForeignPlayer>("ForeignPlayer"));
             foreign.gameObject.layer = LayerMask.NameToLayer("other player");
             foreign.gameObject.AddComponent<CharacterController>();
             foreign.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            string[] emoji = { "smile", "angry", "cry", "cool" };
+            f.m_emoji = new EmojiInfo[emoji.Length];
+            for (int i = 0; i < emoji.Length; i++)
+                f.m_emoji[i] = new EmojiInfo { m_tag = emoji[i], m_sprite = new Sprite(), m_visible2Enamy = true };
             f.m_weaponInLevelView = Host.CreatePrefab<LevelObjects.Weapon>("WeaponInLevel");
             f.m_weaponInLevelView.gameObject.AddComponent<BoxCollider>().isTrigger = true;
             f.m_weaponInLevelView.transform.localScale = new Vector3(4, 4, 4);

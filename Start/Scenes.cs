@@ -41,6 +41,7 @@ namespace GameStart
         {
             Host.RegisterScene(name, typeof(UnityEngine.Camera), typeof(UI.Battle.BattleUi), rules, rulesView,
                 typeof(UI.LocalPlayerHpBar), typeof(UI.LocalPLayerActiveSlotView), typeof(UI.Battle.Reticle),
+                typeof(UI.EmojiDlg), typeof(UI.MiniMap.RadarView), typeof(UI.Radar),
                 typeof(LevelObjects.EnterToWorldListener), typeof(LevelFill));
         }
     }

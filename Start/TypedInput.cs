@@ -11,7 +11,8 @@ namespace GameStart
     /// <summary>
     /// Lines typed on the standard input, carried out between frames as the engine delivers
     /// touches: "press Type.Method [args]" calls a public method of the active object of that
-    /// component type (or a static one), as a button wired to it would; "click name" taps the active
+    /// component type (or a static one), as a button wired to it would (a vector argument is written
+    /// "x,y" or "x,y,z,w"); "click name" taps the active
     /// button of that object name; "screen" prints every active UI Text, then the account's gold
     /// and gems (no script of the hangar shows them); "axis name value" sets an Input axis;
     /// "button name" presses an Input button for one frame.
@@ -87,6 +88,13 @@ namespace GameStart
             Console.WriteLine("click: no active button " + name);
         }
 
+        /// <summary>A vector argument written "x,y" or "x,y,z,w".</summary>
+        static object Vector(Type type, string text)
+        {
+            float[] v = Array.ConvertAll(text.Split(','), c => float.Parse(c, CultureInfo.InvariantCulture));
+            return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector4(v[0], v[1], v[2], v[3]);
+        }
+
         static void Press(string[] words)
         {
             int dot = words[1].LastIndexOf('.');
@@ -115,10 +123,10 @@ namespace GameStart
                     {
                         Type pt = ps[i].ParameterType;
                         string a = words[i + 2];
-                        args[i] = pt.IsEnum ? Enum.Parse(pt, a, true) : Convert.ChangeType(a, pt, CultureInfo.InvariantCulture);
+                        args[i] = pt.IsEnum ? Enum.Parse(pt, a, true) : pt == typeof(Vector2) || pt == typeof(Vector4) ? Vector(pt, a) : Convert.ChangeType(a, pt, CultureInfo.InvariantCulture);
                     }
                 }
-                catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException)
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidCastException || e is OverflowException || e is IndexOutOfRangeException)
                 {
                     Console.WriteLine("press: bad argument for " + words[1] + ": " + e.Message);
                     return;

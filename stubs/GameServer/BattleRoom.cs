@@ -49,6 +49,8 @@ namespace GameServer
         public int PathPoint;
         /// <summary>Where the log last told the player moved to.</summary>
         public Vector3 LoggedPosition;
+        /// <summary>The last emoji the player sent.</summary>
+        public string Emoji;
         /// <summary>For an AI turret, the player who placed it (and whose client drives it).</summary>
         public BattlePlayer Owner;
     }
@@ -162,11 +164,17 @@ namespace GameServer
             m_timer = new Timer(state => Tick(), null, 0, (int)(TICK * 1000));
         }
 
+        /// <summary>Closes the room: no more ticks or players, and those in it are disconnected.</summary>
         public void Stop()
         {
             if (m_timer != null)
                 m_timer.Dispose();
             m_listener.Stop();
+            lock (m_server.Lock)
+            {
+                foreach (BattlePlayer player in Clients())
+                    player.Connection.Disconnect();
+            }
         }
 
         /// <summary>
@@ -263,7 +271,7 @@ namespace GameServer
                 case (byte)EOperationCode.Cl2Sv_DropWeapon:
                     return Drop(player, JSON.Deserialize<WeaponReplicationSnapshot>(data));
                 case (byte)EOperationCode.Cl2Sv_SendEmojiMessage:
-                    Broadcast(EEventCode.Emoji, player.Id, null, JSON.Deserialize<Cl2Sv_SendEmojiMessage.Request>(data).m_emoji);
+                    SendEmoji(player, JSON.Deserialize<Cl2Sv_SendEmojiMessage.Request>(data).m_emoji);
                     return EOpRet.Success;
                 case (byte)EOperationCode.Cl2Sv_TryChangeVehicle:
                     int vehicleId = JSON.Deserialize<Cl2Sv_TryChangeVehicle.Request>(data).m_vehicleId;
@@ -319,6 +327,7 @@ namespace GameServer
                 SendRulesProperty(player, (string)property.Key, property.Value);
             foreach (BattlePlayer other in m_players.Values)
                 SendCreate(player, other);
+            SendEvent(player, EEventCode.RulesEvent, -1, null, (int)EGameEvent.GAME_RULER_EVENT_SCORE_CHANGED, Scores());
             foreach (KeyValuePair<int, ItemReplicationSnapshot> bullet in m_bullets)
             {
                 if (!m_bulletHits.ContainsKey(bullet.Key))
@@ -577,6 +586,17 @@ namespace GameServer
             }
         }
 
+        /// <summary>Shows an emoji over the player to everyone (a bot's too, when a test sends one).</summary>
+        public void SendEmoji(BattlePlayer player, string emoji)
+        {
+            lock (m_server.Lock)
+            {
+                player.Emoji = emoji;
+                Console.WriteLine("Battle: " + player.Name + " sends emoji " + emoji);
+                Broadcast(EEventCode.Emoji, player.Id, null, emoji);
+            }
+        }
+
         void Kill(BattlePlayer target, BattlePlayer caster)
         {
             target.State = EItemStates.Death;
@@ -830,10 +850,15 @@ namespace GameServer
         {
             SetRulesProperty(Base.Property_Score1, m_scores[1]);
             SetRulesProperty(Base.Property_Score2, m_scores[2]);
+            Broadcast(EEventCode.RulesEvent, -1, null, (int)EGameEvent.GAME_RULER_EVENT_SCORE_CHANGED, Scores());
+        }
+
+        Hashtable Scores()
+        {
             Hashtable param = new Hashtable();
             param[Base.Property_Score1] = m_scores[1];
             param[Base.Property_Score2] = m_scores[2];
-            Broadcast(EEventCode.RulesEvent, -1, null, (int)EGameEvent.GAME_RULER_EVENT_SCORE_CHANGED, param);
+            return param;
         }
 
         /// <summary>The winner so far: the team ahead, or in deathmatch the player with most kills.</summary>

@@ -31,6 +31,7 @@ namespace Game.Tests
             UI.Battle.TeamDM.RulesInfoView view = Object.FindObjectOfType<UI.Battle.TeamDM.RulesInfoView>();
             Assert.True(Stage.PlayUntil(() => view.m_myScore.GetComponent<UnityEngine.UI.Text>().text == "1"));
             Assert.Equal("0", view.m_enamyScore.GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(Stage.PlayUntil(() => view.m_roundTime.text.StartsWith("4:5")));
         }
 
         [Fact]

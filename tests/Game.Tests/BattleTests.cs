@@ -37,6 +37,22 @@ namespace Game.Tests
             XpInfoView xp = Object.FindObjectOfType<BattleUi>().m_xpInfoView;
             Assert.True(Stage.PlayUntil(() => xp.m_text.gameObject.activeSelf && xp.m_text.text.StartsWith("+")));
             Assert.True(damage >= 10);
+            Assert.Matches(@"^\+\d+ xp", xp.m_text.text);
+        }
+
+        [Fact]
+        public void AHitOnThePlayerShowsTheBloodOverlayAndWhereTheShotCameFrom()
+        {
+            OpenBattle();
+            BattlePlayer bot = Server.Battle.AddBot();
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<ForeignPlayer>() != null));
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.False(ui.m_blood.gameObject.activeSelf);
+
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 100, ServerPlayer(bot.Id));
+            Assert.True(Stage.PlayUntil(() => ui.m_blood.gameObject.activeSelf && ui.m_bloodTarget.gameObject.activeSelf));
+            Assert.Equal(1400f / 1500f, LocalPlayer.HpProgress, 3);
+            Assert.True(Stage.PlayUntil(() => !ui.m_blood.gameObject.activeSelf));
         }
 
         [Fact]
@@ -57,6 +73,24 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => pistol.m_cooldown.fillAmount > 0));
             Assert.True(Stage.PlayUntil(() => pistol.m_bulletsCount.text == "12/47"));
             Assert.Equal(0, pistol.m_cooldown.fillAmount);
+        }
+
+        [Fact]
+        public void TheSniperRifleAimsThroughItsScopeInFirstPerson()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 20 } });
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.Equal(20, LocalPlayer.ActiveWeapon.Id);
+            Assert.True(ui.m_reticle.gameObject.activeSelf);
+            Assert.False(ui.m_sniperReticle.gameObject.activeSelf);
+
+            ui.OnChangeViewBtn();
+            Assert.True(ui.m_sniperReticle.gameObject.activeSelf);
+            Assert.False(ui.m_reticle.gameObject.activeSelf);
+            Assert.Equal(20, LevelObjects.Player.ActiveCamera.fieldOfView);
+            ui.OnChangeViewBtn();
+            Assert.Equal(60, LevelObjects.Player.ActiveCamera.fieldOfView);
+            Assert.True(ui.m_reticle.gameObject.activeSelf);
         }
 
         [Fact]
@@ -115,6 +149,60 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => (turret = Object.FindObjectOfType<LevelObjects.AI.AiTurret>()) != null && turret.LocalControlled));
             LocalPlayer.transform.position += new Vector3(0, 0, 10);
             Assert.True(Stage.PlayUntil(() => ServerPlayer(bot.Id).Hp < bot.HpMax, 20));
+        }
+
+        [Fact]
+        public void TheHudShowsHpPingTeamsMapRadarAndTheEmojiSentAndShownOverTheSender()
+        {
+            OpenBattle(new ServerOptions { GameRules = EGameRules.TeamDeathmatch });
+            BattlePlayer bot = Server.Battle.AddBot();
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.True(Stage.PlayUntil(() => ui.m_textPing.text.StartsWith("Ping: ")));
+            Assert.Equal("1500<size=14> / 1500</size>", Object.FindObjectOfType<LocalPlayerHpBar>().m_hpValue.text);
+
+            ui.OnShowCommandsInfoDlg();
+            Assert.True(Stage.PlayUntil(() => ui.m_teamListDlg.m_enamyTeamList.GetComponentsInChildren<InGameTeamListElement>().Length == 1));
+            Assert.Equal(bot.Name, ui.m_teamListDlg.m_enamyTeamList.GetComponentInChildren<InGameTeamListElement>().m_name.text);
+            Assert.Equal(LocalPlayer.Item.Name, ui.m_teamListDlg.m_myTeamList.GetComponentInChildren<InGameTeamListElement>().m_name.text);
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<UI.MiniMap.RadarView>().m_elementsRoot.childCount == 2));
+            Assert.Equal(1, Core.Game.Instance.Rules.MiniMap.m_layers[0].childCount);
+
+            EmojiDlg emoji = Object.FindObjectOfType<EmojiDlg>();
+            emoji.OnPressOpenDlg();
+            Stage.Play(0.1f);
+            Object.FindObjectsOfType<EmojiItemView>().Single(e => e.m_name == "smile").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            Assert.True(Stage.PlayUntil(() => ServerPlayer(LocalPlayer.Item.Id).Emoji == "smile"));
+            Assert.False(emoji.m_dialogView.gameObject.activeSelf);
+            Server.Battle.SendEmoji(ServerPlayer(bot.Id), "cool");
+            ObjectLable label = Object.FindObjectOfType<ObjectLable>();
+            Assert.True(Stage.PlayUntil(() => label.m_emojiView.sprite == Factory.Instance.FindEmoji("cool").Value.m_sprite));
+            Assert.True(label.m_emojiCloud.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheBattleMenuLeavesTheBattleAndALostConnectionIsShown()
+        {
+            OpenBattle();
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.False(ui.m_connectionLostDlg.gameObject.activeSelf);
+            Server.Battle.Stop();
+            Assert.True(Stage.PlayUntil(() => ui.m_connectionLostDlg.gameObject.activeSelf));
+
+            UnityEngine.StandIn.Host.PressButton("Escape");
+            Assert.True(Stage.PlayUntil(() => ui.m_battleMenu.gameObject.activeSelf));
+            ui.m_battleMenu.OnPressExit();
+            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.Null(Core.Game.Instance.NetGame);
+        }
+
+        [Fact]
+        public void LeavingTheBattleTakesThePlayerOutOfTheRoom()
+        {
+            OpenBattle();
+            Object.FindObjectOfType<BattleUi>().OnShowBattleMenu();
+            Object.FindObjectOfType<BattleMenuDlg>().OnPressExit();
+            Assert.True(Stage.PlayUntil(() => !Server.Battle.Players.Any()));
+            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
         }
 
         [Theory]

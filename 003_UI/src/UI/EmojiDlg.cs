@@ -56,9 +56,8 @@ namespace UI
 	    void Start ()
 		{
             m_dialogView.gameObject.SetActive(false);
-			// Called while the view is inactive, so this only finds the items because Unity's
-			// default includes inactive children in this call.
-			EmojiItemView[] items = m_dialogView.GetComponentsInChildren<EmojiItemView>();
+			// Called while the view is inactive, so the inactive children are asked for too.
+			EmojiItemView[] items = m_dialogView.GetComponentsInChildren<EmojiItemView>(true);
 			foreach (var item in items)
 			{
 				item.Owner = this;

@@ -120,6 +120,7 @@ namespace UI.Battle
         {
             // Only starts the scene load; the disconnect below still runs in this frame.
             Application.LoadLevel("Start");
+            Game.Instance.EndGame();
             if (Reseption.RcClient.Instance != null)
             {
                 Reseption.RcClient.Instance.Disconnect();

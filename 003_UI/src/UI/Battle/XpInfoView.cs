@@ -43,14 +43,14 @@ namespace UI.Battle
       m_text.gameObject.SetActive(true);
 
       string text = string.Empty;
-      if (newXp > 1)
+      if (newXp >= 1)
       {
         text += "+" + ((int)newXp).ToString() + " xp";
-        if (newGold > 1)
+        if (newGold >= 1)
           text += ", ";
       }
 
-      if (newGold > 1)
+      if (newGold >= 1)
       {
         text += "+" + ((int)newGold).ToString() + " gold";
       }
