@@ -1,8 +1,9 @@
 // Stand-in for the game's servers (not rebuilt): the battle server's one plain room. It places
 // each player who enters at a spawn point with its account's mech and equipped weapons, relays
 // moves, looks, jumps, weapon states, emoji and drops, makes bullets from attacks, deals the
-// damage of explosions (deaths, kills, respawns), runs the rules of its game mode and ends the
-// round at the mode's score or when the time runs out, queueing each account's reward.
+// damage of explosions (deaths, kills, respawns) and the interactors of items (BattleItems.cs),
+// runs the rules of its game mode and ends the round at the mode's score or when the time runs
+// out, queueing each account's reward.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -94,9 +94,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRepairKitSpendsOneAndRepairsAndTheJumpJetMakesTheMechFly()
+        public void TheRepairKitSpendsOneAndRepairsTheJumpJetFliesAndTheShieldKeepsDamageOff()
         {
-            Account account = OpenBattle(new ServerOptions { Weapons = { 55, 52 } });
+            Account account = OpenBattle(new ServerOptions { Weapons = { 55, 52, 54 } });
             BattlePlayer bot = Server.Battle.AddBot();
             Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 500, ServerPlayer(bot.Id));
             Assert.True(Stage.PlayUntil(() => LocalPlayer.HpProgress < 1));
@@ -111,6 +111,13 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() != null && LocalPlayer.MovementCtrl.FlyMode));
             Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() == null));
             Assert.False(LocalPlayer.MovementCtrl.FlyMode);
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.ARMOR_HEAD).OnActivate();
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<ShieldInteractorView>() != null));
+            HoldFire(false);
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 500, ServerPlayer(bot.Id));
+            Assert.Equal(ServerPlayer(LocalPlayer.Item.Id).HpMax, ServerPlayer(LocalPlayer.Item.Id).Hp);
         }
 
         [Fact]
