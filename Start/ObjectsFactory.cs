@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.Weapon;
 using LevelObjects;
+using LevelObjects.AI;
 using MMO.DbProxy.StaticData;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -12,8 +13,10 @@ namespace GameStart
     /// <summary>
     /// The "ObjectsFactory" resource that Factory.Instance loads, as the project's asset would be:
     /// a blank prefab or blank art for every id the static data names (mechs by view id with a
-    /// weapon slot of each type, weapons, hats, chests, grades, bullets, interactors), and the
-    /// prefabs the battle makes by name.
+    /// weapon slot of each type, weapons, hats, chests, grades, bullets, interactors; the AI
+    /// turret's mech drives its tower; a weapon lying in the level has its pick-up area), the emoji
+    /// a player can send, and the prefabs the battle makes by name (the player marked on the
+    /// minimap).
     /// </summary>
     public static class ObjectsFactory
     {
@@ -25,13 +28,22 @@ namespace GameStart
             f.m_tanks = new TankView[MaxKey(db.vehicle.Values, v => v.view_id.Value) + 1];
             for (int i = 0; i < f.m_tanks.Length; i++)
                 f.m_tanks[i] = Tank("Tank" + i);
+            Turret(f.m_tanks[db.vehicle[TurretVehicle].view_id.Value]);
 
             f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
             f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
+            SniperTargeting sniper = Host.CreatePrefab<SniperTargeting>("SniperTargeting");
+            MinePlaceTargeting mine = Host.CreatePrefab<MinePlaceTargeting>("MinePlaceTargeting");
             foreach (long id in db.weapon.Keys)
             {
-                f.m_weapons[id] = Sounds(Host.CreatePrefab<WeaponController>("Weapon" + id));
-                f.m_weapons[id].m_viewPref.name = "WeaponView" + id;
+                WeaponController weapon = f.m_weapons[id] = Sounds(Host.CreatePrefab<WeaponController>("Weapon" + id));
+                weapon.m_viewPref.name = "WeaponView" + id;
+                weapon.m_viewPref.m_animationTime = 0.1f;
+                StaticData.weapon record = db.weapon[id];
+                EBulletType type = (EBulletType)db.bullet[record.bullet_id.Value].bullet_type_id.Value;
+                weapon.m_shootType = type == EBulletType.RAY ? EWeaponShootType.RAY : EWeaponShootType.BULLET;
+                weapon.m_targetingPref = record.reticle_zoom.Value > 1 ? sniper : type == EBulletType.MINE ? (TargeringModule)mine : null;
+                weapon.m_oneShoot = record.is_consumable.Value != 0;
             }
             foreach (long id in db.bullet.Keys)
                 f.m_bullets[id] = Bullet("Bullet" + id);
@@ -67,8 +79,22 @@ namespace GameStart
 
             Player player = Sounds(Host.CreatePrefab<Player>("Player"));
             player.gameObject.AddComponent<CharacterController>();
+            player.m_weaponsRayMode = Hittable;
+            player.gameObject.tag = "Player";
+            UI.MiniMap.SimpleElement marker = player.gameObject.AddComponent<UI.MiniMap.SimpleElement>();
+            marker.m_color = Color.white;
+            marker.m_updatePos = true;
             ForeignPlayer foreign = Sounds(Host.CreatePrefab<ForeignPlayer>("ForeignPlayer"));
             foreign.gameObject.layer = LayerMask.NameToLayer("other player");
+            foreign.gameObject.AddComponent<CharacterController>();
+            foreign.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            string[] emoji = { "smile", "angry", "cry", "cool" };
+            f.m_emoji = new EmojiInfo[emoji.Length];
+            for (int i = 0; i < emoji.Length; i++)
+                f.m_emoji[i] = new EmojiInfo { m_tag = emoji[i], m_sprite = new Sprite(), m_visible2Enamy = true };
+            f.m_weaponInLevelView = Host.CreatePrefab<LevelObjects.Weapon>("WeaponInLevel");
+            f.m_weaponInLevelView.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            f.m_weaponInLevelView.transform.localScale = new Vector3(4, 4, 4);
             f.m_arObjects = new[]
             {
                 new ObjectInfo { m_strName = "Player", m_prefab = player.transform },
@@ -98,7 +124,31 @@ namespace GameStart
             tank.m_weaponSlots = slots.ToArray();
             tank.m_activeWeapon = new GameObject("Hand", typeof(WeaponSlot)).GetComponent<WeaponSlot>();
             tank.m_activeWeapon.transform.SetParent(tank.transform, false);
+            tank.m_activeWeapon.transform.localPosition = new Vector3(0, 1.5f, 0);
             return tank;
+        }
+
+        /// <summary>The vehicle of the AI turret that a player places.</summary>
+        private const int TurretVehicle = 7;
+
+        /// <summary>
+        /// The AI turret's mech: its weapon in hand on a tower that turns to the target.
+        /// </summary>
+        private static void Turret(TankView tank)
+        {
+            AiTurret turret = tank.gameObject.AddComponent<AiTurret>();
+            turret.m_tower = new GameObject("Tower").transform;
+            turret.m_tower.SetParent(tank.transform, false);
+            turret.m_tower.localPosition = tank.m_activeWeapon.transform.localPosition;
+            tank.m_activeWeapon.transform.SetParent(turret.m_tower, false);
+            tank.m_activeWeapon.transform.localPosition = Vector3.zero;
+            turret.m_animation = new GameObject("Barrel").transform;
+            turret.m_animation.SetParent(turret.m_tower, false);
+            turret.m_destroyEffect = Host.CreatePrefab<Transform>("TurretExplosion");
+            turret.m_attackRadius = 30;
+            turret.m_rotateSpeed = 360;
+            turret.m_targetRaycastMask = LayerMask.GetMask("Default");
+            turret.m_rayWaponMask = Hittable;
         }
 
         /// <summary>
@@ -122,12 +172,21 @@ namespace GameStart
             LevelObjects.Bullet bullet = Host.CreatePrefab<LevelObjects.Bullet>(name);
             bullet.gameObject.AddComponent<ObjectInPool>();
             bullet.gameObject.AddComponent<Rigidbody>();
+            bullet.m_mask = Hittable;
+            bullet.m_explosionEffect.gameObject.AddComponent<ObjectInPool>();
+            bullet.m_hitExplosionEffect.gameObject.AddComponent<ObjectInPool>();
             return bullet.transform;
         }
 
         private static InteractorView Interactor(EInteractorType type)
         {
-            string name = "Interactor" + type;
+            InteractorView view = InteractorPrefab(type, "Interactor" + type);
+            view.m_effect.gameObject.AddComponent<ObjectInPool>();
+            return view;
+        }
+
+        private static InteractorView InteractorPrefab(EInteractorType type, string name)
+        {
             switch (type)
             {
                 case EInteractorType.JUMP: return Host.CreatePrefab<InteractorJump>(name);
@@ -136,6 +195,12 @@ namespace GameStart
                 case EInteractorType.SHIELD: return Host.CreatePrefab<ShieldInteractorView>(name);
             }
             return Host.CreatePrefab<InteractorView>(name);
+        }
+
+        /// <summary>What shots hit: the ground and scenery (Default) and the other players.</summary>
+        private static int Hittable
+        {
+            get { return LayerMask.GetMask("Default", "other player"); }
         }
 
         private static int MaxKey<T>(IEnumerable<T> values, Func<T, int> key)

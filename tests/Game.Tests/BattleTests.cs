@@ -1,0 +1,243 @@
+using System.Linq;
+using GameServer;
+using LevelObjects;
+using MMO.Common.World.Rules;
+using UI;
+using UI.Battle;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleTests : ServerStage
+    {
+        static LocalPlayerWeaponSlot Slot(MMO.DbProxy.StaticData.EWeaponSlotType type)
+        {
+            return Object.FindObjectsOfType<LocalPlayerWeaponSlot>().Single(s => s.m_weaponSlotType == type);
+        }
+
+        [Fact]
+        public void AShotAtTheBotHitsItAndTheShooterSeesTheDamageNumberAndTheXp()
+        {
+            OpenBattle();
+            BattlePlayer bot = Server.Battle.AddBot();
+            ForeignPlayer foreign = null;
+            Assert.True(Stage.PlayUntil(() => (foreign = Object.FindObjectOfType<ForeignPlayer>()) != null && foreign.View != null));
+
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() =>
+            {
+                Face(foreign.transform.position);
+                return ServerPlayer(bot.Id).Hp < bot.HpMax;
+            }));
+            HoldFire(false);
+
+            int damage = bot.HpMax - ServerPlayer(bot.Id).Hp;
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectsOfType<HitText>().Any(h => h.m_text.text == "10")));
+            XpInfoView xp = Object.FindObjectOfType<BattleUi>().m_xpInfoView;
+            Assert.True(Stage.PlayUntil(() => xp.m_text.gameObject.activeSelf && xp.m_text.text.StartsWith("+")));
+            Assert.True(damage >= 10);
+            Assert.Matches(@"^\+\d+ xp", xp.m_text.text);
+        }
+
+        [Fact]
+        public void AHitOnThePlayerShowsTheBloodOverlayAndWhereTheShotCameFrom()
+        {
+            OpenBattle();
+            BattlePlayer bot = Server.Battle.AddBot();
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<ForeignPlayer>() != null));
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.False(ui.m_blood.gameObject.activeSelf);
+
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 100, ServerPlayer(bot.Id));
+            Assert.True(Stage.PlayUntil(() => ui.m_blood.gameObject.activeSelf && ui.m_bloodTarget.gameObject.activeSelf));
+            Assert.Equal(1400f / 1500f, LocalPlayer.HpProgress, 3);
+            Assert.True(Stage.PlayUntil(() => !ui.m_blood.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void ASwitchAndAReloadChangeTheSlotHud()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 23 } });
+            LocalPlayerWeaponSlot pistol = Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL);
+
+            pistol.OnActivate();
+            Assert.True(Stage.PlayUntil(() => ServerPlayer(LocalPlayer.Item.Id).ActiveWeaponId == 23));
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<LocalPLayerActiveSlotView>().m_icon.sprite == Factory.Instance.m_weapons[23].m_icon));
+            Assert.Equal("12/48", pistol.m_bulletsCount.text);
+
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => pistol.m_bulletsCount.text == "11/48"));
+            HoldFire(false);
+            Object.FindObjectOfType<BattleUi>().OnPressReload();
+            Assert.True(Stage.PlayUntil(() => pistol.m_cooldown.fillAmount > 0));
+            Assert.True(Stage.PlayUntil(() => pistol.m_bulletsCount.text == "12/47"));
+            Assert.Equal(0, pistol.m_cooldown.fillAmount);
+        }
+
+        [Fact]
+        public void TheSniperRifleAimsThroughItsScopeInFirstPerson()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 20 } });
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.Equal(20, LocalPlayer.ActiveWeapon.Id);
+            Assert.True(ui.m_reticle.gameObject.activeSelf);
+            Assert.False(ui.m_sniperReticle.gameObject.activeSelf);
+
+            ui.OnChangeViewBtn();
+            Assert.True(ui.m_sniperReticle.gameObject.activeSelf);
+            Assert.False(ui.m_reticle.gameObject.activeSelf);
+            Assert.Equal(20, LevelObjects.Player.ActiveCamera.fieldOfView);
+            ui.OnChangeViewBtn();
+            Assert.Equal(60, LevelObjects.Player.ActiveCamera.fieldOfView);
+            Assert.True(ui.m_reticle.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheRepairKitSpendsOneAndRepairsTheJumpJetFliesAndTheShieldKeepsDamageOff()
+        {
+            Account account = OpenBattle(new ServerOptions { Weapons = { 55, 52, 54 } });
+            BattlePlayer bot = Server.Battle.AddBot();
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 500, ServerPlayer(bot.Id));
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.HpProgress < 1));
+            int kits = account.FindWeapon(55).count.Value;
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Heal).OnActivate();
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.HpProgress == 1));
+            Assert.Equal(kits - 1, account.FindWeapon(55).count.Value);
+            Assert.NotNull(LocalPlayer.GetComponentInChildren<InteractorView>());
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Skill0).OnActivate();
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() != null && LocalPlayer.MovementCtrl.FlyMode));
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() == null));
+            Assert.False(LocalPlayer.MovementCtrl.FlyMode);
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.ARMOR_HEAD).OnActivate();
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<ShieldInteractorView>() != null));
+            HoldFire(false);
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 500, ServerPlayer(bot.Id));
+            Assert.Equal(ServerPlayer(LocalPlayer.Item.Id).HpMax, ServerPlayer(LocalPlayer.Item.Id).Hp);
+        }
+
+        [Fact]
+        public void ADroppedWeaponLiesInTheLevelAndIsPickedUpInReach()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 23 } });
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL).DropWeapon();
+            LevelObjects.Weapon lying = null;
+            Assert.True(Stage.PlayUntil(() => (lying = Object.FindObjectOfType<LevelObjects.Weapon>()) != null));
+            Assert.Null(LocalPlayer.WeaponControllers[1]);
+            Assert.Equal(23, lying.Record.id.Value);
+
+            LocalPlayer.transform.position = lying.transform.position;
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.WeaponControllers[1] != null));
+            Assert.Equal(23, LocalPlayer.WeaponControllers[1].Id);
+            Assert.Null(Object.FindObjectOfType<LevelObjects.Weapon>());
+        }
+
+        [Fact]
+        public void ACrateBreaksWhenThePlayerWalksIntoIt()
+        {
+            OpenBattle();
+            DestructibleEnv crate = null;
+            Assert.True(Stage.PlayUntil(() => (crate = Object.FindObjectOfType<DestructibleEnv>()) != null));
+            LocalPlayer.transform.position = crate.transform.position - new Vector3(0, 0.5f, 0);
+            Assert.True(Stage.PlayUntil(() => crate == null));
+        }
+
+        [Fact]
+        public void APlacedTurretShootsTheBot()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 47 } });
+            BattlePlayer bot = Server.Battle.AddBot();
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Heal).OnActivate();
+            LevelObjects.AI.AiTurret turret = null;
+            Assert.True(Stage.PlayUntil(() => (turret = Object.FindObjectOfType<LevelObjects.AI.AiTurret>()) != null && turret.LocalControlled));
+            LocalPlayer.transform.position += new Vector3(0, 0, 10);
+            Assert.True(Stage.PlayUntil(() => ServerPlayer(bot.Id).Hp < bot.HpMax, 20));
+        }
+
+        [Fact]
+        public void TheHudShowsHpPingTeamsMapRadarAndTheEmojiSentAndShownOverTheSender()
+        {
+            OpenBattle(new ServerOptions { GameRules = EGameRules.TeamDeathmatch });
+            BattlePlayer bot = Server.Battle.AddBot();
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.True(Stage.PlayUntil(() => ui.m_textPing.text.StartsWith("Ping: ")));
+            Assert.Equal("1500<size=14> / 1500</size>", Object.FindObjectOfType<LocalPlayerHpBar>().m_hpValue.text);
+
+            ui.OnShowCommandsInfoDlg();
+            Assert.True(Stage.PlayUntil(() => ui.m_teamListDlg.m_enamyTeamList.GetComponentsInChildren<InGameTeamListElement>().Length == 1));
+            Assert.Equal(bot.Name, ui.m_teamListDlg.m_enamyTeamList.GetComponentInChildren<InGameTeamListElement>().m_name.text);
+            Assert.Equal(LocalPlayer.Item.Name, ui.m_teamListDlg.m_myTeamList.GetComponentInChildren<InGameTeamListElement>().m_name.text);
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<UI.MiniMap.RadarView>().m_elementsRoot.childCount == 2));
+            Assert.Equal(1, Core.Game.Instance.Rules.MiniMap.m_layers[0].childCount);
+
+            EmojiDlg emoji = Object.FindObjectOfType<EmojiDlg>();
+            emoji.OnPressOpenDlg();
+            Stage.Play(0.1f);
+            Object.FindObjectsOfType<EmojiItemView>().Single(e => e.m_name == "smile").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            Assert.True(Stage.PlayUntil(() => ServerPlayer(LocalPlayer.Item.Id).Emoji == "smile"));
+            Assert.False(emoji.m_dialogView.gameObject.activeSelf);
+            Server.Battle.SendEmoji(ServerPlayer(bot.Id), "cool");
+            ObjectLable label = Object.FindObjectOfType<ObjectLable>();
+            Assert.True(Stage.PlayUntil(() => label.m_emojiView.sprite == Factory.Instance.FindEmoji("cool").Value.m_sprite));
+            Assert.True(label.m_emojiCloud.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheBattleMenuLeavesTheBattleAndALostConnectionIsShown()
+        {
+            OpenBattle();
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            Assert.False(ui.m_connectionLostDlg.gameObject.activeSelf);
+            Server.Battle.Stop();
+            Assert.True(Stage.PlayUntil(() => ui.m_connectionLostDlg.gameObject.activeSelf));
+
+            UnityEngine.StandIn.Host.PressButton("Escape");
+            Assert.True(Stage.PlayUntil(() => ui.m_battleMenu.gameObject.activeSelf));
+            ui.m_battleMenu.OnPressExit();
+            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.Null(Core.Game.Instance.NetGame);
+        }
+
+        [Fact]
+        public void LeavingTheBattleTakesThePlayerOutOfTheRoom()
+        {
+            OpenBattle();
+            Object.FindObjectOfType<BattleUi>().OnShowBattleMenu();
+            Object.FindObjectOfType<BattleMenuDlg>().OnPressExit();
+            Assert.True(Stage.PlayUntil(() => !Server.Battle.Players.Any()));
+            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+        }
+
+        [Theory]
+        [InlineData(EGameRules.TeamDeathmatch, false)]
+        [InlineData(EGameRules.TeamDeathmatch, true)]
+        [InlineData(EGameRules.DestroyBase, false)]
+        public void TheRoundEndShowsVictoryOrDefeatAndExitReachesTheHangarWithTheReward(EGameRules rules, bool botScores)
+        {
+            Account account = OpenBattle(new ServerOptions { GameRules = rules });
+            BattlePlayer bot = Server.Battle.AddBot();
+            BattlePlayer me = ServerPlayer(LocalPlayer.Item.Id);
+            Server.Battle.Damage(botScores ? me : ServerPlayer(bot.Id), 100000, botScores ? ServerPlayer(bot.Id) : me);
+            Server.Battle.EndRound();
+
+            GameFinalDlg final = null;
+            Assert.True(Stage.PlayUntil(() => (final = Object.FindObjectOfType<GameFinalDlg>()) != null));
+            Assert.Equal(!botScores, final.m_victory.gameObject.activeSelf);
+            Assert.Equal(botScores, final.m_defeat.gameObject.activeSelf);
+            Assert.Equal(2, final.GetComponentsInChildren<TeamListElement>().Length);
+
+            int logged = EntryPoint.AppEntry.Instance.Log.Length;
+            final.m_exit.OnPointerClick(null);
+            Assert.Contains("Advertisement.Show: video", EntryPoint.AppEntry.Instance.Log.Substring(logged));
+            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.DoesNotContain(Server.Battle.Players, p => !p.IsBot);
+            RewardEndGameDlg reward = Object.FindObjectOfType<RewardEndGameDlg>();
+            Assert.True(Stage.PlayUntil(() => reward.m_rewardSilver.text == account.Rewards.Single().Gold.ToString()));
+            Assert.Equal(account.Rewards.Single().Xp.ToString(), reward.m_rewardXp.text);
+        }
+    }
+}
