@@ -28,14 +28,12 @@ namespace MMO.Client.Unity
 
         private readonly NetSettings m_settings;
         private readonly Peer m_peer;
-        private readonly Dictionary<int, OperationHandler> m_pending = new Dictionary<int, OperationHandler>();
-        private readonly List<OperationHandler> m_failed = new List<OperationHandler>();
+        private readonly SentOperations m_sent = new SentOperations();
         private readonly Dictionary<EItemType, Dictionary<int, Item>> m_items = new Dictionary<EItemType, Dictionary<int, Item>>();
         private readonly Dictionary<int, Item> m_itemsById = new Dictionary<int, Item>();
         private readonly Queue<long> m_moveSendTicks = new Queue<long>();
         private readonly Stopwatch m_clock = Stopwatch.StartNew();
         private readonly Scene m_scene = new Scene();
-        private int m_lastRequestId;
 
         /// <summary>
         /// Told true once connected, false when the connection fails or is lost.
@@ -112,25 +110,14 @@ namespace MMO.Client.Unity
         public void Update()
         {
             m_peer.Service();
-            while (m_failed.Count > 0)
-            {
-                OperationHandler handler = m_failed[0];
-                m_failed.RemoveAt(0);
-                Complete(handler, EOpRet.Error);
-            }
+            OperationHandler failed;
+            while ((failed = m_sent.NextFailed()) != null)
+                Complete(failed, EOpRet.Error);
         }
 
         internal void Send(OperationHandler handler, Action<IOperationHandler, EOpRet> callback)
         {
-            handler.m_callback = callback;
-            int id = ++m_lastRequestId;
-            Dictionary<byte, object> parameters = new Dictionary<byte, object>();
-            parameters[EParameterCode.Data] = JSON.Serialize(handler.RequestData);
-            parameters[EParameterCode.RequestId] = id;
-            if (m_peer.Send((byte)handler.Code, parameters))
-                m_pending[id] = handler;
-            else
-                m_failed.Add(handler);
+            m_sent.Send(m_peer, handler, callback);
         }
 
         internal void SendItemRequest(EItemRequestCode code, object request)
@@ -148,8 +135,7 @@ namespace MMO.Client.Unity
             IsConnected = statusCode == StatusCode.Connect;
             if (!IsConnected)
             {
-                m_failed.AddRange(m_pending.Values);
-                m_pending.Clear();
+                m_sent.Lose();
             }
             if (OnConnectingResult != null)
                 OnConnectingResult(IsConnected);
@@ -157,20 +143,15 @@ namespace MMO.Client.Unity
 
         internal void OnOperationResponse(OperationResponse response)
         {
-            object id = response[EParameterCode.RequestId];
-            OperationHandler handler;
-            if (!(id is int) || !m_pending.TryGetValue((int)id, out handler))
+            OperationHandler handler = m_sent.Answer(response);
+            if (handler == null)
                 return;
-            m_pending.Remove((int)id);
             if (response.OperationCode == (byte)EItemRequestCode.ItemMove)
             {
                 LostMoveFrame = 0;
                 MoveSuccessTime = UnityEngine.Time.time;
                 PingTime = (int)(m_clock.ElapsedMilliseconds - m_moveSendTicks.Dequeue());
             }
-            string data = response[EParameterCode.Data] as string;
-            if (data != null)
-                handler.ReadResponse(data);
             Complete(handler, (EOpRet)response.ReturnCode);
         }
 

@@ -25,12 +25,10 @@ namespace MMO.Client.Unity.Reseption
 
         private readonly IRcListener m_listener;
         private readonly NetSettings m_settings;
-        private readonly Dictionary<int, OperationHandler> m_pending = new Dictionary<int, OperationHandler>();
-        private readonly List<OperationHandler> m_failed = new List<OperationHandler>();
+        private readonly SentOperations m_sent = new SentOperations();
         private readonly TopPlayers m_top5Info = new TopPlayers();
         private readonly List<Rc2Cl_QuestionTask> m_tasks = new List<Rc2Cl_QuestionTask>();
         private Peer m_peer;
-        private int m_lastRequestId;
         private List<item> m_items = new List<item>();
         private Dictionary<int, int> m_equip = new Dictionary<int, int>();
         private int m_vipSeconds;
@@ -166,25 +164,14 @@ namespace MMO.Client.Unity.Reseption
         {
             if (m_peer != null)
                 m_peer.Service();
-            while (m_failed.Count > 0)
-            {
-                OperationHandler handler = m_failed[0];
-                m_failed.RemoveAt(0);
-                Complete(handler, EOpRet.Error);
-            }
+            OperationHandler failed;
+            while ((failed = m_sent.NextFailed()) != null)
+                Complete(failed, EOpRet.Error);
         }
 
         internal void Send(OperationHandler handler, Action<IOperationHandler, EOpRet> callback)
         {
-            handler.m_callback = callback;
-            int id = ++m_lastRequestId;
-            Dictionary<byte, object> parameters = new Dictionary<byte, object>();
-            parameters[EParameterCode.Data] = JSON.Serialize(handler.RequestData);
-            parameters[EParameterCode.RequestId] = id;
-            if (m_peer != null && m_peer.Send((byte)handler.Code, parameters))
-                m_pending[id] = handler;
-            else
-                m_failed.Add(handler);
+            m_sent.Send(m_peer, handler, callback);
         }
 
         internal void OnStatusChanged(StatusCode statusCode)
@@ -196,22 +183,15 @@ namespace MMO.Client.Unity.Reseption
                 return;
             }
             ConnectState = ERcConnectState.Off;
-            m_failed.AddRange(m_pending.Values);
-            m_pending.Clear();
+            m_sent.Lose();
             m_listener.OnDisconnect(statusCode);
         }
 
         internal void OnOperationResponse(OperationResponse response)
         {
-            object id = response[EParameterCode.RequestId];
-            OperationHandler handler;
-            if (!(id is int) || !m_pending.TryGetValue((int)id, out handler))
-                return;
-            m_pending.Remove((int)id);
-            string data = response[EParameterCode.Data] as string;
-            if (data != null)
-                handler.ReadResponse(data);
-            Complete(handler, (EOpRet)response.ReturnCode);
+            OperationHandler handler = m_sent.Answer(response);
+            if (handler != null)
+                Complete(handler, (EOpRet)response.ReturnCode);
         }
 
         /// <summary>
