@@ -58,8 +58,12 @@ namespace GameStart
 
         internal static T Add<T>(Transform parent, string name) where T : Component
         {
-            T c = new GameObject(name, typeof(T)).GetComponent<T>();
-            c.transform.SetParent(parent, false);
+            // Made asleep and woken under its parent, so an object under a hidden one stays asleep.
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.SetParent(parent, false);
+            T c = (T)go.AddComponent(typeof(T));
+            go.SetActive(true);
             return c;
         }
     }

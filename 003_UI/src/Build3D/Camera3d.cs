@@ -17,7 +17,7 @@ namespace Build3D
         private const float SNIPER_FIELD_OF_VIEW = 20f;
 
         private float m_yaw;
-        private float m_pitch = 15f;
+        private float m_pitch = 5f;
 
         public LevelObjects.Player Player { get; set; }
         public Camera Camera { get; private set; }
