@@ -3,6 +3,7 @@ using UI.Clan;
 using UI.Social;
 using UI.Tutorial;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Utils.UiControls;
 
@@ -10,9 +11,10 @@ namespace GameStart
 {
     /// <summary>
     /// What the hangar's scene file holds besides its roots' references, put in when the scene is
-    /// built: the rows of the top players board, the buy-armor tutorial's steps with the buttons
-    /// they point at (the main page's Weapons button and the weapon info's buy button), and the
-    /// clans tab of the social window with its buttons grid.
+    /// built: the options dialog prefab with its localized title, the caption of the profile's
+    /// account button, the rows of the top players board, the buy-armor tutorial's steps with the
+    /// buttons they point at (the main page's Weapons button and the weapon info's buy button), and
+    /// the clans tab of the social window with its buttons grid.
     /// </summary>
     public class HangarFill : MonoBehaviour
     {
@@ -23,23 +25,28 @@ namespace GameStart
             top.m_itemsMyPos = Rows(top.m_content.transform, "Above", "Me", "Below");
 
             SelectCharacterScreen screen = FindObjectOfType<SelectCharacterScreen>();
-            Button weapons = Add<Button>(screen.m_mainPage, "Weapons");
+            OptionsDlg options = Host.CreatePrefab<OptionsDlg>("OptionsDlg");
+            Scenes.Add<Text>(options.transform, "Title").gameObject.AddComponent<LocalizedText>().m_strKey = "settings";
+            screen.m_optionsDlgPref = options.transform;
+            screen.m_changeNameDlg.m_accountListPref.gameObject.AddComponent<Text>();
+
+            Button weapons = Scenes.Add<Button>(screen.m_mainPage, "Weapons");
             weapons.onClick.AddListener(screen.OnPressOpenBuyWeapons);
             weapons.gameObject.AddComponent<TutorialButton>().m_id = "weapons";
             screen.m_weaponsPage.m_selectWeapon.m_infoView.m_buyBtn.gameObject.AddComponent<TutorialButton>().m_id = "buy";
             UiTutorial tutorial = screen.m_tutorialBuyArmor;
             tutorial.m_name = "BuyArmor";
-            tutorial.m_steps = new[] { Add<TutorialStep>(tutorial.transform, "weapons"), Add<TutorialStep>(tutorial.transform, "buy") };
+            tutorial.m_steps = new[] { Scenes.Add<TutorialStep>(tutorial.transform, "weapons"), Scenes.Add<TutorialStep>(tutorial.transform, "buy") };
             foreach (TutorialStep step in tutorial.m_steps)
                 step.m_buttonId = step.name;
 
-            SocialClansTab clans = Add<SocialClansTab>(screen.m_social.m_clanPage, "Clans");
-            clans.m_buttons = Add<ButtonsGrid>(clans.transform, "ClanTabs");
-            clans.m_buttons.m_buttons = new[] { Add<Button>(clans.m_buttons.transform, "TopClans"), Add<Button>(clans.m_buttons.transform, "MyClan"), Add<Button>(clans.m_buttons.transform, "CreateClan") };
-            clans.m_topClans = Add<Transform>(clans.transform, "TopClansList");
-            clans.m_clanInfo = Add<MyClanInfo>(clans.transform, "MyClanInfo");
-            clans.m_createClan = Add<CreateClanDlg>(clans.transform, "CreateClanDlg");
-            clans.m_header = Add<Text>(clans.transform, "ClansHeader");
+            SocialClansTab clans = Scenes.Add<SocialClansTab>(screen.m_social.m_clanPage, "Clans");
+            clans.m_buttons = Scenes.Add<ButtonsGrid>(clans.transform, "ClanTabs");
+            clans.m_buttons.m_buttons = new[] { Scenes.Add<Button>(clans.m_buttons.transform, "TopClans"), Scenes.Add<Button>(clans.m_buttons.transform, "MyClan"), Scenes.Add<Button>(clans.m_buttons.transform, "CreateClan") };
+            clans.m_topClans = Scenes.Add<Transform>(clans.transform, "TopClansList");
+            clans.m_clanInfo = Scenes.Add<MyClanInfo>(clans.transform, "MyClanInfo");
+            clans.m_createClan = Scenes.Add<CreateClanDlg>(clans.transform, "CreateClanDlg");
+            clans.m_header = Scenes.Add<Text>(clans.transform, "ClansHeader");
         }
 
         /// <summary>Board rows, each with its place, name and xp texts named after the row.</summary>
@@ -48,23 +55,13 @@ namespace GameStart
             TopPlayerViewItem[] rows = new TopPlayerViewItem[names.Length];
             for (int i = 0; i < names.Length; i++)
             {
-                rows[i] = Add<TopPlayerViewItem>(parent, names[i]);
-                rows[i].m_position = Add<Text>(rows[i].transform, names[i] + " place");
-                rows[i].m_name = Add<Text>(rows[i].transform, names[i] + " name");
-                rows[i].m_xp = Add<Text>(rows[i].transform, names[i] + " xp");
+                rows[i] = Scenes.Add<TopPlayerViewItem>(parent, names[i]);
+                rows[i].m_position = Scenes.Add<Text>(rows[i].transform, names[i] + " place");
+                rows[i].m_name = Scenes.Add<Text>(rows[i].transform, names[i] + " name");
+                rows[i].m_xp = Scenes.Add<Text>(rows[i].transform, names[i] + " xp");
             }
             return rows;
         }
 
-        internal static T Add<T>(Transform parent, string name) where T : Component
-        {
-            // Made asleep and woken under its parent, so an object under a hidden one stays asleep.
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.SetParent(parent, false);
-            T c = (T)go.AddComponent(typeof(T));
-            go.SetActive(true);
-            return c;
-        }
     }
 }

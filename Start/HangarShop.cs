@@ -31,14 +31,14 @@ namespace GameStart
             Copy(FindObjectOfType<StarterPackBanner>(), "FreedomPackBanner", b => b.m_packType = ESalePackType.FreedomPack);
 
             PromoBannersManager promo = FindObjectOfType<PromoBannersManager>();
-            PromoBanner banner = HangarFill.Add<PromoBanner>(promo.transform, "PromoBanner");
+            PromoBanner banner = Scenes.Add<PromoBanner>(promo.transform, "PromoBanner");
             banner.gameObject.SetActive(false);
             banner.m_enableKey = PROMO_KEY;
             banner.m_type = EBannerType.OpenTank;
             banner.m_tankId = 6;
             banner.m_maxShowCount = 2;
             banner.m_maxShowDelay = 3;
-            HangarFill.Add<Button>(banner.transform, "Close");
+            Scenes.Add<Button>(banner.transform, "Close");
             promo.m_banners = new[] { banner };
             promo.m_bg.gameObject.SetActive(false);
 
@@ -46,25 +46,25 @@ namespace GameStart
             foreach (BuyGemsItem.EProducts product in Enum.GetValues(typeof(BuyGemsItem.EProducts)))
             {
                 bool gems = product <= BuyGemsItem.EProducts.GOLDS_PACK_MICRO;
-                BuyGemsItem item = HangarFill.Add<BuyGemsItem>(gems ? shop.m_buyMoneyDlg : shop.m_buyGoldsDlg, product.ToString());
+                BuyGemsItem item = Scenes.Add<BuyGemsItem>(gems ? shop.m_buyMoneyDlg : shop.m_buyGoldsDlg, product.ToString());
                 item.gameObject.AddComponent<Button>();
                 item.m_owner = shop;
                 item.m_product = product;
                 item.m_isGemsItem = gems;
-                item.m_saleWnd = HangarFill.Add<Transform>(item.transform, "m_saleWnd");
-                item.m_timer = HangarFill.Add<Text>(item.transform, "m_timer");
-                item.m_price = HangarFill.Add<Text>(item.transform, "m_price");
-                item.m_x10 = HangarFill.Add<Transform>(item.transform, "m_x10");
-                item.m_x15 = HangarFill.Add<Transform>(item.transform, "m_x15");
-                item.m_x20 = HangarFill.Add<Transform>(item.transform, "m_x20");
+                item.m_saleWnd = Scenes.Add<Transform>(item.transform, "m_saleWnd");
+                item.m_timer = Scenes.Add<Text>(item.transform, "m_timer");
+                item.m_price = Scenes.Add<Text>(item.transform, "m_price");
+                item.m_x10 = Scenes.Add<Transform>(item.transform, "m_x10");
+                item.m_x15 = Scenes.Add<Transform>(item.transform, "m_x15");
+                item.m_x20 = Scenes.Add<Transform>(item.transform, "m_x20");
             }
             foreach (string name in new[] { "FB_LIKE", "TW_LIKE", "REWARDED_VIDEO" })
             {
-                FollowItem item = HangarFill.Add<FollowItem>(shop.m_freeMoneyDlg, name);
+                FollowItem item = Scenes.Add<FollowItem>(shop.m_freeMoneyDlg, name);
                 item.m_event = (EAccountEvents)Enum.Parse(typeof(EAccountEvents), name);
-                item.m_waitTime = HangarFill.Add<Text>(item.transform, "m_waitTime");
-                item.m_lock = HangarFill.Add<Transform>(item.transform, "m_lock");
-                item.m_wait = HangarFill.Add<Transform>(item.transform, "m_wait");
+                item.m_waitTime = Scenes.Add<Text>(item.transform, "m_waitTime");
+                item.m_lock = Scenes.Add<Transform>(item.transform, "m_lock");
+                item.m_wait = Scenes.Add<Transform>(item.transform, "m_wait");
             }
         }
 

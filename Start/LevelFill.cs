@@ -54,14 +54,14 @@ namespace GameStart
             UI.Battle.DM.RulesInfoView dm = FindObjectOfType<UI.Battle.DM.RulesInfoView>();
             if (dm != null)
             {
-                dm.m_rank = Effects(Add<Text>(dm.transform, "m_rank"));
+                dm.m_rank = Effects(Scenes.Add<Text>(dm.transform, "m_rank"));
                 Effects(dm.m_roundTime);
             }
             UI.Battle.TeamDM.RulesInfoView team = FindObjectOfType<UI.Battle.TeamDM.RulesInfoView>();
             if (team != null)
             {
-                team.m_myScore = Effects(Add<Text>(team.transform, "m_myScore"));
-                team.m_enamyScore = Effects(Add<Text>(team.transform, "m_enamyScore"));
+                team.m_myScore = Effects(Scenes.Add<Text>(team.transform, "m_myScore"));
+                team.m_enamyScore = Effects(Scenes.Add<Text>(team.transform, "m_enamyScore"));
                 Effects(team.m_roundTime);
             }
             foreach (Component hidden in new Component[] { ui.m_sniperReticle, ui.m_blood, ui.m_bloodTarget, ui.m_connectionLostDlg, ui.m_map })
@@ -77,7 +77,7 @@ namespace GameStart
             FindObjectOfType<UI.MiniMap.RadarView>().m_size = 100;
             EmojiDlg emoji = FindObjectOfType<EmojiDlg>();
             foreach (EmojiInfo info in Factory.Instance.m_emoji)
-                Add<EmojiItemView>(emoji.m_dialogView, "Emoji-" + info.m_tag).m_name = info.m_tag;
+                Scenes.Add<EmojiItemView>(emoji.m_dialogView, "Emoji-" + info.m_tag).m_name = info.m_tag;
 
             for (EWeaponSlotType type = EWeaponSlotType.AUTO1; type <= EWeaponSlotType.AUTO2; type++)
             {
@@ -114,7 +114,7 @@ namespace GameStart
                 string[] names = { "A", "B", "C" };
                 for (int i = 0; i < names.Length; i++)
                 {
-                    DominationPoint point = Add<DominationPoint>(domination.transform, "Point" + names[i]);
+                    DominationPoint point = Scenes.Add<DominationPoint>(domination.transform, "Point" + names[i]);
                     point.m_name = names[i];
                     point.transform.position = new Vector3(35 + 15 * i, 0, 35 + 15 * i);
                 }
@@ -129,13 +129,6 @@ namespace GameStart
             teamObject.transform.position = new Vector3(team == 1 ? 30 : 70, 0, 50);
             teamObject.gameObject.SetActive(true);
             return teamObject;
-        }
-
-        private static T Add<T>(Transform parent, string name) where T : Component
-        {
-            T c = new GameObject(name, typeof(T)).GetComponent<T>();
-            c.transform.SetParent(parent, false);
-            return c;
         }
 
         /// <summary>The effects player of a label, on the label.</summary>

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using UnityEngine.StandIn;
 
 namespace GameStart
@@ -17,7 +18,6 @@ namespace GameStart
                 typeof(UI.SelectCharacterScreen),
                 typeof(UI.MechSetup.Customize),
                 typeof(Bundles),
-                typeof(HangarScene),
                 typeof(UI.UpgradeMiniWidget),
                 typeof(WeaponsPage),
                 typeof(UI.RewardEndGameDlg),
@@ -37,6 +37,20 @@ namespace GameStart
             Level("Map_3_DestroyBase", typeof(Rules.DestroyBase), typeof(UI.Battle.TeamDM.RulesInfoView));
             Level("Map_3_Domination", typeof(Rules.Domination), typeof(UI.Battle.TeamDM.RulesInfoView));
             ObjectsFactory.Register();
+        }
+
+        /// <summary>
+        /// A new object with a component of type T under the parent, as a scene file would hold
+        /// it: made asleep and woken under its parent, so one under a hidden object stays asleep.
+        /// </summary>
+        internal static T Add<T>(Transform parent, string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.SetParent(parent, false);
+            T c = (T)go.AddComponent(typeof(T));
+            go.SetActive(true);
+            return c;
         }
 
         /// <summary>

@@ -77,15 +77,11 @@ namespace GameStart
         /// <summary>A tap on the active button of that object name, such as one the code made and wired.</summary>
         static void Click(string name)
         {
-            foreach (UnityEngine.UI.Button button in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>())
-            {
-                if (button.name == name)
-                {
-                    button.OnPointerClick(null);
-                    return;
-                }
-            }
-            Console.WriteLine("click: no active button " + name);
+            UnityEngine.UI.Button button = (UnityEngine.UI.Button)Named(typeof(UnityEngine.UI.Button), name);
+            if (button != null)
+                button.OnPointerClick(null);
+            else
+                Console.WriteLine("click: no active button " + name);
         }
 
         /// <summary>A vector argument written "x,y" or "x,y,z,w".</summary>

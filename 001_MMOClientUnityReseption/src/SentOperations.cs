@@ -41,15 +41,16 @@ namespace MMO.Client.Unity
         }
 
         /// <summary>
-        /// The next failed operation, taken off the list; null when there is none.
+        /// Completes each failed operation with EOpRet.Error, one failing meanwhile too.
         /// </summary>
-        public OperationHandler NextFailed()
+        public void CompleteFailed(Action<OperationHandler, EOpRet> complete)
         {
-            if (m_failed.Count == 0)
-                return null;
-            OperationHandler handler = m_failed[0];
-            m_failed.RemoveAt(0);
-            return handler;
+            while (m_failed.Count > 0)
+            {
+                OperationHandler handler = m_failed[0];
+                m_failed.RemoveAt(0);
+                complete(handler, EOpRet.Error);
+            }
         }
 
         /// <summary>

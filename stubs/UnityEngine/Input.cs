@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Input reads the axes and buttons that the host sets, as a
-// keyboard would (StandIn.Host.SetAxis, PressButton, HoldButton); nothing is pressed and every
+// keyboard would (StandIn.Host.SetAxis, PressButton); nothing is pressed and every
 // axis reads 0 until then. A key is the button of its KeyCode's name ("Escape", "T"), a mouse
 // button that of "Mouse0", "Mouse1", ... Also RenderSettings (values only) and Resources.
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
-        static readonly HashSet<string> s_held = new HashSet<string>();
         static readonly HashSet<string> s_queued = new HashSet<string>();
         static readonly HashSet<string> s_down = new HashSet<string>();
 
@@ -26,18 +25,12 @@ namespace UnityEngine
         /// <summary>True during the one frame in which the button went down.</summary>
         public static bool GetButtonDown(string buttonName) { return s_down.Contains(buttonName); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key.ToString()); }
-        public static bool GetMouseButton(int button) { string n = "Mouse" + button; return s_held.Contains(n) || s_down.Contains(n); }
+        public static bool GetMouseButton(int button) { return s_down.Contains("Mouse" + button); }
 
         internal static void SetAxis(string name, float value) { s_axes[name] = value; }
 
-        /// <summary>The button goes down in the next frame; held, it stays down until released.</summary>
-        internal static void Press(string name, bool hold)
-        {
-            if (!s_held.Contains(name)) s_queued.Add(name);
-            if (hold) s_held.Add(name);
-        }
-
-        internal static void Release(string name) { s_held.Remove(name); }
+        /// <summary>The button goes down in the next frame.</summary>
+        internal static void Press(string name) { s_queued.Add(name); }
 
         internal static void BeginFrame()
         {
@@ -49,7 +42,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_axes.Clear();
-            s_held.Clear();
             s_queued.Clear();
             s_down.Clear();
         }

@@ -24,7 +24,6 @@ namespace MMO.Client.Unity.Items
         public AvatarItem(NetGame game, ItemReplicationSnapshot snapshot, Hashtable properties)
             : base(game, snapshot, properties)
         {
-            m_inventory.WeaponsBySlots = new BaseWeapon[SLOTS_COUNT];
             ChangeInventory(snapshot.m_weapons, snapshot.m_activeWeaponId);
         }
 

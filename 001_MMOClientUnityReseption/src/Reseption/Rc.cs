@@ -164,9 +164,7 @@ namespace MMO.Client.Unity.Reseption
         {
             if (m_peer != null)
                 m_peer.Service();
-            OperationHandler failed;
-            while ((failed = m_sent.NextFailed()) != null)
-                Complete(failed, EOpRet.Error);
+            m_sent.CompleteFailed(Complete);
         }
 
         internal void Send(OperationHandler handler, Action<IOperationHandler, EOpRet> callback)

@@ -16,17 +16,8 @@ namespace Utils {
 		}
 	}
 	/// <summary>
-	/// Node of an intrusive doubly linked list of fixed-update items.
+	/// An item of a fixed-update queue.
 	/// </summary>
 	public interface IFixedUpdatable {
-		IFixedUpdatable next {
-			get;
-			set;
-		}
-		IFixedUpdatable prev {
-			get;
-			set;
-		}
-		void DoFixedUpdate ();
 	}
 }

@@ -51,13 +51,7 @@ namespace UnityEngine.StandIn
         /// Presses a button (or key, by its KeyCode name, or "Mouse0") for one frame: it reads as
         /// down in the next frame only.
         /// </summary>
-        public static void PressButton(string name) { Input.Press(name, false); }
-
-        /// <summary>Holds a button down from the next frame (which reads as its down frame) until released.</summary>
-        public static void HoldButton(string name, bool held)
-        {
-            if (held) Input.Press(name, true); else Input.Release(name);
-        }
+        public static void PressButton(string name) { Input.Press(name); }
 
         /// <summary>Runs one frame that advances the clock by deltaTime seconds.</summary>
         public static void Step(float deltaTime) { Engine.Step(deltaTime); }
