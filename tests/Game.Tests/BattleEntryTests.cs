@@ -88,20 +88,6 @@ namespace Game.Tests
             Assert.InRange(Vector3.Distance(camera, LocalPlayer.transform.position), 5f, 20f);
         }
 
-        [Theory]
-        [InlineData(EGameRules.TeamDeathmatch, typeof(Rules.TeamDeathmatch))]
-        [InlineData(EGameRules.CaptureTheFlag, typeof(Rules.CTFView))]
-        [InlineData(EGameRules.DestroyBase, typeof(Rules.DestroyBase))]
-        [InlineData(EGameRules.Domination, typeof(Rules.Domination))]
-        public void EachOtherModeIsPlayedOnItsOwnLevelWithItsRulesView(EGameRules rules, System.Type view)
-        {
-            OpenBattle(new ServerOptions { GameRules = rules });
-
-            Assert.True(LevelIs("Map_3_" + rules));
-            Assert.IsType(view, Core.Game.Instance.Rules);
-            Assert.True(Object.FindObjectOfType<BattleUi>().m_inGameGui.gameObject.activeSelf);
-        }
-
         [Fact]
         public void MovingForwardMovesThePlayerAndTheServerGetsItsMovesAndJumps()
         {

@@ -26,6 +26,7 @@ namespace Game.Tests
         public void TeamDeathmatchShowsBothTeamsScores()
         {
             OpenBattle(new ServerOptions { GameRules = EGameRules.TeamDeathmatch });
+            Assert.IsType<Rules.TeamDeathmatch>(Core.Game.Instance.Rules);
             BattlePlayer bot = Server.Battle.AddBot();
             Server.Battle.Damage(ServerPlayer(bot.Id), 100000, ServerPlayer(LocalPlayer.Item.Id));
             UI.Battle.TeamDM.RulesInfoView view = Object.FindObjectOfType<UI.Battle.TeamDM.RulesInfoView>();
@@ -38,7 +39,7 @@ namespace Game.Tests
         public void CaptureTheFlagHandsTheEnemyFlagToItsCarrier()
         {
             OpenBattle(new ServerOptions { GameRules = EGameRules.CaptureTheFlag });
-            Rules.CTFView ctf = Object.FindObjectOfType<Rules.CTFView>();
+            Rules.CTFView ctf = Assert.IsType<Rules.CTFView>(Core.Game.Instance.Rules);
             TeamFlag enemy = LocalPlayer.Item.Team == 1 ? ctf.m_flagTeam2 : ctf.m_flagTeam1;
             LocalPlayer.transform.position = enemy.transform.position;
             Assert.True(Stage.PlayUntil(() => enemy.state == MMO.Common.INFO.TeamFlagInfo.STATE_CARRIED));
@@ -49,7 +50,7 @@ namespace Game.Tests
         public void DestroyTheBaseShowsTheEnemyBaseHit()
         {
             OpenBattle(new ServerOptions { GameRules = EGameRules.DestroyBase });
-            Rules.DestroyBase rules = Object.FindObjectOfType<Rules.DestroyBase>();
+            Rules.DestroyBase rules = Assert.IsType<Rules.DestroyBase>(Core.Game.Instance.Rules);
             int enemyTeam = LocalPlayer.Item.Team == 1 ? 2 : 1;
             Vector3 enemyBase = new Vector3(enemyTeam == 1 ? 30 : 70, 0, 50);
             LocalPlayer.transform.position = enemyBase + (enemyTeam == 1 ? 1 : -1) * new Vector3(10, 0, 0);
@@ -64,6 +65,7 @@ namespace Game.Tests
         public void DominationShowsAPointBeingCaptured()
         {
             OpenBattle(new ServerOptions { GameRules = EGameRules.Domination });
+            Assert.IsType<Rules.Domination>(Core.Game.Instance.Rules);
             MMO.Server.World.Objects.DominationPoint a = Object.FindObjectsOfType<MMO.Server.World.Objects.DominationPoint>().Single(p => p.m_name == "A");
             LocalPlayer.transform.position = a.transform.position;
             Assert.True(Stage.PlayUntil(() => a.captureProgress > 0.2f));

@@ -70,7 +70,7 @@ namespace Game.Tests
 
         /// <summary>
         /// Opens the hangar, starts a battle from it in the server's game mode, and plays until
-        /// the level has loaded and holds the local player; returns the account.
+        /// the server's level of that mode has loaded and holds the local player; returns the account.
         /// </summary>
         protected Account OpenBattle(ServerOptions options = null)
         {
@@ -82,6 +82,7 @@ namespace Game.Tests
             UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(options.GameRules);
             if (!Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null))
                 throw new InvalidOperationException("The battle did not start.");
+            Assert.Equal(options.LevelName, Application.loadedLevelName);
             return account;
         }
 
