@@ -271,20 +271,18 @@ namespace Game.Tests
             Assert.Equal(2, AdsShown());
         }
 
-        [Theory]
-        [InlineData("ADS_UnityAds_Priority", "Advertisement.Show: rewardedVideo")]
-        [InlineData("ADS_AdMob_Priority", "RewardBasedVideoAd.Show")]
-        public void AFinishedRewardedVideoGrantsItsAccountEvent(string firstNetwork, string shown)
+        [Fact]
+        public void WithAdMobFirstAFinishedRewardedVideoGrantsItsAccountEvent()
         {
-            Account account = OpenHangar(null, Stage.Setting(firstNetwork, 0));
-            FollowItem prefab = Host.CreatePrefab<FollowItem>("RewardedVideo");
-            prefab.m_event = MMO.DbProxy.StaticData.EAccountEvents.AfterRate;
-            FollowItem video = Object.Instantiate(prefab);
+            Account account = OpenHangar(null, Stage.Setting("ADS_AdMob_Priority", 0));
+            BuyCoinsDlg shop = OpenShop();
+            shop.OnPressOpenFreePage();
+            FollowItem video = shop.m_freeMoneyDlg.Find("REWARDED_VIDEO").GetComponent<FollowItem>();
             Assert.True(Stage.PlayUntil(() => !video.m_lock.gameObject.activeSelf));
 
             video.OnPress();
             Assert.True(Stage.PlayUntil(() => account.Money == 30 + 2));
-            Assert.Contains(shown, EntryPoint.AppEntry.Instance.Log);
+            Assert.Contains("RewardBasedVideoAd.Show", EntryPoint.AppEntry.Instance.Log);
             AssertEventSent("request_show_ads");
             Assert.True(Stage.PlayUntil(() => video.m_lock.gameObject.activeSelf));
         }

@@ -113,6 +113,14 @@ namespace Game.Tests
             get { return Core.Game.Instance.Rules != null ? Core.Game.Instance.Rules.LocalPlayer : null; }
         }
 
+        /// <summary>Opens the hangar's shop.</summary>
+        protected static UI.BuyCoinsDlg OpenShop()
+        {
+            UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>().OnPressShowBuyGoldsDlg();
+            Stage.Play(0.1f);
+            return UnityEngine.Object.FindObjectOfType<UI.BuyCoinsDlg>();
+        }
+
         /// <summary>Runs frames until the server has answered every request sent before.</summary>
         protected static void PlayUntilAnswered()
         {

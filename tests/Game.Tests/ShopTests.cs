@@ -18,13 +18,6 @@ namespace Game.Tests
 {
     public class ShopTests : ServerStage
     {
-        static BuyCoinsDlg OpenShop()
-        {
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressShowBuyGoldsDlg();
-            Stage.Play(0.1f);
-            return Object.FindObjectOfType<BuyCoinsDlg>();
-        }
-
         /// <summary>Taps a store product on the shop's gems or gold page.</summary>
         static void Tap(BuyCoinsDlg shop, BuyGemsItem.EProducts product)
         {
