@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using LevelObjects;
-using MMO.Client.Unity.Reseption;
 using MMO.Common.World.Rules;
 using UI;
 using UI.Battle;
@@ -14,28 +13,17 @@ namespace Game.Tests
 {
     public class BattleEntryTests : ServerStage
     {
-        static Rc Rc
-        {
-            get { return Reseption.RcClient.Instance.Rc; }
-        }
-
-        static bool LevelIs(string name)
-        {
-            return Application.loadedLevelName == name;
-        }
-
         [Fact]
         public void WithNoGroupTheStartGoesThroughTheRulesChoiceToTheLobbyWhichAsksForThatMode()
         {
             Account account = OpenHangar();
-            SelectCharacterScreen hangar = Object.FindObjectOfType<SelectCharacterScreen>();
 
-            hangar.OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LevelIs("SelectGameRules")));
             Object.FindObjectOfType<SelectGameRules>().OnPressBack();
             Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
 
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LevelIs("SelectGameRules")));
             Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.TeamDeathmatch);
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
@@ -51,15 +39,14 @@ namespace Game.Tests
             Account friend = Server.Accounts.Create("friend");
             Server.MakeGroup(account, friend);
             Assert.True(Stage.PlayUntil(() => Rc.Group != null));
-            SelectCharacterScreen hangar = Object.FindObjectOfType<SelectCharacterScreen>();
 
-            hangar.OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Stage.PlayUntil(() => !LevelIs("MechAngar"), 1f);
             Assert.True(LevelIs("MechAngar"));
 
-            hangar.OnPressStartReady();
+            Hangar.OnPressStartReady();
             Assert.True(Stage.PlayUntil(() => Rc.Group.Members[0].ready));
-            hangar.OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
         }
 
@@ -120,8 +107,7 @@ namespace Game.Tests
             OpenBattle();
             BattlePlayer bot = Server.Battle.AddBot();
 
-            ForeignPlayer foreign = null;
-            Assert.True(Stage.PlayUntil(() => (foreign = Object.FindObjectOfType<ForeignPlayer>()) != null && foreign.View != null));
+            ForeignPlayer foreign = Shown<ForeignPlayer>(f => f.View != null);
             Assert.Equal(bot.Id, foreign.Item.Id);
             ObjectLable label = Object.FindObjectsOfType<ObjectLable>().Single();
             Assert.Equal(bot.Name, label.m_name.text);
@@ -140,7 +126,7 @@ namespace Game.Tests
             OpenHangar();
             Server.Battle.Stop();
 
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Stage.Play(0.1f);
             Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.Deathmatch);
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
@@ -154,7 +140,7 @@ namespace Game.Tests
             OpenHangar(null, Stage.Setting("AppleReview", true));
             MMO.Client.Unity.LocalGame.PeerLocalServer.LocalPort = Server.BattlePort;
 
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null));
 
             Assert.True(LevelIs("Map_3"));

@@ -21,8 +21,7 @@ namespace Game.Tests
         {
             OpenBattle();
             BattlePlayer bot = Server.Battle.AddBot();
-            ForeignPlayer foreign = null;
-            Assert.True(Stage.PlayUntil(() => (foreign = Object.FindObjectOfType<ForeignPlayer>()) != null && foreign.View != null));
+            ForeignPlayer foreign = Shown<ForeignPlayer>(f => f.View != null);
 
             HoldFire(true);
             Assert.True(Stage.PlayUntil(() =>
@@ -45,7 +44,7 @@ namespace Game.Tests
         {
             OpenBattle();
             BattlePlayer bot = Server.Battle.AddBot();
-            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<ForeignPlayer>() != null));
+            Shown<ForeignPlayer>();
             BattleUi ui = Object.FindObjectOfType<BattleUi>();
             Assert.False(ui.m_blood.gameObject.activeSelf);
 
@@ -125,8 +124,7 @@ namespace Game.Tests
         {
             OpenBattle(new ServerOptions { Weapons = { 23 } });
             Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL).DropWeapon();
-            LevelObjects.Weapon lying = null;
-            Assert.True(Stage.PlayUntil(() => (lying = Object.FindObjectOfType<LevelObjects.Weapon>()) != null));
+            LevelObjects.Weapon lying = Shown<LevelObjects.Weapon>();
             Assert.Null(LocalPlayer.WeaponControllers[1]);
             Assert.Equal(23, lying.Record.id.Value);
 
@@ -140,8 +138,7 @@ namespace Game.Tests
         public void ACrateBreaksWhenThePlayerWalksIntoIt()
         {
             OpenBattle();
-            DestructibleEnv crate = null;
-            Assert.True(Stage.PlayUntil(() => (crate = Object.FindObjectOfType<DestructibleEnv>()) != null));
+            DestructibleEnv crate = Shown<DestructibleEnv>();
             LocalPlayer.transform.position = crate.transform.position - new Vector3(0, 0.5f, 0);
             Assert.True(Stage.PlayUntil(() => crate == null));
         }
@@ -152,8 +149,7 @@ namespace Game.Tests
             OpenBattle(new ServerOptions { Weapons = { 47 } });
             BattlePlayer bot = Server.Battle.AddBot();
             Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Heal).OnActivate();
-            LevelObjects.AI.AiTurret turret = null;
-            Assert.True(Stage.PlayUntil(() => (turret = Object.FindObjectOfType<LevelObjects.AI.AiTurret>()) != null && turret.LocalControlled));
+            Shown<LevelObjects.AI.AiTurret>(t => t.LocalControlled);
             LocalPlayer.transform.position += new Vector3(0, 0, 10);
             Assert.True(Stage.PlayUntil(() => ServerPlayer(bot.Id).Hp < bot.HpMax, 20));
         }
@@ -198,7 +194,7 @@ namespace Game.Tests
             UnityEngine.StandIn.Host.PressButton("Escape");
             Assert.True(Stage.PlayUntil(() => ui.m_battleMenu.gameObject.activeSelf));
             ui.m_battleMenu.OnPressExit();
-            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
             Assert.Null(Core.Game.Instance.NetGame);
         }
 
@@ -209,7 +205,7 @@ namespace Game.Tests
             Object.FindObjectOfType<BattleUi>().OnShowBattleMenu();
             Object.FindObjectOfType<BattleMenuDlg>().OnPressExit();
             Assert.True(Stage.PlayUntil(() => !Server.Battle.Players.Any()));
-            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
         }
 
         [Theory]
@@ -224,8 +220,7 @@ namespace Game.Tests
             Server.Battle.Damage(botScores ? me : ServerPlayer(bot.Id), 100000, botScores ? ServerPlayer(bot.Id) : me);
             Server.Battle.EndRound();
 
-            GameFinalDlg final = null;
-            Assert.True(Stage.PlayUntil(() => (final = Object.FindObjectOfType<GameFinalDlg>()) != null));
+            GameFinalDlg final = Shown<GameFinalDlg>();
             Assert.Equal(!botScores, final.m_victory.gameObject.activeSelf);
             Assert.Equal(botScores, final.m_defeat.gameObject.activeSelf);
             Assert.Equal(2, final.GetComponentsInChildren<TeamListElement>().Length);
@@ -233,7 +228,7 @@ namespace Game.Tests
             int logged = EntryPoint.AppEntry.Instance.Log.Length;
             final.m_exit.OnPointerClick(null);
             Assert.Contains("Advertisement.Show: video", EntryPoint.AppEntry.Instance.Log.Substring(logged));
-            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
             Assert.DoesNotContain(Server.Battle.Players, p => !p.IsBot);
             RewardEndGameDlg reward = Object.FindObjectOfType<RewardEndGameDlg>();
             Assert.True(Stage.PlayUntil(() => reward.m_rewardSilver.text == account.Rewards.Single().Gold.ToString()));

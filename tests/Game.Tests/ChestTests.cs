@@ -5,7 +5,6 @@ using UI.Boxes.OpenBoxDlg;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
-using Rc = MMO.Client.Unity.Reseption.Rc;
 
 namespace Game.Tests
 {
@@ -13,12 +12,6 @@ namespace Game.Tests
     {
         const int SILVER = 2;
         const int WOODEN = 1;
-
-        static T Shown<T>() where T : Object
-        {
-            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<T>() != null), typeof(T).Name + " is not shown.");
-            return Object.FindObjectOfType<T>();
-        }
 
         /// <summary>Starts opening the chest of the first filled slot through its info dialog.</summary>
         static void StartOpening()
@@ -44,7 +37,7 @@ namespace Game.Tests
             int gems = account.Money;
 
             Cl2Rc_TryReleaseBox.Response got = null;
-            Rc.Instance.onReleaseBox += r => got = r;
+            Rc.onReleaseBox += r => got = r;
             ready.OnPressOpenBox();
             Dialog dialog = Shown<Dialog>();
             Assert.Equal(1000 + got.m_addGold, account.Golds);
@@ -97,7 +90,7 @@ namespace Game.Tests
             BoxSlotFilledState second = Shown<BoxSlotFilledState>();
             Assert.True(second.m_lockedText.gameObject.activeSelf && !second.m_tapToOpen.gameObject.activeSelf);
 
-            Rc.Instance.BoxSlots.TryStartOpenBox(second.SlotIndex);
+            Rc.BoxSlots.TryStartOpenBox(second.SlotIndex);
             PlayUntilAnswered();
             Assert.Equal(0, account.OpeningSlot);
 
@@ -106,11 +99,11 @@ namespace Game.Tests
             Assert.True(info.m_stateOpenOther.gameObject.activeSelf);
             Assert.Equal("18", info.m_openByMoney.text);
             info.OpenChestByMoney();
-            Assert.True(Stage.PlayUntil(() => Rc.Instance.BoxSlots.IsBoxReady(1)));
+            Assert.True(Stage.PlayUntil(() => Rc.BoxSlots.IsBoxReady(1)));
             Assert.Equal(100 - 18, account.Money);
             Assert.Equal(0, account.OpeningSlot);
 
-            Rc.Instance.BoxSlots.TryBuyOpenBox(0);
+            Rc.BoxSlots.TryBuyOpenBox(0);
             PlayUntilAnswered();
             Assert.Equal(100 - 18, account.Money);
             Assert.False(account.BoxReady[0]);

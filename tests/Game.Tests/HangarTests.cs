@@ -5,7 +5,6 @@ using Core.Weapon;
 using GameServer;
 using LevelObjects;
 using MMO.Client.Unity.Operations;
-using MMO.Client.Unity.Reseption;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,21 +15,16 @@ namespace Game.Tests
 {
     public class HangarTests : ServerStage
     {
-        static SelectCharacterScreen Screen
-        {
-            get { return Object.FindObjectOfType<SelectCharacterScreen>(); }
-        }
-
         [Fact]
         public void HangarShowsThePlayerTheSelectedMechWithItsWeaponAndTheBundles()
         {
             Account account = OpenHangar();
             Assert.True(Stage.PlayUntil(() => Object.FindObjectsOfType<bundle_item>().Length == 2));
 
-            Assert.Equal(account.Name, Screen.m_playerName.text);
-            TankView mech = Screen.CurrVehicleView;
+            Assert.Equal(account.Name, Hangar.m_playerName.text);
+            TankView mech = Hangar.CurrVehicleView;
             Assert.Equal("Tank" + LocalStorage.DEF_VEHICLE + "(Clone)", mech.name);
-            Assert.Same(Screen.m_tankPivot, mech.transform.parent);
+            Assert.Same(Hangar.m_tankPivot, mech.transform.parent);
             int weaponId = (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID;
             WeaponSlot slot = mech.m_weaponSlots.Single(s => (int)s.Type == StaticDb.Instance.weapon[weaponId].weapon_slot_type_id.Value);
             Assert.NotNull(slot.GetComponentInChildren<WeaponView>());
@@ -42,28 +36,28 @@ namespace Game.Tests
         {
             Account account = OpenHangar();
             UI.MechSetup.Customize customize = Object.FindObjectOfType<UI.MechSetup.Customize>();
-            Screen.OnOpenCastomize();
+            Hangar.OnOpenCastomize();
 
             for (int i = 0; i < 6; i++)
                 customize.OnPressNextMech();
-            Assert.Equal(0, Screen.CurrVehicleId);
+            Assert.Equal(0, Hangar.CurrVehicleId);
             customize.OnPressPrevMech();
-            Assert.Equal("Tank6(Clone)", Screen.CurrVehicleView.name);
+            Assert.Equal("Tank6(Clone)", Hangar.CurrVehicleView.name);
 
             customize.OnPressSave();
             Assert.True(Object.FindObjectOfType<BuyCoinsDlg>().gameObject.activeSelf);
             Assert.Equal(LocalStorage.DEF_VEHICLE, LocalStorage.Instance.m_selectedMech);
             customize.OnPressCancel();
-            Assert.Equal(LocalStorage.DEF_VEHICLE, Screen.CurrVehicleId);
+            Assert.Equal(LocalStorage.DEF_VEHICLE, Hangar.CurrVehicleId);
 
             lock (Server.Lock)
                 account.VipEnd = DateTime.UtcNow.AddDays(1);
-            Cl2Rc_DeveloperHack.SendRequest(Rc.Instance, "golds 0", (handler, ret) => { });
-            Assert.True(Stage.PlayUntil(() => Rc.Instance.IsVip));
+            Cl2Rc_DeveloperHack.SendRequest(Rc, "golds 0", (handler, ret) => { });
+            Assert.True(Stage.PlayUntil(() => Rc.IsVip));
             customize.OnPressNextMech();
             customize.OnPressSave();
             Assert.Equal(2, LocalStorage.Instance.m_selectedMech);
-            Assert.Equal(2, Screen.CurrVehicleId);
+            Assert.Equal(2, Hangar.CurrVehicleId);
         }
 
         [Fact]
@@ -99,26 +93,25 @@ namespace Game.Tests
             Assert.Equal(UnityEngine.Social.localUser.id, first.SignInId);
 
             Account second = OpenGame();
-            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<UserProfileDlg>() != null));
-            UserProfileDlg profile = Object.FindObjectOfType<UserProfileDlg>();
+            UserProfileDlg profile = Shown<UserProfileDlg>();
             Assert.NotEqual(first.Id, second.Id);
             Button pick = profile.m_accountsList.GetChild(0).GetComponent<Button>();
             Assert.Equal(first.Name, pick.GetComponentInChildren<Text>().text);
 
             pick.OnPointerClick(null);
-            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "Start"));
-            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.True(Stage.PlayUntil(() => LevelIs("Start")));
+            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
             Stage.Play(0.5f);
             Assert.Equal(first.Token, LocalStorage.Instance.m_accessToken);
-            Assert.Equal(first.Id, Rc.Instance.AccountId);
-            Assert.Equal(first.Name, Screen.m_playerName.text);
+            Assert.Equal(first.Id, Rc.AccountId);
+            Assert.Equal(first.Name, Hangar.m_playerName.text);
         }
 
         [Fact]
         public void OptionsAreKeptAppliedAndTheirTitleLocalized()
         {
             OpenHangar();
-            Screen.OnShowOptionsDlg();
+            Hangar.OnShowOptionsDlg();
             OptionsDlg options = Object.FindObjectOfType<OptionsDlg>();
             Text title = options.GetComponentInChildren<Text>();
             Assert.Equal("Settings", title.text);

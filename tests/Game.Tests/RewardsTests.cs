@@ -36,9 +36,9 @@ namespace Game.Tests
         static LevelUpDlg TakeLevelUpReward()
         {
             ShownReward().OnPressGetReward();
-            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<LevelUpDlg>() != null));
+            LevelUpDlg up = Shown<LevelUpDlg>();
             Stage.Play(0.1f);
-            return Object.FindObjectOfType<LevelUpDlg>();
+            return up;
         }
 
         [Fact]
@@ -71,7 +71,7 @@ namespace Game.Tests
             Assert.Equal(2, account.FindWeapon(18).count.Value);
 
             bool? paid = null;
-            Cl2Rc_GetReward.SendRequest(Reseption.RcClient.Instance.Rc, token,
+            Cl2Rc_GetReward.SendRequest(Rc, token,
                 (handler, ret) => paid = ((MMO.Common.Operations.Cl2Rc_GetReward.Response)handler.GetResponse()).m_success);
             Assert.True(Stage.PlayUntil(() => paid.HasValue));
             Assert.False(paid.Value);
@@ -98,7 +98,7 @@ namespace Game.Tests
             Assert.Equal("+40", dlg.m_vipGold.text);
 
             dlg.OnPressGetReward();
-            Assert.True(Stage.PlayUntil(() => Reseption.RcClient.Instance.Rc.Golds == 1000 + 20 + 80));
+            Assert.True(Stage.PlayUntil(() => Rc.Golds == 1000 + 20 + 80));
             Assert.Equal(30, account.Xp);
             Assert.Equal(new[] { 1, 1, 1, 1 }, account.Boxes);
         }
@@ -110,7 +110,7 @@ namespace Game.Tests
             foreach (int xp in new[] { 500, 300, 100, 50, 20, 10 })
                 Server.Accounts.Create("top" + xp).Xp = xp;
             TopPlayerView view = Object.FindObjectOfType<TopPlayerView>();
-            Assert.True(Stage.PlayUntil(() => Reseption.RcClient.Instance.Rc.Top5Info.Inited));
+            Assert.True(Stage.PlayUntil(() => Rc.Top5Info.Inited));
 
             me.Xp = 1000;
             Assert.Equal(new[] { "- - -", "- - -", "- - -" }, Reopen(view, 1));
@@ -142,10 +142,9 @@ namespace Game.Tests
         public void TheSocialWindowSwitchesItsPagesAndTheClansTabByItsButtons()
         {
             OpenHangar();
-            SelectCharacterScreen screen = Object.FindObjectOfType<SelectCharacterScreen>();
-            screen.OnPressShowSocialBtn();
+            Hangar.OnPressShowSocialBtn();
             Stage.Play(0.1f);
-            SocialDlg social = screen.m_social;
+            SocialDlg social = Hangar.m_social;
             Assert.True(social.m_tapChat.gameObject.activeSelf);
             Assert.True(social.m_chatPage.gameObject.activeSelf);
             Assert.Equal("CHAT: Global", social.m_chatPage.m_header.text);
@@ -181,9 +180,8 @@ namespace Game.Tests
         {
             Account me = OpenHangar();
             Account other = Server.Accounts.Create("friend");
-            SelectCharacterScreen screen = Object.FindObjectOfType<SelectCharacterScreen>();
-            screen.OnPressShowSocialBtn();
-            screen.m_social.OnSelectFriend(other.Id, other.Name);
+            Hangar.OnPressShowSocialBtn();
+            Hangar.m_social.OnSelectFriend(other.Id, other.Name);
             Stage.Play(0.1f);
             UserInfoDlg info = Object.FindObjectOfType<UserInfoDlg>();
             Assert.Equal(other.Name, info.m_name.text);
@@ -202,8 +200,7 @@ namespace Game.Tests
         public void ClosingTheLevel2WindowStartsTheBuyArmorTutorialWhichGoesOnAtEachButtonPress()
         {
             OpenHangar(WithReward(0, 100, 0));
-            SelectCharacterScreen screen = Object.FindObjectOfType<SelectCharacterScreen>();
-            SetupWeapons page = screen.m_weaponsPage;
+            SetupWeapons page = Hangar.m_weaponsPage;
             // the weapons page's armor slot, which opens the list where the armor is bought
             WeaponSlot armorSlot = Object.Instantiate(Host.CreatePrefab<WeaponSlot>("ArmorSlot"), page.m_slotRoot.transform);
             armorSlot.m_weaponSlotType = MMO.DbProxy.StaticData.EWeaponSlotType.ARMOR_BODY;
@@ -264,7 +261,7 @@ namespace Game.Tests
             // the client learns of the VIP with the account a taken reward brings
             account.VipEnd = DateTime.UtcNow.AddDays(1);
             ShownReward().OnPressGetReward();
-            Assert.True(Stage.PlayUntil(() => Reseption.RcClient.Instance.Rc.IsVip));
+            Assert.True(Stage.PlayUntil(() => Rc.IsVip));
             Application.LoadLevel("MechAngar");
             Stage.Play(5f);
             Assert.True(Utils.AdsManager.Instance.Show());

@@ -51,7 +51,7 @@ namespace Game.Tests
             List<KeyValuePair<string, object>> all = new List<KeyValuePair<string, object>>(settings);
             all.Add(Stage.Setting("Server_v1.0", ServerAddress));
             Stage.Open(all.ToArray());
-            if (!Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"))
+            if (!Stage.PlayUntil(() => LevelIs("MechAngar")))
                 throw new InvalidOperationException("The hangar did not open.");
             Stage.Play(0.5f);
             return Server.Accounts.Find(Core.LocalStorage.Instance.m_accessToken);
@@ -77,7 +77,7 @@ namespace Game.Tests
             options = options ?? new ServerOptions();
             Account account = OpenHangar(options);
             HoldFire(false);
-            UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>().OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Stage.Play(0.1f);
             UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(options.GameRules);
             if (!Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null))
@@ -107,6 +107,32 @@ namespace Game.Tests
             return Server.Battle.Players.Single(p => p.Id == id);
         }
 
+        /// <summary>The reception client of the game.</summary>
+        protected static MMO.Client.Unity.Reseption.Rc Rc
+        {
+            get { return MMO.Client.Unity.Reseption.Rc.Instance; }
+        }
+
+        /// <summary>The hangar screen of the scene loaded.</summary>
+        protected static UI.SelectCharacterScreen Hangar
+        {
+            get { return UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>(); }
+        }
+
+        protected static bool LevelIs(string name)
+        {
+            return Application.loadedLevelName == name;
+        }
+
+        /// <summary>Runs frames until an object of the type is in the scene (and ready, if asked); returns it.</summary>
+        protected static T Shown<T>(Func<T, bool> ready = null) where T : UnityEngine.Object
+        {
+            T found = null;
+            Assert.True(Stage.PlayUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && (ready == null || ready(found))),
+                typeof(T).Name + " is not shown.");
+            return found;
+        }
+
         /// <summary>The local player of the level loaded, null before it is made.</summary>
         protected static LevelObjects.Player LocalPlayer
         {
@@ -116,7 +142,7 @@ namespace Game.Tests
         /// <summary>Opens the hangar's shop.</summary>
         protected static UI.BuyCoinsDlg OpenShop()
         {
-            UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>().OnPressShowBuyGoldsDlg();
+            Hangar.OnPressShowBuyGoldsDlg();
             Stage.Play(0.1f);
             return UnityEngine.Object.FindObjectOfType<UI.BuyCoinsDlg>();
         }
@@ -125,7 +151,7 @@ namespace Game.Tests
         protected static void PlayUntilAnswered()
         {
             bool answered = false;
-            MMO.Client.Unity.Reseption.Rc.Instance.BoxSlots.LoadAsynch(() => answered = true);
+            Rc.BoxSlots.LoadAsynch(() => answered = true);
             if (!Stage.PlayUntil(() => answered))
                 throw new InvalidOperationException("The server did not answer.");
         }

@@ -12,7 +12,6 @@ using UnityEngine.UI;
 using Utils;
 using Xunit;
 using Object = UnityEngine.Object;
-using Rc = MMO.Client.Unity.Reseption.Rc;
 
 namespace Game.Tests
 {
@@ -63,14 +62,14 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => !shop.gameObject.activeSelf));
             Assert.Equal(50, account.Money);
             Assert.Equal(3500, account.Golds);
-            Assert.Equal(50, Rc.Instance.Money);
-            Assert.Equal(3500, Rc.Instance.Golds);
+            Assert.Equal(50, Rc.Money);
+            Assert.Equal(3500, Rc.Golds);
 
             OpenShop().OnPressOpenGoldPage();
             shop.OnPressBuyGold(7500);
             Assert.True(shop.m_buyMoneyDlg.gameObject.activeSelf && !shop.m_buyGoldsDlg.gameObject.activeSelf);
             foreach (int gold in new[] { 25000, 100 })
-                Cl2Sv_BuyGolds.SendRequest(Rc.Instance, string.Empty, string.Empty, gold, true, string.Empty, string.Empty, null);
+                Cl2Sv_BuyGolds.SendRequest(Rc, string.Empty, string.Empty, gold, true, string.Empty, string.Empty, null);
             PlayUntilAnswered();
             Assert.Equal(50, account.Money);
             Assert.Equal(3500, account.Golds);
@@ -84,7 +83,7 @@ namespace Game.Tests
             shop.OnPressOpenBoxPage();
             shop.OnPressBuyBox(2);
             Object.FindObjectOfType<BoxInfoDlg>().OpenChestByMoney();
-            UI.Boxes.OpenBoxDlg.Dialog dialog = Object.FindObjectOfType<SelectCharacterScreen>().m_openBox;
+            UI.Boxes.OpenBoxDlg.Dialog dialog = Hangar.m_openBox;
             Assert.True(Stage.PlayUntil(() => dialog.gameObject.activeSelf));
             Assert.InRange(account.Money, 50 - 18 + 3, 50 - 18 + 10);
             Assert.True(account.Golds > 1000);
@@ -106,7 +105,7 @@ namespace Game.Tests
             Delivered(() => Tap(OpenShop(), BuyGemsItem.EProducts.SOFT_PACK_BIG));
             Assert.Equal(30, account.Money);
             Assert.Equal(1000, account.Golds);
-            Assert.False(Rc.Instance.IsVip);
+            Assert.False(Rc.IsVip);
         }
 
         [Fact]
@@ -116,16 +115,16 @@ namespace Game.Tests
             BuyCoinsDlg shop = OpenShop();
             PastTheReceiptCheck(Delivered(() => Tap(shop, BuyGemsItem.EProducts.GOLDS_PACK_SMALL)));
             Assert.Equal(30 + 1000, account.Money);
-            Assert.True(Rc.Instance.Sales.small_x20 && account.Sales.small_x20);
+            Assert.True(Rc.Sales.small_x20 && account.Sales.small_x20);
             PastTheReceiptCheck(Delivered(() => Tap(OpenShop(), BuyGemsItem.EProducts.GOLDS_PACK_SMALL)));
             Assert.Equal(30 + 1000 + 750, account.Money);
-            Assert.True(Rc.Instance.Sales.small_x15);
+            Assert.True(Rc.Sales.small_x15);
             PastTheReceiptCheck(Delivered(() => Tap(OpenShop(), BuyGemsItem.EProducts.GOLDS_PACK_SMALL)));
             Assert.Equal(30 + 1000 + 750 + 500, account.Money);
 
             PastTheReceiptCheck(Delivered(() => OpenShop().OnPressBuyVIP(7)));
             Assert.InRange((account.VipEnd - DateTime.UtcNow).TotalDays, 6.9, 7);
-            Assert.True(Rc.Instance.IsVip);
+            Assert.True(Rc.IsVip);
             Stage.Play(1.1f);
             Assert.StartsWith("6d 23:59:", Object.FindObjectOfType<VipTimer>().m_text.text);
 
@@ -133,8 +132,8 @@ namespace Game.Tests
             PastTheReceiptCheck(Delivered(starter.OnPressBuy));
             PlayUntilAnswered();
             Assert.Equal(0f, starter.m_canvasGroup.alpha);
-            Assert.Equal(account.FindWeapon(54).id.Value, Rc.Instance.TryGetEquipSlotValue(EWeaponSlotType.ARMOR_HEAD));
-            Assert.Equal(account.FindWeapon(55).id.Value, Rc.Instance.TryGetEquipSlotValue(EWeaponSlotType.Heal));
+            Assert.Equal(account.FindWeapon(54).id.Value, Rc.TryGetEquipSlotValue(EWeaponSlotType.ARMOR_HEAD));
+            Assert.Equal(account.FindWeapon(55).id.Value, Rc.TryGetEquipSlotValue(EWeaponSlotType.Heal));
             Application.LoadLevel("MechAngar");
             Stage.Play(0.5f);
             Assert.Equal(0f, Object.FindObjectOfType<StarterPackBanner>().m_canvasGroup.alpha);
@@ -160,7 +159,7 @@ namespace Game.Tests
             Assert.Equal(30 + 50, account.Money);
             Assert.Equal(1000 + 2000, account.Golds);
             foreach (int weapon in new[] { 17, 24, 55 })
-                Assert.Equal(account.FindWeapon(weapon).id.Value, Rc.Instance.TryGetEquipSlotValue((EWeaponSlotType)StaticDb.Instance.weapon[weapon].weapon_slot_type_id.Value));
+                Assert.Equal(account.FindWeapon(weapon).id.Value, Rc.TryGetEquipSlotValue((EWeaponSlotType)StaticDb.Instance.weapon[weapon].weapon_slot_type_id.Value));
             Assert.Equal(3, account.FindWeapon(55).count.Value);
             Assert.Equal(1, Core.LocalStorage.Instance.m_hatId);
             Assert.Equal(2, Core.LocalStorage.Instance.m_selectedMech);
@@ -168,9 +167,9 @@ namespace Game.Tests
             Assert.False(dialog.gameObject.activeSelf);
 
             bool answered = false;
-            Rc.Instance.GetBundles((h, ret) => answered = true);
+            Rc.GetBundles((h, ret) => answered = true);
             Assert.True(Stage.PlayUntil(() => answered));
-            Assert.Equal(-1, Rc.Instance.StarterBundle.id);
+            Assert.Equal(-1, Rc.StarterBundle.id);
         }
 
         [Fact]
@@ -196,7 +195,7 @@ namespace Game.Tests
             Assert.Equal(37, account.Money);
             Assert.Contains("AdsManager::ShowRewarded - success", EntryPoint.AppEntry.Instance.Log);
             video.OnPress();
-            Cl2Rc_TryExecAccountEvent.SendRequest(Rc.Instance, (int)EAccountEvents.REWARDED_VIDEO, false, null);
+            Cl2Rc_TryExecAccountEvent.SendRequest(Rc, (int)EAccountEvents.REWARDED_VIDEO, false, null);
             PlayUntilAnswered();
             Assert.Equal(37, account.Money);
 

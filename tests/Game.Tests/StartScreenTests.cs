@@ -17,7 +17,7 @@ namespace Game.Tests
             StartServer(new ServerOptions());
             Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
 
-            Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"));
+            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
 
             string token = Core.LocalStorage.Instance.m_accessToken;
             Account account = Server.Accounts.Find(token);
@@ -25,8 +25,8 @@ namespace Game.Tests
             Assert.Contains(token, File.ReadAllText(Path.Combine(Stage.Folder, "playerprefs.json")));
             Assert.Same(Reseption.RcClient.Instance.Rc, MMO.Client.Unity.Reseption.Rc.Instance);
             Assert.Equal(MMO.Client.Unity.Reseption.ERcConnectState.Authed, Reseption.RcClient.Instance.ConnectState);
-            Assert.Equal(account.Id, Reseption.RcClient.Instance.Rc.AccountId);
-            Assert.Contains(Reseption.RcClient.Instance.Rc.Items, it => it.weapon_id.Value == (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID);
+            Assert.Equal(account.Id, Rc.AccountId);
+            Assert.Contains(Rc.Items, it => it.weapon_id.Value == (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID);
         }
 
         [Fact]
@@ -76,7 +76,7 @@ namespace Game.Tests
                 Server.Db.weapon[16].price = 4321;
                 Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
 
-                Assert.True(Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar", 30f));
+                Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar"), 30f));
                 Assert.Equal(4321, (int)StaticDb.Instance.weapon[16].price);
                 Assert.Equal(Server.Options.DataVersion, StaticData.Data.DATA_VERSION);
                 Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "data" + Application.version + ".bin")));

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Core.Weapon;
 using GameServer;
-using MMO.Client.Unity.Reseption;
 using MMO.DbProxy.StaticData;
 using StaticData.Upgrades;
 using UI;
@@ -18,16 +17,6 @@ namespace Game.Tests
         const int RIFLE = 14;
         const int SHOTGUN = 15;
         const int MACHINE_GUN = (int)EConst.DEFAULT_WEAPON_ID;
-
-        static Rc Rc
-        {
-            get { return Rc.Instance; }
-        }
-
-        static SelectCharacterScreen Hangar
-        {
-            get { return UnityEngine.Object.FindObjectOfType<SelectCharacterScreen>(); }
-        }
 
         /// <summary>
         /// Opens the weapons page, lets its slots' equip replies bring the account in, and opens
