@@ -129,8 +129,7 @@ namespace Game.Tests
         public void AChestWithNoOpenTimeIsReadyOnceStarted()
         {
             Account account = OpenHangar(new ServerOptions { Boxes = { WOODEN } });
-            Shown<BoxSlotFilledState>().OpenInfoDlg();
-            Shown<BoxInfoDlg>().OpenChest();
+            StartOpening();
             Shown<BoxSlotReadyState>();
             Assert.True(account.BoxReady[0]);
             Assert.Equal(-1, account.OpeningSlot);

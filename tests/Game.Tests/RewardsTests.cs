@@ -129,7 +129,7 @@ namespace Game.Tests
             view.gameObject.SetActive(false);
             Stage.Play(seconds);
             view.gameObject.SetActive(true);
-            Stage.PlayUntil(() => false, 0.5f);
+            PlayUntilAnswered();
             return Rows(view.m_itemsMyPos);
         }
 

@@ -25,7 +25,7 @@ namespace Game.Tests
         static SelectSlotWeapon OpenSlot(EWeaponSlotType type)
         {
             Hangar.OnPressOpenBuyWeapons();
-            Stage.PlayUntil(() => false, 0.5f);
+            PlayUntilAnswered();
             Hangar.m_weaponsPage.Slots.First(s => s.m_weaponSlotType == type).OnPressChange();
             Stage.Play(0.1f);
             return Hangar.m_weaponsPage.m_selectWeapon;
@@ -83,7 +83,7 @@ namespace Game.Tests
             Pick(picker, SHOTGUN);
             picker.m_infoView.OnPressTryBuy();
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<BuyCoinsDlg>());
-            Stage.PlayUntil(() => false, 0.5f);
+            PlayUntilAnswered();
             Assert.False(Rc.IsHaveWeapon(SHOTGUN));
             Assert.Equal(500, account.Golds);
         }
