@@ -87,12 +87,7 @@ namespace Game.Tests
 
             Vector3 moved = LocalPlayer.transform.position;
             Assert.True(Vector3.Dot(moved - start, LocalPlayer.transform.forward) > 2f);
-            BattlePlayer me = null;
-            Assert.True(Stage.PlayUntil(() =>
-            {
-                me = Server.Battle.Players.Single(p => !p.IsBot);
-                return Vector3.Distance(me.Position, moved) < 0.1f;
-            }));
+            Assert.True(Stage.PlayUntil(() => Vector3.Distance(ServerPlayer(LocalPlayer.Item.Id).Position, moved) < 0.1f));
 
             Object.FindObjectOfType<BattleUi>().OnHoldJumpBtn();
             Stage.Play(0.3f);
@@ -116,7 +111,7 @@ namespace Game.Tests
 
             Vector3 seen = foreign.transform.position;
             Assert.True(Stage.PlayUntil(() => Vector3.Distance(foreign.transform.position, seen) > 2f));
-            Vector3 server = Server.Battle.Players.Single(p => p.Id == bot.Id).Position;
+            Vector3 server = ServerPlayer(bot.Id).Position;
             Assert.InRange(Vector3.Distance(foreign.transform.position, server), 0f, 1.5f);
         }
 
@@ -126,9 +121,7 @@ namespace Game.Tests
             OpenHangar();
             Server.Battle.Stop();
 
-            Hangar.OnPressStartBtn();
-            Stage.Play(0.1f);
-            Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.Deathmatch);
+            StartBattle(EGameRules.Deathmatch);
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
             Assert.True(Stage.PlayUntil(() => LevelIs("Start")));
             Assert.False(Core.Game.Instance.NetGame.IsConnected);

@@ -51,9 +51,10 @@ namespace Game.Tests
         {
             OpenBattle(new ServerOptions { GameRules = EGameRules.DestroyBase });
             Rules.DestroyBase rules = Assert.IsType<Rules.DestroyBase>(Core.Game.Instance.Rules);
-            int enemyTeam = LocalPlayer.Item.Team == 1 ? 2 : 1;
-            Vector3 enemyBase = new Vector3(enemyTeam == 1 ? 30 : 70, 0, 50);
-            LocalPlayer.transform.position = enemyBase + (enemyTeam == 1 ? 1 : -1) * new Vector3(10, 0, 0);
+            Destroyable[] bases = { rules.m_redFlag, rules.m_blueFlag };
+            Vector3 enemyBase = bases.Single(b => b.teamId != LocalPlayer.Item.Team).transform.position;
+            Vector3 ownBase = bases.Single(b => b.teamId == LocalPlayer.Item.Team).transform.position;
+            LocalPlayer.transform.position = enemyBase + (ownBase - enemyBase).normalized * 10;
             Face(enemyBase);
             HoldFire(true);
             Assert.True(Stage.PlayUntil(() => rules.m_redFlagHpView.fillAmount < 1));

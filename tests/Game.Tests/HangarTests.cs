@@ -100,8 +100,7 @@ namespace Game.Tests
 
             pick.OnPointerClick(null);
             Assert.True(Stage.PlayUntil(() => LevelIs("Start")));
-            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
-            Stage.Play(0.5f);
+            WaitForHangar();
             Assert.Equal(first.Token, LocalStorage.Instance.m_accessToken);
             Assert.Equal(first.Id, Rc.AccountId);
             Assert.Equal(first.Name, Hangar.m_playerName.text);

@@ -16,11 +16,6 @@ namespace Game.Tests
     {
         protected Server Server { get; private set; }
 
-        protected string ServerAddress
-        {
-            get { return "127.0.0.1:" + Server.Port; }
-        }
-
         protected void StartServer(ServerOptions options)
         {
             options.Port = 0;
@@ -48,9 +43,21 @@ namespace Game.Tests
         /// </summary>
         protected Account OpenGame(params KeyValuePair<string, object>[] settings)
         {
+            StartGame(settings);
+            return WaitForHangar();
+        }
+
+        /// <summary>Opens the game on a new device against the running server, with these remote settings too.</summary>
+        protected void StartGame(params KeyValuePair<string, object>[] settings)
+        {
             List<KeyValuePair<string, object>> all = new List<KeyValuePair<string, object>>(settings);
-            all.Add(Stage.Setting("Server_v1.0", ServerAddress));
+            all.Add(Stage.Setting("Server_v1.0", "127.0.0.1:" + Server.Port));
             Stage.Open(all.ToArray());
+        }
+
+        /// <summary>Plays until the hangar has opened and settled; returns the server's account logged in.</summary>
+        protected Account WaitForHangar()
+        {
             if (!Stage.PlayUntil(() => LevelIs("MechAngar")))
                 throw new InvalidOperationException("The hangar did not open.");
             Stage.Play(0.5f);
@@ -77,13 +84,19 @@ namespace Game.Tests
             options = options ?? new ServerOptions();
             Account account = OpenHangar(options);
             HoldFire(false);
-            Hangar.OnPressStartBtn();
-            Stage.Play(0.1f);
-            UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(options.GameRules);
+            StartBattle(options.GameRules);
             if (!Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null))
                 throw new InvalidOperationException("The battle did not start.");
             Assert.Equal(options.LevelName, Application.loadedLevelName);
             return account;
+        }
+
+        /// <summary>Presses the hangar's start and picks the game mode.</summary>
+        protected static void StartBattle(MMO.Common.World.Rules.EGameRules rules)
+        {
+            Hangar.OnPressStartBtn();
+            Stage.Play(0.1f);
+            UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(rules);
         }
 
         /// <summary>Turns the local player and its camera to a point, as a drag on the screen does.</summary>

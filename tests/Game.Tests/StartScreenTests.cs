@@ -14,13 +14,9 @@ namespace Game.Tests
         [Fact]
         public void NewTokenLogsInToANewAccountAndLoadsTheHangar()
         {
-            StartServer(new ServerOptions());
-            Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
-
-            Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
+            Account account = OpenHangar();
 
             string token = Core.LocalStorage.Instance.m_accessToken;
-            Account account = Server.Accounts.Find(token);
             Assert.NotNull(account);
             Assert.Contains(token, File.ReadAllText(Path.Combine(Stage.Folder, "playerprefs.json")));
             Assert.Same(Reseption.RcClient.Instance.Rc, MMO.Client.Unity.Reseption.Rc.Instance);
@@ -58,7 +54,7 @@ namespace Game.Tests
         public void WrongProtocolAtTheServerShowsTheVersionDialog()
         {
             StartServer(new ServerOptions { ProtocolId = MMO.Common.Operations.Login.PROTOCOL_ID + 1 });
-            Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
+            StartGame();
 
             StartScreen screen = UnityEngine.Object.FindObjectOfType<StartScreen>();
             Assert.True(Stage.PlayUntil(() => screen.m_versionErrorDlg.gameObject.activeSelf));
@@ -74,7 +70,7 @@ namespace Game.Tests
             {
                 StartServer(new ServerOptions { DataVersion = StaticData.Data.DATA_VERSION + 1 });
                 Server.Db.weapon[16].price = 4321;
-                Stage.Open(Stage.Setting("Server_v1.0", ServerAddress));
+                StartGame();
 
                 Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar"), 30f));
                 Assert.Equal(4321, (int)StaticDb.Instance.weapon[16].price);
