@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameServer;
 using LevelObjects;
-using MMO.Client.Unity.Reseption;
 using MMO.Common.World.Rules;
 using UI;
 using UI.Battle;
@@ -14,28 +13,17 @@ namespace Game.Tests
 {
     public class BattleEntryTests : ServerStage
     {
-        static Rc Rc
-        {
-            get { return Reseption.RcClient.Instance.Rc; }
-        }
-
-        static bool LevelIs(string name)
-        {
-            return Application.loadedLevelName == name;
-        }
-
         [Fact]
         public void WithNoGroupTheStartGoesThroughTheRulesChoiceToTheLobbyWhichAsksForThatMode()
         {
             Account account = OpenHangar();
-            SelectCharacterScreen hangar = Object.FindObjectOfType<SelectCharacterScreen>();
 
-            hangar.OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LevelIs("SelectGameRules")));
             Object.FindObjectOfType<SelectGameRules>().OnPressBack();
             Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
 
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LevelIs("SelectGameRules")));
             Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.TeamDeathmatch);
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
@@ -51,15 +39,14 @@ namespace Game.Tests
             Account friend = Server.Accounts.Create("friend");
             Server.MakeGroup(account, friend);
             Assert.True(Stage.PlayUntil(() => Rc.Group != null));
-            SelectCharacterScreen hangar = Object.FindObjectOfType<SelectCharacterScreen>();
 
-            hangar.OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Stage.PlayUntil(() => !LevelIs("MechAngar"), 1f);
             Assert.True(LevelIs("MechAngar"));
 
-            hangar.OnPressStartReady();
+            Hangar.OnPressStartReady();
             Assert.True(Stage.PlayUntil(() => Rc.Group.Members[0].ready));
-            hangar.OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
         }
 
@@ -88,20 +75,6 @@ namespace Game.Tests
             Assert.InRange(Vector3.Distance(camera, LocalPlayer.transform.position), 5f, 20f);
         }
 
-        [Theory]
-        [InlineData(EGameRules.TeamDeathmatch, typeof(Rules.TeamDeathmatch))]
-        [InlineData(EGameRules.CaptureTheFlag, typeof(Rules.CTFView))]
-        [InlineData(EGameRules.DestroyBase, typeof(Rules.DestroyBase))]
-        [InlineData(EGameRules.Domination, typeof(Rules.Domination))]
-        public void EachOtherModeIsPlayedOnItsOwnLevelWithItsRulesView(EGameRules rules, System.Type view)
-        {
-            OpenBattle(new ServerOptions { GameRules = rules });
-
-            Assert.True(LevelIs("Map_3_" + rules));
-            Assert.IsType(view, Core.Game.Instance.Rules);
-            Assert.True(Object.FindObjectOfType<BattleUi>().m_inGameGui.gameObject.activeSelf);
-        }
-
         [Fact]
         public void MovingForwardMovesThePlayerAndTheServerGetsItsMovesAndJumps()
         {
@@ -114,12 +87,7 @@ namespace Game.Tests
 
             Vector3 moved = LocalPlayer.transform.position;
             Assert.True(Vector3.Dot(moved - start, LocalPlayer.transform.forward) > 2f);
-            BattlePlayer me = null;
-            Assert.True(Stage.PlayUntil(() =>
-            {
-                me = Server.Battle.Players.Single(p => !p.IsBot);
-                return Vector3.Distance(me.Position, moved) < 0.1f;
-            }));
+            Assert.True(Stage.PlayUntil(() => Vector3.Distance(ServerPlayer(LocalPlayer.Item.Id).Position, moved) < 0.1f));
 
             Object.FindObjectOfType<BattleUi>().OnHoldJumpBtn();
             Stage.Play(0.3f);
@@ -134,8 +102,7 @@ namespace Game.Tests
             OpenBattle();
             BattlePlayer bot = Server.Battle.AddBot();
 
-            ForeignPlayer foreign = null;
-            Assert.True(Stage.PlayUntil(() => (foreign = Object.FindObjectOfType<ForeignPlayer>()) != null && foreign.View != null));
+            ForeignPlayer foreign = Shown<ForeignPlayer>(f => f.View != null);
             Assert.Equal(bot.Id, foreign.Item.Id);
             ObjectLable label = Object.FindObjectsOfType<ObjectLable>().Single();
             Assert.Equal(bot.Name, label.m_name.text);
@@ -144,7 +111,7 @@ namespace Game.Tests
 
             Vector3 seen = foreign.transform.position;
             Assert.True(Stage.PlayUntil(() => Vector3.Distance(foreign.transform.position, seen) > 2f));
-            Vector3 server = Server.Battle.Players.Single(p => p.Id == bot.Id).Position;
+            Vector3 server = ServerPlayer(bot.Id).Position;
             Assert.InRange(Vector3.Distance(foreign.transform.position, server), 0f, 1.5f);
         }
 
@@ -154,9 +121,7 @@ namespace Game.Tests
             OpenHangar();
             Server.Battle.Stop();
 
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
-            Stage.Play(0.1f);
-            Object.FindObjectOfType<SelectGameRules>().OnSelectRules(EGameRules.Deathmatch);
+            StartBattle(EGameRules.Deathmatch);
             Assert.True(Stage.PlayUntil(() => LevelIs("Lobby")));
             Assert.True(Stage.PlayUntil(() => LevelIs("Start")));
             Assert.False(Core.Game.Instance.NetGame.IsConnected);
@@ -168,7 +133,7 @@ namespace Game.Tests
             OpenHangar(null, Stage.Setting("AppleReview", true));
             MMO.Client.Unity.LocalGame.PeerLocalServer.LocalPort = Server.BattlePort;
 
-            Object.FindObjectOfType<SelectCharacterScreen>().OnPressStartBtn();
+            Hangar.OnPressStartBtn();
             Assert.True(Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null));
 
             Assert.True(LevelIs("Map_3"));

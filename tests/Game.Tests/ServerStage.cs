@@ -16,11 +16,6 @@ namespace Game.Tests
     {
         protected Server Server { get; private set; }
 
-        protected string ServerAddress
-        {
-            get { return "127.0.0.1:" + Server.Port; }
-        }
-
         protected void StartServer(ServerOptions options)
         {
             options.Port = 0;
@@ -48,10 +43,22 @@ namespace Game.Tests
         /// </summary>
         protected Account OpenGame(params KeyValuePair<string, object>[] settings)
         {
+            StartGame(settings);
+            return WaitForHangar();
+        }
+
+        /// <summary>Opens the game on a new device against the running server, with these remote settings too.</summary>
+        protected void StartGame(params KeyValuePair<string, object>[] settings)
+        {
             List<KeyValuePair<string, object>> all = new List<KeyValuePair<string, object>>(settings);
-            all.Add(Stage.Setting("Server_v1.0", ServerAddress));
+            all.Add(Stage.Setting("Server_v1.0", "127.0.0.1:" + Server.Port));
             Stage.Open(all.ToArray());
-            if (!Stage.PlayUntil(() => Application.loadedLevelName == "MechAngar"))
+        }
+
+        /// <summary>Plays until the hangar has opened and settled; returns the server's account logged in.</summary>
+        protected Account WaitForHangar()
+        {
+            if (!Stage.PlayUntil(() => LevelIs("MechAngar")))
                 throw new InvalidOperationException("The hangar did not open.");
             Stage.Play(0.5f);
             return Server.Accounts.Find(Core.LocalStorage.Instance.m_accessToken);
@@ -70,19 +77,26 @@ namespace Game.Tests
 
         /// <summary>
         /// Opens the hangar, starts a battle from it in the server's game mode, and plays until
-        /// the level has loaded and holds the local player; returns the account.
+        /// the server's level of that mode has loaded and holds the local player; returns the account.
         /// </summary>
         protected Account OpenBattle(ServerOptions options = null)
         {
             options = options ?? new ServerOptions();
             Account account = OpenHangar(options);
             HoldFire(false);
-            UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>().OnPressStartBtn();
-            Stage.Play(0.1f);
-            UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(options.GameRules);
+            StartBattle(options.GameRules);
             if (!Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null))
                 throw new InvalidOperationException("The battle did not start.");
+            Assert.Equal(options.LevelName, Application.loadedLevelName);
             return account;
+        }
+
+        /// <summary>Presses the hangar's start and picks the game mode.</summary>
+        protected static void StartBattle(MMO.Common.World.Rules.EGameRules rules)
+        {
+            Hangar.OnPressStartBtn();
+            Stage.Play(0.1f);
+            UnityEngine.Object.FindObjectOfType<UI.SelectGameRules>().OnSelectRules(rules);
         }
 
         /// <summary>Turns the local player and its camera to a point, as a drag on the screen does.</summary>
@@ -106,17 +120,51 @@ namespace Game.Tests
             return Server.Battle.Players.Single(p => p.Id == id);
         }
 
+        /// <summary>The reception client of the game.</summary>
+        protected static MMO.Client.Unity.Reseption.Rc Rc
+        {
+            get { return MMO.Client.Unity.Reseption.Rc.Instance; }
+        }
+
+        /// <summary>The hangar screen of the scene loaded.</summary>
+        protected static UI.SelectCharacterScreen Hangar
+        {
+            get { return UnityEngine.Object.FindObjectOfType<UI.SelectCharacterScreen>(); }
+        }
+
+        protected static bool LevelIs(string name)
+        {
+            return Application.loadedLevelName == name;
+        }
+
+        /// <summary>Runs frames until an object of the type is in the scene (and ready, if asked); returns it.</summary>
+        protected static T Shown<T>(Func<T, bool> ready = null) where T : UnityEngine.Object
+        {
+            T found = null;
+            Assert.True(Stage.PlayUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && (ready == null || ready(found))),
+                typeof(T).Name + " is not shown.");
+            return found;
+        }
+
         /// <summary>The local player of the level loaded, null before it is made.</summary>
         protected static LevelObjects.Player LocalPlayer
         {
             get { return Core.Game.Instance.Rules != null ? Core.Game.Instance.Rules.LocalPlayer : null; }
         }
 
+        /// <summary>Opens the hangar's shop.</summary>
+        protected static UI.BuyCoinsDlg OpenShop()
+        {
+            Hangar.OnPressShowBuyGoldsDlg();
+            Stage.Play(0.1f);
+            return UnityEngine.Object.FindObjectOfType<UI.BuyCoinsDlg>();
+        }
+
         /// <summary>Runs frames until the server has answered every request sent before.</summary>
         protected static void PlayUntilAnswered()
         {
             bool answered = false;
-            MMO.Client.Unity.Reseption.Rc.Instance.BoxSlots.LoadAsynch(() => answered = true);
+            Rc.BoxSlots.LoadAsynch(() => answered = true);
             if (!Stage.PlayUntil(() => answered))
                 throw new InvalidOperationException("The server did not answer.");
         }

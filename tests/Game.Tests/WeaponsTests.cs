@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Core.Weapon;
 using GameServer;
-using MMO.Client.Unity.Reseption;
 using MMO.DbProxy.StaticData;
 using StaticData.Upgrades;
 using UI;
@@ -19,16 +18,6 @@ namespace Game.Tests
         const int SHOTGUN = 15;
         const int MACHINE_GUN = (int)EConst.DEFAULT_WEAPON_ID;
 
-        static Rc Rc
-        {
-            get { return Rc.Instance; }
-        }
-
-        static SelectCharacterScreen Hangar
-        {
-            get { return UnityEngine.Object.FindObjectOfType<SelectCharacterScreen>(); }
-        }
-
         /// <summary>
         /// Opens the weapons page, lets its slots' equip replies bring the account in, and opens
         /// the picker of a slot.
@@ -36,7 +25,7 @@ namespace Game.Tests
         static SelectSlotWeapon OpenSlot(EWeaponSlotType type)
         {
             Hangar.OnPressOpenBuyWeapons();
-            Stage.PlayUntil(() => false, 0.5f);
+            PlayUntilAnswered();
             Hangar.m_weaponsPage.Slots.First(s => s.m_weaponSlotType == type).OnPressChange();
             Stage.Play(0.1f);
             return Hangar.m_weaponsPage.m_selectWeapon;
@@ -94,7 +83,7 @@ namespace Game.Tests
             Pick(picker, SHOTGUN);
             picker.m_infoView.OnPressTryBuy();
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<BuyCoinsDlg>());
-            Stage.PlayUntil(() => false, 0.5f);
+            PlayUntilAnswered();
             Assert.False(Rc.IsHaveWeapon(SHOTGUN));
             Assert.Equal(500, account.Golds);
         }
