@@ -28,7 +28,11 @@ namespace GameStart
             f.m_tanks = new TankView[MaxKey(db.vehicle.Values, v => v.view_id.Value) + 1];
             for (int i = 0; i < f.m_tanks.Length; i++)
                 f.m_tanks[i] = Tank("Tank" + i);
-            Turret(f.m_tanks[db.vehicle[TurretVehicle].view_id.Value]);
+            foreach (StaticData.bullet b in db.bullet.Values)
+            {
+                if (b.interactor_id.Value == (int)EInteractorType.PLACE_TURRET)
+                    Turret(f.m_tanks[db.vehicle[(int)b.power.Value].view_id.Value]);
+            }
 
             f.m_weapons = new WeaponController[MaxKey(db.weapon.Keys, k => (int)k) + 1];
             f.m_bullets = new Transform[MaxKey(db.bullet.Keys, k => (int)k) + 1];
@@ -127,9 +131,6 @@ namespace GameStart
             tank.m_activeWeapon.transform.localPosition = new Vector3(0, 1.5f, 0);
             return tank;
         }
-
-        /// <summary>The vehicle of the AI turret that a player places.</summary>
-        private const int TurretVehicle = 7;
 
         /// <summary>
         /// The AI turret's mech: its weapon in hand on a tower that turns to the target.

@@ -25,8 +25,6 @@ namespace GameServer
     {
         /// <summary>The item property with a turret's first look direction.</summary>
         public const string InitLook = "initlook";
-        /// <summary>The vehicle of an AI turret, and the weapon it shoots.</summary>
-        public const int TURRET_VEHICLE = 7;
 
         static BattleRoom()
         {
@@ -41,8 +39,6 @@ namespace GameServer
         void Interact(BattlePlayer target, int interactorId, float seconds)
         {
             EInteractorType type = (EInteractorType)interactorId;
-            if (type == EInteractorType.PLACE_TURRET)
-                return;
             int instanceId = ++m_lastInteractorId;
             m_interactors[instanceId] = new ActiveInteractor { PlayerId = target.Id, Type = type, End = Now + Math.Max(seconds, 1f) };
             Broadcast(EEventCode.AddInteractor, target.Id, null, new[] { interactorId, instanceId });
@@ -80,14 +76,15 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A turret of the player's team where its bullet fell, with the default weapon; the
-        /// player's client aims and fires it. It does not walk, and leaves the world when destroyed.
+        /// A turret of the player's team where its bullet fell: the vehicle the bullet names, with
+        /// that vehicle's armored weapon; the player's client aims and fires it. It does not walk,
+        /// and leaves the world when destroyed.
         /// </summary>
-        void AddTurret(BattlePlayer owner, Vector3 position)
+        void AddTurret(BattlePlayer owner, Vector3 position, int vehicleId)
         {
-            BattlePlayer turret = new BattlePlayer { Id = ++m_lastItemId, IsBot = true, Owner = owner, Name = "Turret", Team = owner.Team, VehicleId = TURRET_VEHICLE };
+            BattlePlayer turret = new BattlePlayer { Id = ++m_lastItemId, IsBot = true, Owner = owner, Name = "Turret", Team = owner.Team, VehicleId = vehicleId };
             Spawn(turret, new Vector3(position.x, 0, position.z));
-            turret.Weapons.Add(NewWeapon((int)EConst.DEFAULT_WEAPON_ID, 0, 1));
+            turret.Weapons.Add(NewWeapon(Db.vehicle[vehicleId].armored_weapon_id.Value, 0, 1));
             turret.ActiveWeaponId = turret.Weapons[0].Id;
             m_players[turret.Id] = turret;
             foreach (BattlePlayer to in Clients())

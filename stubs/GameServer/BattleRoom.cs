@@ -508,6 +508,7 @@ namespace GameServer
         /// <summary>
         /// A bullet of the player exploded: it leaves the world, and deals its power to the target
         /// named (a grenade names each one), or to the enemies (and an enemy base) in its radius.
+        /// A turret's bullet deals none: its power is the vehicle of the turret it places.
         /// </summary>
         EOpRet Explode(BattlePlayer player, int bulletId, Vector3 position, int targetId)
         {
@@ -520,6 +521,11 @@ namespace GameServer
             else if (targetId < 0)
                 return EOpRet.Error;
             StaticData.bullet record = Db.bullet[snapshot.m_dbId];
+            if (record.interactor_id.Value == (int)MMO.DbProxy.StaticData.EInteractorType.PLACE_TURRET)
+            {
+                AddTurret(player, position, (int)record.power.Value);
+                return EOpRet.Success;
+            }
             float radius = Math.Max(record.explosion_radius.Value, HIT_RADIUS);
             // A bullet with no power is an item used on its caster and the friends near.
             bool use = record.power.Value <= 0;
@@ -536,8 +542,6 @@ namespace GameServer
                         Interact(target, record.interactor_id.Value, record.interactor_time.Value);
                 }
             }
-            if (record.interactor_id.Value == (int)MMO.DbProxy.StaticData.EInteractorType.PLACE_TURRET)
-                AddTurret(player, position);
             if (GameRules == EGameRules.DestroyBase && !m_ended)
             {
                 int enemy = player.Team == TEAM.Team1 ? TEAM.Team2 : TEAM.Team1;
