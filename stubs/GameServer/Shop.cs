@@ -1,5 +1,7 @@
 // Stand-in for the game's servers (not rebuilt): the reception server's answers about money:
-// chests, currency, store grants, bundles, sales and free rewards.
+// chests, currency, store grants, bundles, sales and free rewards. Store grants (gem and gold
+// packs, VIP, bundles) are given as the client asks, without verifying a receipt: the client's
+// receipt check is the gate, and the stand-in has no store keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
