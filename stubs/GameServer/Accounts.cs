@@ -96,13 +96,15 @@ namespace GameServer
     public class Accounts
     {
         readonly ServerOptions m_options;
+        readonly StaticDb m_db;
         readonly Dictionary<string, Account> m_byToken = new Dictionary<string, Account>();
         readonly List<Account> m_all = new List<Account>();
         int m_lastItemId;
 
-        public Accounts(ServerOptions options)
+        public Accounts(ServerOptions options, StaticDb db)
         {
             m_options = options;
+            m_db = db;
         }
 
         public IList<Account> All { get { return m_all; } }
@@ -134,11 +136,11 @@ namespace GameServer
                 Created = DateTime.UtcNow,
             };
             item weapon = AddItem(a, (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID, 1);
-            a.Equip[StaticDb.Instance.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
+            a.Equip[m_db.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
             foreach (int weaponId in m_options.Weapons)
             {
-                weapon = AddItem(a, weaponId, Math.Max(1, StaticDb.Instance.weapon[weaponId].buy_count.Value));
-                a.Equip[StaticDb.Instance.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
+                weapon = AddItem(a, weaponId, Math.Max(1, m_db.weapon[weaponId].buy_count.Value));
+                a.Equip[m_db.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
             }
             foreach (string text in m_options.Questions)
                 a.Questions.Add(new Question { Guid = Guid.NewGuid().ToString("N"), Text = text });

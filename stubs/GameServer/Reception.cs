@@ -81,7 +81,7 @@ namespace GameServer
                 case EOperationCode.Cl2Rc_TryEndUpgrade:
                     return EndUpgrade(account, Read<Cl2Rc_TryEndUpgrade.Request>(data));
                 case EOperationCode.Cl2Rc_BoxSlots:
-                    return BoxSlots(account, Read<Cl2Rc_BoxSlots.Request>(data));
+                    return BoxSlots(server, account, Read<Cl2Rc_BoxSlots.Request>(data));
                 case EOperationCode.Cl2Rc_TryReleaseBox:
                     return ReleaseBox(server, account, Read<Cl2Rc_TryReleaseBox.Request>(data));
                 case EOperationCode.Cl2Sv_BuyGolds:

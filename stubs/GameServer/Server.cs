@@ -70,8 +70,8 @@ namespace GameServer
         {
             m_options = options;
             m_listener = new PeerListener(IPAddress.Parse(options.Host), options.Port);
-            Accounts = new Accounts(options);
             Db = StaticDb.Load();
+            Accounts = new Accounts(options, Db);
             Battle = new BattleRoom(this);
             m_http.Prefixes.Add("http://" + options.Host + ":" + options.HttpPort + "/");
         }

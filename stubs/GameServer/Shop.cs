@@ -61,7 +61,7 @@ namespace GameServer
         /// when its time is over, else for gems the price of the time left, or open_cost when it
         /// has not started.
         /// </summary>
-        static Cl2Rc_BoxSlots.Response BoxSlots(Account a, Cl2Rc_BoxSlots.Request request)
+        static Cl2Rc_BoxSlots.Response BoxSlots(Server server, Account a, Cl2Rc_BoxSlots.Request request)
         {
             Cl2Rc_BoxSlots.Response r = new Cl2Rc_BoxSlots.Response();
             SettleBoxes(a);
@@ -73,7 +73,7 @@ namespace GameServer
             int slot = request.m_slot;
             if (slot < 0 || slot >= a.Boxes.Length || a.Boxes[slot] < 0 || a.BoxReady[slot])
                 return r;
-            box b = StaticDb.Instance.box[a.Boxes[slot]];
+            box b = server.Db.box[a.Boxes[slot]];
             if (request.m_action == EBoxSlotAction.StartOpen)
             {
                 if (a.OpeningSlot >= 0)
@@ -92,7 +92,6 @@ namespace GameServer
                 if (slot == a.OpeningSlot)
                     a.OpeningSlot = -1;
             }
-            SettleBoxes(a);
             r.m_success = true;
             return r;
         }
