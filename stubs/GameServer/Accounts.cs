@@ -91,6 +91,20 @@ namespace GameServer
         {
             return Items.Find(it => !it.weapon_id.IsNull && it.weapon_id.Value == weaponId);
         }
+
+        public item FindItem(int id)
+        {
+            return Items.Find(it => it.id.Value == id);
+        }
+
+        /// <summary>Whether the account's VIP time runs now.</summary>
+        public bool IsVip { get { return VipEnd > DateTime.UtcNow; } }
+
+        /// <summary>Adds VIP time to the time running, or from now.</summary>
+        public void AddVip(TimeSpan time)
+        {
+            VipEnd = (IsVip ? VipEnd : DateTime.UtcNow).Add(time);
+        }
     }
 
     public class Accounts
@@ -139,7 +153,7 @@ namespace GameServer
             a.Equip[m_db.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
             foreach (int weaponId in m_options.Weapons)
             {
-                weapon = AddItem(a, weaponId, Math.Max(1, m_db.weapon[weaponId].buy_count.Value));
+                weapon = AddWeapon(a, weaponId);
                 a.Equip[m_db.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
             }
             foreach (string text in m_options.Questions)
@@ -156,22 +170,27 @@ namespace GameServer
         /// <summary>Adds count of a weapon to the account's item of it, or to a new item.</summary>
         public item AddItem(Account a, int weaponId, int count)
         {
-            return Add(a, it => !it.weapon_id.IsNull && it.weapon_id.Value == weaponId, new item { weapon_id = weaponId }, count);
+            return Add(a, a.FindWeapon(weaponId), new item { weapon_id = weaponId }, count);
+        }
+
+        /// <summary>Adds a weapon as bought: count of it (its buy_count when not given), one at least.</summary>
+        public item AddWeapon(Account a, int weaponId, int? count = null)
+        {
+            return AddItem(a, weaponId, Math.Max(1, count ?? m_db.weapon[weaponId].buy_count.Value));
         }
 
         public item AddVehicleParts(Account a, int vehicleId, int count)
         {
-            return Add(a, it => !it.vehicle_id.IsNull && it.vehicle_id.Value == vehicleId, new item { vehicle_id = vehicleId }, count);
+            return Add(a, a.Items.Find(it => !it.vehicle_id.IsNull && it.vehicle_id.Value == vehicleId), new item { vehicle_id = vehicleId }, count);
         }
 
         public item AddCustomItemParts(Account a, int customItemId, int count)
         {
-            return Add(a, it => !it.custom_item_id.IsNull && it.custom_item_id.Value == customItemId, new item { custom_item_id = customItemId }, count);
+            return Add(a, a.Items.Find(it => !it.custom_item_id.IsNull && it.custom_item_id.Value == customItemId), new item { custom_item_id = customItemId }, count);
         }
 
-        item Add(Account a, Predicate<item> same, item created, int count)
+        item Add(Account a, item it, item created, int count)
         {
-            item it = a.Items.Find(same);
             if (it == null)
             {
                 it = created;

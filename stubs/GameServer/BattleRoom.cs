@@ -313,7 +313,7 @@ namespace GameServer
             player.Team = TeamFor(player);
             foreach (KeyValuePair<int, int> slot in account.Equip)
             {
-                StaticData.item it = account.Items.Find(i => i.id.Value == slot.Value);
+                StaticData.item it = account.FindItem(slot.Value);
                 if (it != null && !it.weapon_id.IsNull)
                     player.Weapons.Add(NewWeapon(it.weapon_id.Value, slot.Key, it.count.Value));
             }

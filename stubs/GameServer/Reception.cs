@@ -204,7 +204,7 @@ namespace GameServer
                 return r;
             if (!Pay(a, w.price.Value, w.is_hard_price.Value == 1))
                 return r;
-            server.Accounts.AddItem(a, request.m_weaponId, Math.Max(1, w.buy_count.Value));
+            server.Accounts.AddWeapon(a, request.m_weaponId);
             r.m_success = true;
             return r;
         }
@@ -212,7 +212,7 @@ namespace GameServer
         static Cl2Rc_TryChangeEquipSlot.Response ChangeEquipSlot(Server server, Account a, Cl2Rc_TryChangeEquipSlot.Request request)
         {
             Cl2Rc_TryChangeEquipSlot.Response r = new Cl2Rc_TryChangeEquipSlot.Response();
-            item it = a.Items.Find(i => i.id.Value == request.m_itemId);
+            item it = a.FindItem(request.m_itemId);
             if (it == null || it.weapon_id.IsNull)
                 return r;
             int slot = string.IsNullOrEmpty(request.m_slot)
@@ -253,7 +253,7 @@ namespace GameServer
                 r.m_success = true;
                 return r;
             }
-            item it = a.Items.Find(i => i.id.Value == request.m_itemId);
+            item it = a.FindItem(request.m_itemId);
             if (a.UpgradeItemId >= 0 || it == null || it.weapon_id.IsNull || server.Db.weapon[it.weapon_id.Value].is_upgradable.Value == 0)
                 return r;
             weapon_upgrade next = server.Db.weapon_upgrade.Values.FirstOrDefault(u => u.upgrade_type.Value == (int)request.m_type && u.level.Value == WeaponUpgradesInfo.Level(it, request.m_type) + 1);
@@ -272,7 +272,7 @@ namespace GameServer
             Cl2Rc_TryEndUpgrade.Response r = new Cl2Rc_TryEndUpgrade.Response();
             if (a.UpgradeItemId < 0 || a.UpgradeItemId != request.m_itemId || a.UpgradeType != request.m_type)
                 return r;
-            item it = a.Items.Find(i => i.id.Value == a.UpgradeItemId);
+            item it = a.FindItem(a.UpgradeItemId);
             int passed = (int)(DateTime.UtcNow - a.UpgradeStart).TotalSeconds;
             int price = WeaponUpgradesInfo.CalcEndPrice(it, a.UpgradeType, passed);
             if (price > 0 && (!request.m_byMoney || !Pay(a, price, true)))
@@ -317,7 +317,7 @@ namespace GameServer
             if (reward == null)
                 return r;
             a.Rewards.Remove(reward);
-            int mult = a.VipEnd > DateTime.UtcNow ? 2 : 1;
+            int mult = a.IsVip ? 2 : 1;
             int oldLevel = PlayerUtils.Xp2Level(a.Xp);
             a.Golds += reward.Gold * mult;
             a.Xp += reward.Xp * mult;
@@ -332,7 +332,7 @@ namespace GameServer
                 levelup up = server.Db.levelup[level];
                 a.Money += up.reward_money.Value;
                 a.Golds += up.reward_gold.Value;
-                a.VipEnd = (a.VipEnd > DateTime.UtcNow ? a.VipEnd : DateTime.UtcNow).AddHours(up.reward_vip_add.Value);
+                a.AddVip(TimeSpan.FromHours(up.reward_vip_add.Value));
                 AddLevelWeapon(server, a, up.reward_weapon_1, up.reward_weapon_1_count.Value);
                 AddLevelWeapon(server, a, up.reward_weapon_2, up.reward_weapon_2_count.Value);
                 AddLevelWeapon(server, a, up.reward_weapon_3, 1);
@@ -347,7 +347,7 @@ namespace GameServer
         static void AddLevelWeapon(Server server, Account a, DbValue<int> weaponId, int count)
         {
             if (!weaponId.IsNull)
-                server.Accounts.AddItem(a, weaponId.Value, Math.Max(1, count));
+                server.Accounts.AddWeapon(a, weaponId.Value, count);
         }
 
         static Cl2Rc_TryAddFriend.Response AddFriend(Server server, Account a, Cl2Rc_TryAddFriend.Request request)

@@ -185,8 +185,8 @@ namespace GameServer
             }
             else if (count == STARTER_PACK || count == FREEDOM_PACK)
             {
-                r.m_helmetInstanceId = server.Accounts.AddItem(a, PACK_HELMET_ID, server.Db.weapon[PACK_HELMET_ID].buy_count.Value).id.Value;
-                r.m_healInstanceId = server.Accounts.AddItem(a, PACK_HEAL_ID, server.Db.weapon[PACK_HEAL_ID].buy_count.Value).id.Value;
+                r.m_helmetInstanceId = server.Accounts.AddWeapon(a, PACK_HELMET_ID).id.Value;
+                r.m_healInstanceId = server.Accounts.AddWeapon(a, PACK_HEAL_ID).id.Value;
             }
             else
             {
@@ -230,7 +230,7 @@ namespace GameServer
             string[] name = (request.m_productId ?? string.Empty).Split('_');
             if (name.Length != 2 || name[0] != "vip" || !int.TryParse(name[1], out days))
                 return r;
-            a.VipEnd = (a.VipEnd > DateTime.UtcNow ? a.VipEnd : DateTime.UtcNow).AddDays(days);
+            a.AddVip(TimeSpan.FromDays(days));
             Console.WriteLine("Account " + a.Id + " bought " + days + " days of VIP");
             r.m_bSuccess = true;
             return r;
@@ -251,10 +251,10 @@ namespace GameServer
             foreach (var weapon in new[] { b.weapon_id1, b.weapon_id2, b.weapon_id3 })
             {
                 if (!weapon.IsNull && (a.FindWeapon(weapon.Value) == null || server.Db.weapon[weapon.Value].is_consumable.Value == 1))
-                    server.Accounts.AddItem(a, weapon.Value, Math.Max(1, server.Db.weapon[weapon.Value].buy_count.Value));
+                    server.Accounts.AddWeapon(a, weapon.Value);
             }
             if (!b.weapon_id4.IsNull)
-                server.Accounts.AddItem(a, b.weapon_id4.Value, Math.Max(1, b.weapon_id4_count.Value));
+                server.Accounts.AddWeapon(a, b.weapon_id4.Value, b.weapon_id4_count.Value);
             foreach (var custom in new[] { b.customitem_id1, b.customitem_id2, b.customitem_id3 })
             {
                 if (!custom.IsNull)
