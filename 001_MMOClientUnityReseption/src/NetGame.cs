@@ -269,12 +269,12 @@ namespace MMO.Client.Unity
             item.ApplyProperties();
         }
 
-        internal static UnityEngine.Vector3 ToVector(Mathv.Vec3 v)
+        public static UnityEngine.Vector3 ToVector(Mathv.Vec3 v)
         {
             return new UnityEngine.Vector3(v.x, v.y, v.z);
         }
 
-        internal static Mathv.Vec3 ToVec3(UnityEngine.Vector3 v)
+        public static Mathv.Vec3 ToVec3(UnityEngine.Vector3 v)
         {
             return new Mathv.Vec3(v.x, v.y, v.z);
         }

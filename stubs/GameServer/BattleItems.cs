@@ -87,8 +87,7 @@ namespace GameServer
             turret.Weapons.Add(NewWeapon(Db.vehicle[vehicleId].armored_weapon_id.Value, 0, 1));
             turret.ActiveWeaponId = turret.Weapons[0].Id;
             m_players[turret.Id] = turret;
-            foreach (BattlePlayer to in Clients())
-                SendCreate(to, turret);
+            BroadcastCreate(turret);
             Console.WriteLine("Battle: " + owner.Name + " placed a turret at " + position.x.ToString("0.0") + ", " + position.z.ToString("0.0"));
         }
 
@@ -98,7 +97,7 @@ namespace GameServer
         /// </summary>
         BattlePlayer Shooter(BattlePlayer player, int weaponId, int slot, Vector3 from)
         {
-            return m_players.Values.Where(p => (p == player || p.Owner == player) && p.Weapons.Any(w => w.Id == weaponId && w.Slot == slot))
+            return m_players.Values.Where(p => (p == player || p.Owner == player) && FindWeapon(p, weaponId, slot) != null)
                 .OrderBy(p => Vector3.Distance(p.Position, from)).FirstOrDefault() ?? player;
         }
 

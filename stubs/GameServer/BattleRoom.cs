@@ -13,6 +13,7 @@ using System.Net;
 using System.Threading;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.StandIn;
+using MMO.Client.Unity;
 using MMO.Client.Unity.World.Rules;
 using MMO.Common;
 using MMO.Common.INFO;
@@ -190,8 +191,7 @@ namespace GameServer
                 bot.Team = TeamFor(bot);
                 Spawn(bot, s_botPath[0]);
                 m_players[bot.Id] = bot;
-                foreach (BattlePlayer to in Clients())
-                    SendCreate(to, bot);
+                BroadcastCreate(bot);
                 Console.WriteLine("Battle: bot " + bot.Name + " added");
                 return bot;
             }
@@ -264,7 +264,7 @@ namespace GameServer
                     return Attack(player, JSON.Deserialize<Cl2Sv_Attack>(data));
                 case (byte)EItemRequestCode.CreateExplosion:
                     Cl2Sv_CreateExplosion explosion = JSON.Deserialize<Cl2Sv_CreateExplosion>(data);
-                    return Explode(player, explosion.m_bulletId, ToVector(explosion.m_position), explosion.m_targetId);
+                    return Explode(player, explosion.m_bulletId, NetGame.ToVector(explosion.m_position), explosion.m_targetId);
                 case (byte)EOperationCode.Cl2Sv_ChangeWeaponState:
                     return ChangeWeaponState(player, JSON.Deserialize<WeaponReplicationSnapshot>(data));
                 case (byte)EOperationCode.Cl2Sv_ChangeActiveWeapon:
@@ -355,10 +355,16 @@ namespace GameServer
             }
             else
             {
-                weapon.Bullets = record.bullets_count.Value;
-                weapon.Storage = record.bullets_count.Value * 4;
+                Refill(weapon, record);
             }
             return weapon;
+        }
+
+        /// <summary>A lasting weapon's magazine full, and four more in store.</summary>
+        static void Refill(BattleWeapon weapon, StaticData.weapon record)
+        {
+            weapon.Bullets = record.bullets_count.Value;
+            weapon.Storage = record.bullets_count.Value * 4;
         }
 
         int TeamFor(BattlePlayer player)
@@ -395,22 +401,19 @@ namespace GameServer
                 StaticData.weapon record = Db.weapon[weapon.Id];
                 weapon.State = EWeaponState.Ready;
                 if (record.is_consumable.Value == 0)
-                {
-                    weapon.Bullets = record.bullets_count.Value;
-                    weapon.Storage = record.bullets_count.Value * 4;
-                }
+                    Refill(weapon, record);
             }
             BroadcastProperty(player, ItemPropertiesName.VehicleId, player.VehicleId);
             BroadcastProperty(player, ItemPropertiesName.HpMax, player.HpMax);
             BroadcastProperty(player, ItemPropertiesName.Hp, player.Hp);
-            Broadcast(EEventCode.ItemSynchPos, player.Id, JSON.Serialize(new ItemSynchPos { m_position = ToVec3(player.Position), m_rotation = player.Rotation }), null);
-            Broadcast(EEventCode.ItemInventory, player.Id, JSON.Serialize(WeaponSnapshots(player)), player.ActiveWeaponId);
+            Broadcast(EEventCode.ItemSynchPos, player.Id, JSON.Serialize(new ItemSynchPos { m_position = NetGame.ToVec3(player.Position), m_rotation = player.Rotation }), null);
+            BroadcastInventory(player);
             Broadcast(EEventCode.ItemState, player.Id, null, (byte)player.State);
         }
 
         void Move(BattlePlayer player, ItemMoved moved)
         {
-            Vector3 position = ToVector(moved.m_position);
+            Vector3 position = NetGame.ToVector(moved.m_position);
             if (Vector3.Distance(position, player.LoggedPosition) > 0.5f)
             {
                 Console.WriteLine("Battle: " + player.Name + " moved to " + position.x.ToString("0.0") + ", " + position.y.ToString("0.0") + ", " + position.z.ToString("0.0"));
@@ -423,7 +426,7 @@ namespace GameServer
         EOpRet ChangeWeaponState(BattlePlayer player, WeaponReplicationSnapshot request)
         {
             player = Shooter(player, request.m_id, request.m_slot, player.Position);
-            BattleWeapon weapon = player.Weapons.Find(w => w.Id == request.m_id && w.Slot == request.m_slot);
+            BattleWeapon weapon = FindWeapon(player, request.m_id, request.m_slot);
             if (weapon == null || weapon.State == EWeaponState.Reloading)
                 return EOpRet.Error;
             if (request.m_state == EWeaponState.Reloading)
@@ -461,8 +464,8 @@ namespace GameServer
         /// </summary>
         EOpRet Attack(BattlePlayer player, Cl2Sv_Attack attack)
         {
-            player = Shooter(player, attack.m_weaponId, attack.m_slot, ToVector(attack.m_position));
-            BattleWeapon weapon = player.Weapons.Find(w => w.Id == attack.m_weaponId && w.Slot == attack.m_slot);
+            player = Shooter(player, attack.m_weaponId, attack.m_slot, NetGame.ToVector(attack.m_position));
+            BattleWeapon weapon = FindWeapon(player, attack.m_weaponId, attack.m_slot);
             if (weapon == null || player.State != EItemStates.Normal || m_ended || weapon.State == EWeaponState.Reloading || weapon.Bullets <= 0)
                 return EOpRet.Error;
             StaticData.weapon record = Db.weapon[weapon.Id];
@@ -492,7 +495,7 @@ namespace GameServer
                 m_targetId = attack.m_targetId,
                 m_weaponDbId = weapon.Id,
                 m_slotId = weapon.Slot,
-                m_forward = ToVec3(ToVector(attack.m_direction).normalized),
+                m_forward = NetGame.ToVec3(NetGame.ToVector(attack.m_direction).normalized),
                 m_team = player.Team,
             };
             m_bullets[snapshot.m_id] = snapshot;
@@ -622,7 +625,7 @@ namespace GameServer
 
         EOpRet Drop(BattlePlayer player, WeaponReplicationSnapshot request)
         {
-            BattleWeapon weapon = player.Weapons.Find(w => w.Id == request.m_id && w.Slot == request.m_slot);
+            BattleWeapon weapon = FindWeapon(player, request.m_id, request.m_slot);
             if (weapon == null || player.State != EItemStates.Normal)
                 return EOpRet.Error;
             player.Weapons.Remove(weapon);
@@ -632,7 +635,7 @@ namespace GameServer
             int id = ++m_lastItemId;
             m_droppedWeapons[id] = weapon;
             m_droppedPositions[id] = player.Position + new Vector3(0, 0, PICKUP_RADIUS * 1.5f);
-            Broadcast(EEventCode.ItemInventory, player.Id, JSON.Serialize(WeaponSnapshots(player)), player.ActiveWeaponId);
+            BroadcastInventory(player);
             foreach (BattlePlayer to in Clients())
                 SendEvent(to, EEventCode.ItemCreated, id, JSON.Serialize(WeaponItemSnapshot(id)), null, new Hashtable());
             return EOpRet.Success;
@@ -640,7 +643,7 @@ namespace GameServer
 
         ItemReplicationSnapshot WeaponItemSnapshot(int id)
         {
-            return new ItemReplicationSnapshot { m_id = id, m_type = EItemType.Weapon, m_dbId = m_droppedWeapons[id].Id, m_position = ToVec3(m_droppedPositions[id]) };
+            return new ItemReplicationSnapshot { m_id = id, m_type = EItemType.Weapon, m_dbId = m_droppedWeapons[id].Id, m_position = NetGame.ToVec3(m_droppedPositions[id]) };
         }
 
         /// <summary>A weapon lying in reach of a living player goes into its slot.</summary>
@@ -659,7 +662,7 @@ namespace GameServer
                     player.ActiveWeaponId = dropped.Value.Id;
                 Console.WriteLine("Battle: " + player.Name + " picked up weapon " + dropped.Value.Id);
                 Broadcast(EEventCode.ItemDestroyed, dropped.Key, null, null);
-                Broadcast(EEventCode.ItemInventory, player.Id, JSON.Serialize(WeaponSnapshots(player)), player.ActiveWeaponId);
+                BroadcastInventory(player);
             }
         }
 
@@ -748,7 +751,7 @@ namespace GameServer
             {
                 bot.Position += step.normalized * BOT_SPEED * TICK;
             }
-            Broadcast(EEventCode.ItemMoved, bot.Id, JSON.Serialize(new ItemMoved { m_position = ToVec3(bot.Position), m_dt = TICK }), null);
+            Broadcast(EEventCode.ItemMoved, bot.Id, JSON.Serialize(new ItemMoved { m_position = NetGame.ToVec3(bot.Position), m_dt = TICK }), null);
         }
 
         /// <summary>
@@ -959,7 +962,7 @@ namespace GameServer
                 m_id = player.Id,
                 m_type = EItemType.Player,
                 m_state = (byte)player.State,
-                m_position = ToVec3(player.Position),
+                m_position = NetGame.ToVec3(player.Position),
                 m_rotation = player.Rotation,
                 m_isMine = to == player,
                 m_team = player.Team,
@@ -991,6 +994,11 @@ namespace GameServer
             return player.Weapons.Select(Snapshot).ToList();
         }
 
+        static BattleWeapon FindWeapon(BattlePlayer player, int weaponId, int slot)
+        {
+            return player.Weapons.Find(w => w.Id == weaponId && w.Slot == slot);
+        }
+
         static WeaponReplicationSnapshot Snapshot(BattleWeapon weapon)
         {
             return new WeaponReplicationSnapshot { m_id = weapon.Id, m_slot = weapon.Slot, m_state = weapon.State, m_bullets = weapon.Bullets, m_storage = weapon.Storage };
@@ -999,6 +1007,17 @@ namespace GameServer
         void BroadcastWeapon(BattlePlayer player, BattleWeapon weapon)
         {
             Broadcast(EEventCode.WeaponState, player.Id, JSON.Serialize(Snapshot(weapon)), null);
+        }
+
+        void BroadcastInventory(BattlePlayer player)
+        {
+            Broadcast(EEventCode.ItemInventory, player.Id, JSON.Serialize(WeaponSnapshots(player)), player.ActiveWeaponId);
+        }
+
+        void BroadcastCreate(BattlePlayer player)
+        {
+            foreach (BattlePlayer to in Clients())
+                SendCreate(to, player);
         }
 
         void BroadcastProperty(BattlePlayer player, string name, object value)
@@ -1061,16 +1080,6 @@ namespace GameServer
         static void Send(BattlePlayer to, EEventCode code, Dictionary<byte, object> parameters)
         {
             to.Connection.SendEvent(new EventData { Code = (byte)code, Parameters = parameters });
-        }
-
-        static Vector3 ToVector(Mathv.Vec3 v)
-        {
-            return new Vector3(v.x, v.y, v.z);
-        }
-
-        static Mathv.Vec3 ToVec3(Vector3 v)
-        {
-            return new Mathv.Vec3(v.x, v.y, v.z);
         }
     }
 }
