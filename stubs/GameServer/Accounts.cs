@@ -2,6 +2,7 @@
 // device token a client logs in with.
 using System;
 using System.Collections.Generic;
+using MMO.Common.NetData;
 using MMO.Common.Operations;
 using MMO.Common.World.Rules;
 using StaticData;
@@ -24,6 +25,18 @@ namespace GameServer
     {
         public string Guid;
         public string Text;
+
+        public Question(string text)
+        {
+            Guid = System.Guid.NewGuid().ToString("N");
+            Text = text;
+        }
+
+        /// <summary>The question as its client hears it.</summary>
+        public Rc2Cl_QuestionTask ToTask()
+        {
+            return new Rc2Cl_QuestionTask { m_text = Text, m_guid = Guid };
+        }
     }
 
     /// <summary>Players who start battles together; the leader first.</summary>
@@ -157,7 +170,7 @@ namespace GameServer
                 a.Equip[m_db.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
             }
             foreach (string text in m_options.Questions)
-                a.Questions.Add(new Question { Guid = Guid.NewGuid().ToString("N"), Text = text });
+                a.Questions.Add(new Question(text));
             foreach (Reward reward in m_options.Rewards)
                 a.AddReward(reward.Gold, reward.Xp, reward.BoxId);
             for (int i = 0; i < m_options.Boxes.Count && i < a.Boxes.Length; i++)

@@ -225,8 +225,6 @@ namespace GameServer
 
         void OnRequest(PeerConnection connection, OperationRequest request)
         {
-            object id;
-            request.Parameters.TryGetValue(EParameterCode.RequestId, out id);
             string data = (string)request.Parameters[EParameterCode.Data];
             lock (m_server.Lock)
             {
@@ -241,9 +239,7 @@ namespace GameServer
                     ret = EOpRet.NotAuthorized;
                 else
                     ret = Handle(player, request.OperationCode, data);
-                Dictionary<byte, object> parameters = new Dictionary<byte, object>();
-                parameters[EParameterCode.RequestId] = id;
-                connection.SendResponse(new OperationResponse { OperationCode = request.OperationCode, ReturnCode = (short)ret, Parameters = parameters });
+                Server.Respond(connection, request, ret, null);
             }
         }
 

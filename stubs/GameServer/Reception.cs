@@ -38,7 +38,7 @@ namespace GameServer
             r.m_account = Info(account);
             r.m_sales = account.Sales;
             foreach (Question question in account.Questions)
-                r.m_tasks.Add(new Rc2Cl_QuestionTask { m_text = question.Text, m_guid = question.Guid });
+                r.m_tasks.Add(question.ToTask());
             return r;
         }
 

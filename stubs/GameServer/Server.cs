@@ -168,11 +168,11 @@ namespace GameServer
         /// <summary>Asks the account a question; its client hears it now, or at its next login.</summary>
         public Question QueueQuestion(Account account, string text)
         {
-            Question question = new Question { Guid = Guid.NewGuid().ToString("N"), Text = text };
+            Question question = new Question(text);
             lock (m_lock)
             {
                 account.Questions.Add(question);
-                SendEvent(account, ERcEventCode.QuestionTask, new Rc2Cl_QuestionTask { m_text = text, m_guid = question.Guid });
+                SendEvent(account, ERcEventCode.QuestionTask, question.ToTask());
             }
             return question;
         }
@@ -195,8 +195,6 @@ namespace GameServer
 
         void OnRequest(PeerConnection connection, OperationRequest request)
         {
-            object id;
-            request.Parameters.TryGetValue(EParameterCode.RequestId, out id);
             string data = (string)request.Parameters[EParameterCode.Data];
             EOpRet ret = EOpRet.Success;
             object response;
@@ -224,14 +222,22 @@ namespace GameServer
                 }
                 // Sent in the lock, as every message to a client is, so that messages from
                 // several threads do not interleave and accounts do not change while written.
-                Dictionary<byte, object> parameters = new Dictionary<byte, object>();
-                parameters[EParameterCode.RequestId] = id;
-                if (response != null)
-                    parameters[EParameterCode.Data] = JSON.Serialize(response);
-                connection.SendResponse(new OperationResponse { OperationCode = request.OperationCode, ReturnCode = (short)ret, Parameters = parameters });
+                Respond(connection, request, ret, response);
                 if (code == EOperationCode.Login && account != null)
                     Reception.AfterLogin(this, account);
             }
+        }
+
+        /// <summary>Answers a request: its request id copied, and the response as JSON when not null.</summary>
+        internal static void Respond(PeerConnection connection, OperationRequest request, EOpRet ret, object response)
+        {
+            object id;
+            request.Parameters.TryGetValue(EParameterCode.RequestId, out id);
+            Dictionary<byte, object> parameters = new Dictionary<byte, object>();
+            parameters[EParameterCode.RequestId] = id;
+            if (response != null)
+                parameters[EParameterCode.Data] = JSON.Serialize(response);
+            connection.SendResponse(new OperationResponse { OperationCode = request.OperationCode, ReturnCode = (short)ret, Parameters = parameters });
         }
 
         public ServerOptions Options { get { return m_options; } }
