@@ -137,7 +137,6 @@ namespace GameServer
         /// <summary>The port the room listens on.</summary>
         public int Port { get { return m_listener.Port; } }
         public EGameRules GameRules { get { return m_server.Options.GameRules; } }
-        public bool Ended { get { lock (m_server.Lock) return m_ended; } }
         float Now { get { return (float)m_clock.Elapsed.TotalSeconds; } }
         StaticDb Db { get { return m_server.Db; } }
 
@@ -145,13 +144,6 @@ namespace GameServer
         public List<BattlePlayer> Players
         {
             get { lock (m_server.Lock) return m_players.Values.ToList(); }
-        }
-
-        /// <summary>A rules property of the round, null if not set.</summary>
-        public object GetRulesProperty(string name)
-        {
-            lock (m_server.Lock)
-                return m_rules[name];
         }
 
         public void Start()

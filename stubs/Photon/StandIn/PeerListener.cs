@@ -58,7 +58,6 @@ namespace ExitGames.Client.Photon.StandIn
             m_stream = client.GetStream();
         }
 
-        public string ApplicationName { get; private set; }
         public event Action<PeerConnection, OperationRequest> OnRequest;
         public event Action<PeerConnection> OnDisconnect;
         public object UserData { get; set; }
@@ -70,7 +69,6 @@ namespace ExitGames.Client.Photon.StandIn
                 byte kind;
                 object body;
                 if (!Protocol.ReadFrame(m_stream, out kind, out body) || kind != Protocol.KindInit) return;
-                ApplicationName = (string)body;
                 onConnect(this);
                 while (Protocol.ReadFrame(m_stream, out kind, out body))
                 {
