@@ -273,9 +273,9 @@ namespace GameServer
                         return EOpRet.Error;
                     Respawn(player);
                     return EOpRet.Success;
+                case (byte)EOperationCode.Cl2Sv_AiRequest:
+                    return AiRequest(player, JSON.Deserialize<MMO.Common.Operations.Cl2Sv_AiRequest.Request>(data));
             }
-            if (code == (byte)EOperationCode.Cl2Sv_AiRequest)
-                return AiRequest(player, JSON.Deserialize<MMO.Common.Operations.Cl2Sv_AiRequest.Request>(data));
             return EOpRet.Error;
         }
 

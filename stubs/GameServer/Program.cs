@@ -28,28 +28,28 @@ namespace GameServer
                 switch (args[i])
                 {
                     case "--host": options.Host = value; break;
-                    case "--port": options.Port = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--http-port": options.HttpPort = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--data-version": options.DataVersion = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--protocol": options.ProtocolId = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--battle-port": options.BattlePort = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--port": options.Port = Int(value); break;
+                    case "--http-port": options.HttpPort = Int(value); break;
+                    case "--data-version": options.DataVersion = Int(value); break;
+                    case "--protocol": options.ProtocolId = Int(value); break;
+                    case "--battle-port": options.BattlePort = Int(value); break;
                     case "--level": options.Level = value; break;
                     case "--rules": options.GameRules = (MMO.Common.World.Rules.EGameRules)Enum.Parse(typeof(MMO.Common.World.Rules.EGameRules), value); break;
-                    case "--bot": options.Bots = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--round-seconds": options.RoundSeconds = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--score": options.ScoreToWin = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--money": options.StartMoney = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "--golds": options.StartGolds = int.Parse(value, CultureInfo.InvariantCulture); break;
+                    case "--bot": options.Bots = Int(value); break;
+                    case "--round-seconds": options.RoundSeconds = Int(value); break;
+                    case "--score": options.ScoreToWin = Int(value); break;
+                    case "--money": options.StartMoney = Int(value); break;
+                    case "--golds": options.StartGolds = Int(value); break;
                     case "--question": options.Questions.Add(value); break;
-                    case "--weapon": options.Weapons.Add(int.Parse(value, CultureInfo.InvariantCulture)); break;
+                    case "--weapon": options.Weapons.Add(Int(value)); break;
                     case "--reward":
-                        int[] reward = value.Split(',').Select(v => int.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                        int[] reward = value.Split(',').Select(Int).ToArray();
                         options.Rewards.Add(new Reward { Gold = reward[0], Xp = reward[1], BoxId = reward[2] });
                         break;
-                    case "--box": options.Boxes.Add(int.Parse(value, CultureInfo.InvariantCulture)); break;
+                    case "--box": options.Boxes.Add(Int(value)); break;
                     case "--offer":
                         string[] offer = value.Split(',');
-                        options.Offers.Add(new SpecialOffer { Name = offer[0], End = DateTime.UtcNow.AddSeconds(int.Parse(offer[1], CultureInfo.InvariantCulture)), Place = offer[2], Value = offer[3] });
+                        options.Offers.Add(new SpecialOffer { Name = offer[0], End = DateTime.UtcNow.AddSeconds(Int(offer[1])), Place = offer[2], Value = offer[3] });
                         break;
                     default: Console.Error.WriteLine("Unknown option " + args[i]); return 2;
                 }
@@ -64,6 +64,11 @@ namespace GameServer
             stop.WaitOne();
             server.Stop();
             return 0;
+
+            int Int(string text)
+            {
+                return int.Parse(text, CultureInfo.InvariantCulture);
+            }
         }
     }
 }
