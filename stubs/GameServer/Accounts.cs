@@ -2,6 +2,7 @@
 // device token a client logs in with.
 using System;
 using System.Collections.Generic;
+using MMO.Common.NetData;
 using MMO.Common.Operations;
 using MMO.Common.World.Rules;
 using StaticData;
@@ -24,6 +25,18 @@ namespace GameServer
     {
         public string Guid;
         public string Text;
+
+        public Question(string text)
+        {
+            Guid = System.Guid.NewGuid().ToString("N");
+            Text = text;
+        }
+
+        /// <summary>The question as its client hears it.</summary>
+        public Rc2Cl_QuestionTask ToTask()
+        {
+            return new Rc2Cl_QuestionTask { m_text = Text, m_guid = Guid };
+        }
     }
 
     /// <summary>Players who start battles together; the leader first.</summary>
@@ -91,18 +104,34 @@ namespace GameServer
         {
             return Items.Find(it => !it.weapon_id.IsNull && it.weapon_id.Value == weaponId);
         }
+
+        public item FindItem(int id)
+        {
+            return Items.Find(it => it.id.Value == id);
+        }
+
+        /// <summary>Whether the account's VIP time runs now.</summary>
+        public bool IsVip { get { return VipEnd > DateTime.UtcNow; } }
+
+        /// <summary>Adds VIP time to the time running, or from now.</summary>
+        public void AddVip(TimeSpan time)
+        {
+            VipEnd = (IsVip ? VipEnd : DateTime.UtcNow).Add(time);
+        }
     }
 
     public class Accounts
     {
         readonly ServerOptions m_options;
+        readonly StaticDb m_db;
         readonly Dictionary<string, Account> m_byToken = new Dictionary<string, Account>();
         readonly List<Account> m_all = new List<Account>();
         int m_lastItemId;
 
-        public Accounts(ServerOptions options)
+        public Accounts(ServerOptions options, StaticDb db)
         {
             m_options = options;
+            m_db = db;
         }
 
         public IList<Account> All { get { return m_all; } }
@@ -134,14 +163,14 @@ namespace GameServer
                 Created = DateTime.UtcNow,
             };
             item weapon = AddItem(a, (int)MMO.DbProxy.StaticData.EConst.DEFAULT_WEAPON_ID, 1);
-            a.Equip[StaticDb.Instance.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
+            a.Equip[m_db.weapon[weapon.weapon_id.Value].weapon_slot_type_id.Value] = weapon.id.Value;
             foreach (int weaponId in m_options.Weapons)
             {
-                weapon = AddItem(a, weaponId, Math.Max(1, StaticDb.Instance.weapon[weaponId].buy_count.Value));
-                a.Equip[StaticDb.Instance.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
+                weapon = AddWeapon(a, weaponId);
+                a.Equip[m_db.weapon[weaponId].weapon_slot_type_id.Value] = weapon.id.Value;
             }
             foreach (string text in m_options.Questions)
-                a.Questions.Add(new Question { Guid = Guid.NewGuid().ToString("N"), Text = text });
+                a.Questions.Add(new Question(text));
             foreach (Reward reward in m_options.Rewards)
                 a.AddReward(reward.Gold, reward.Xp, reward.BoxId);
             for (int i = 0; i < m_options.Boxes.Count && i < a.Boxes.Length; i++)
@@ -154,22 +183,27 @@ namespace GameServer
         /// <summary>Adds count of a weapon to the account's item of it, or to a new item.</summary>
         public item AddItem(Account a, int weaponId, int count)
         {
-            return Add(a, it => !it.weapon_id.IsNull && it.weapon_id.Value == weaponId, new item { weapon_id = weaponId }, count);
+            return Add(a, a.FindWeapon(weaponId), new item { weapon_id = weaponId }, count);
+        }
+
+        /// <summary>Adds a weapon as bought: count of it (its buy_count when not given), one at least.</summary>
+        public item AddWeapon(Account a, int weaponId, int? count = null)
+        {
+            return AddItem(a, weaponId, Math.Max(1, count ?? m_db.weapon[weaponId].buy_count.Value));
         }
 
         public item AddVehicleParts(Account a, int vehicleId, int count)
         {
-            return Add(a, it => !it.vehicle_id.IsNull && it.vehicle_id.Value == vehicleId, new item { vehicle_id = vehicleId }, count);
+            return Add(a, a.Items.Find(it => !it.vehicle_id.IsNull && it.vehicle_id.Value == vehicleId), new item { vehicle_id = vehicleId }, count);
         }
 
         public item AddCustomItemParts(Account a, int customItemId, int count)
         {
-            return Add(a, it => !it.custom_item_id.IsNull && it.custom_item_id.Value == customItemId, new item { custom_item_id = customItemId }, count);
+            return Add(a, a.Items.Find(it => !it.custom_item_id.IsNull && it.custom_item_id.Value == customItemId), new item { custom_item_id = customItemId }, count);
         }
 
-        item Add(Account a, Predicate<item> same, item created, int count)
+        item Add(Account a, item it, item created, int count)
         {
-            item it = a.Items.Find(same);
             if (it == null)
             {
                 it = created;

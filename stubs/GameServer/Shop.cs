@@ -1,5 +1,7 @@
 // Stand-in for the game's servers (not rebuilt): the reception server's answers about money:
-// chests, currency, store grants, bundles, sales and free rewards.
+// chests, currency, store grants, bundles, sales and free rewards. Store grants (gem and gold
+// packs, VIP, bundles) are given as the client asks, without verifying a receipt: the client's
+// receipt check is the gate, and the stand-in has no store keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,7 +61,7 @@ namespace GameServer
         /// when its time is over, else for gems the price of the time left, or open_cost when it
         /// has not started.
         /// </summary>
-        static Cl2Rc_BoxSlots.Response BoxSlots(Account a, Cl2Rc_BoxSlots.Request request)
+        static Cl2Rc_BoxSlots.Response BoxSlots(Server server, Account a, Cl2Rc_BoxSlots.Request request)
         {
             Cl2Rc_BoxSlots.Response r = new Cl2Rc_BoxSlots.Response();
             SettleBoxes(a);
@@ -71,7 +73,7 @@ namespace GameServer
             int slot = request.m_slot;
             if (slot < 0 || slot >= a.Boxes.Length || a.Boxes[slot] < 0 || a.BoxReady[slot])
                 return r;
-            box b = StaticDb.Instance.box[a.Boxes[slot]];
+            box b = server.Db.box[a.Boxes[slot]];
             if (request.m_action == EBoxSlotAction.StartOpen)
             {
                 if (a.OpeningSlot >= 0)
@@ -90,7 +92,6 @@ namespace GameServer
                 if (slot == a.OpeningSlot)
                     a.OpeningSlot = -1;
             }
-            SettleBoxes(a);
             r.m_success = true;
             return r;
         }
@@ -184,8 +185,8 @@ namespace GameServer
             }
             else if (count == STARTER_PACK || count == FREEDOM_PACK)
             {
-                r.m_helmetInstanceId = server.Accounts.AddItem(a, PACK_HELMET_ID, server.Db.weapon[PACK_HELMET_ID].buy_count.Value).id.Value;
-                r.m_healInstanceId = server.Accounts.AddItem(a, PACK_HEAL_ID, server.Db.weapon[PACK_HEAL_ID].buy_count.Value).id.Value;
+                r.m_helmetInstanceId = server.Accounts.AddWeapon(a, PACK_HELMET_ID).id.Value;
+                r.m_healInstanceId = server.Accounts.AddWeapon(a, PACK_HEAL_ID).id.Value;
             }
             else
             {
@@ -229,7 +230,7 @@ namespace GameServer
             string[] name = (request.m_productId ?? string.Empty).Split('_');
             if (name.Length != 2 || name[0] != "vip" || !int.TryParse(name[1], out days))
                 return r;
-            a.VipEnd = (a.VipEnd > DateTime.UtcNow ? a.VipEnd : DateTime.UtcNow).AddDays(days);
+            a.AddVip(TimeSpan.FromDays(days));
             Console.WriteLine("Account " + a.Id + " bought " + days + " days of VIP");
             r.m_bSuccess = true;
             return r;
@@ -250,10 +251,10 @@ namespace GameServer
             foreach (var weapon in new[] { b.weapon_id1, b.weapon_id2, b.weapon_id3 })
             {
                 if (!weapon.IsNull && (a.FindWeapon(weapon.Value) == null || server.Db.weapon[weapon.Value].is_consumable.Value == 1))
-                    server.Accounts.AddItem(a, weapon.Value, Math.Max(1, server.Db.weapon[weapon.Value].buy_count.Value));
+                    server.Accounts.AddWeapon(a, weapon.Value);
             }
             if (!b.weapon_id4.IsNull)
-                server.Accounts.AddItem(a, b.weapon_id4.Value, Math.Max(1, b.weapon_id4_count.Value));
+                server.Accounts.AddWeapon(a, b.weapon_id4.Value, b.weapon_id4_count.Value);
             foreach (var custom in new[] { b.customitem_id1, b.customitem_id2, b.customitem_id3 })
             {
                 if (!custom.IsNull)
