@@ -150,6 +150,12 @@ namespace Game.Tests
             BattlePlayer bot = Server.Battle.AddBot();
             Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Heal).OnActivate();
             Shown<LevelObjects.AI.AiTurret>(t => t.LocalControlled);
+            lock (Server.Lock)
+            {
+                // The placing bullet's power names the turret's mech, which is armed with its armored weapon.
+                BattlePlayer turret = Server.Battle.Players.Single(p => p.Owner != null);
+                Assert.Equal(StaticDb.Instance.vehicle[turret.VehicleId].armored_weapon_id.Value, turret.Weapons.Single().Id);
+            }
             LocalPlayer.transform.position += new Vector3(0, 0, 10);
             Assert.True(Stage.PlayUntil(() => ServerPlayer(bot.Id).Hp < bot.HpMax, 20));
         }
