@@ -12,17 +12,20 @@ namespace GameStart
     /// <summary>
     /// What the hangar's scene file holds besides its roots' references, put in when the scene is
     /// built: the options dialog prefab with its localized title, the caption of the profile's
-    /// account button, the rows of the top players board, the buy-armor tutorial's steps with the
-    /// buttons they point at (the main page's Weapons button and the weapon info's buy button), and
-    /// the clans tab of the social window with its buttons grid.
+    /// account button, the rows of the top players board (made before the board wakes), the
+    /// buy-armor tutorial's steps with the buttons they point at (the main page's Weapons button and
+    /// the weapon info's buy button), the clans tab of the social window with its buttons grid, and
+    /// the briefing's blank slides, the first shown.
     /// </summary>
     public class HangarFill : MonoBehaviour
     {
+        public TopPlayerView m_top;
+        public BrifingScreen m_briefing;
+
         private void Awake()
         {
-            TopPlayerView top = FindObjectOfType<TopPlayerView>();
-            top.m_itemsTop5 = Rows(top.m_content.transform, "Top1", "Top2", "Top3", "Top4", "Top5");
-            top.m_itemsMyPos = Rows(top.m_content.transform, "Above", "Me", "Below");
+            m_top.m_itemsTop5 = Rows(m_top.m_content.transform, "Top1", "Top2", "Top3", "Top4", "Top5");
+            m_top.m_itemsMyPos = Rows(m_top.m_content.transform, "Above", "Me", "Below");
 
             SelectCharacterScreen screen = FindObjectOfType<SelectCharacterScreen>();
             OptionsDlg options = Host.CreatePrefab<OptionsDlg>("OptionsDlg");
@@ -47,6 +50,13 @@ namespace GameStart
             clans.m_clanInfo = Scenes.Add<MyClanInfo>(clans.transform, "MyClanInfo");
             clans.m_createClan = Scenes.Add<CreateClanDlg>(clans.transform, "CreateClanDlg");
             clans.m_header = Scenes.Add<Text>(clans.transform, "ClansHeader");
+
+            m_briefing.m_arSlides = new Transform[3];
+            for (int i = 0; i < m_briefing.m_arSlides.Length; i++)
+            {
+                m_briefing.m_arSlides[i] = Scenes.Add<Text>(m_briefing.transform, "Slide" + (i + 1)).transform;
+                m_briefing.m_arSlides[i].gameObject.SetActive(i == 0);
+            }
         }
 
         /// <summary>Board rows, each with its place, name and xp texts named after the row.</summary>

@@ -9,9 +9,9 @@ namespace GameStart
 {
     /// <summary>
     /// What the hangar's scene file holds on the weapons page besides its wired references: one
-    /// WeaponSlot per slot type under the slot root, the stat rows of the weapon info (shown, as
-    /// no script shows it), one row per upgrade type in the upgrade dialog, and each label under
-    /// the panel it belongs to, named after what it shows. The slot and row templates are wired
+    /// WeaponSlot per slot type under the slot root, named after it, the stat rows of the weapon
+    /// info (shown, as no script shows it) and its buy button's click, one row per upgrade type in
+    /// the upgrade dialog, and each label under the panel it belongs to, named after what it shows. The slot and row templates are wired
     /// as the scene's references are.
     /// </summary>
     public class WeaponsPage : MonoBehaviour
@@ -29,7 +29,8 @@ namespace GameStart
                 UI.MechSetup.WeaponSlot slot = Instantiate(m_slot, m_page.m_slotRoot.transform);
                 slot.m_weaponSlotType = type;
                 slot.gameObject.SetActive(true);
-                Name(slot.gameObject, type.ToString());
+                slot.name = type.ToString();
+                Name(slot.gameObject, slot.name);
             }
 
             Name(m_page.m_selectWeapon.m_itemPref.gameObject, "item");
@@ -46,6 +47,7 @@ namespace GameStart
             info.m_levelRequaredText.transform.SetParent(info.m_levelRequared, false);
             info.m_buyCount.transform.SetParent(info.m_packInfo, false);
             info.m_price.transform.SetParent(info.m_buyBtn.transform, false);
+            info.m_buyBtn.onClick.AddListener(info.OnPressTryBuy);
 
             WUDialog dialog = m_page.m_selectWeapon.m_upgradeDlg;
             dialog.m_elements = new WUElement[(int)EUpgradeType.eENGINE + 1];

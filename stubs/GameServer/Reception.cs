@@ -206,6 +206,7 @@ namespace GameServer
                 return r;
             server.Accounts.AddWeapon(a, request.m_weaponId);
             r.m_success = true;
+            Console.WriteLine("Account " + a.Id + " bought weapon " + w.name.Value + " for " + w.price.Value);
             return r;
         }
 

@@ -98,8 +98,9 @@ namespace GameServer
 
         /// <summary>
         /// Opens the ready chest of a slot, or (slot -1) a chest bought for its open_cost: gold by
-        /// the box's range at the player's level, gems, vehicle and hat parts by grade (its info
-        /// dialog counts its custom items as hats), and a count of one of its consumables.
+        /// the box's range at the player's level, gems, parts by grade of the vehicles made of parts
+        /// and of hats (its info dialog counts its custom items as hats), and a count of one of its
+        /// consumables.
         /// </summary>
         static Cl2Rc_TryReleaseBox.Response ReleaseBox(Server server, Account a, Cl2Rc_TryReleaseBox.Request request)
         {
@@ -126,7 +127,7 @@ namespace GameServer
             a.Golds += r.m_addGold;
             a.Money += r.m_addMoney;
             AddParts(server, a, r, Cl2Rc_TryReleaseBox.EItemType.E_VEHICLE, info.m_vehicles,
-                server.Db.vehicle.Values.Where(v => v.show_in_game.Value == 1).Select(v => new[] { v.id.Value, v.grade.Value }));
+                server.Db.vehicle.Values.Where(v => v.show_in_game.Value == 1 && v.parts_to_craft.Value > 0).Select(v => new[] { v.id.Value, v.grade.Value }));
             AddParts(server, a, r, Cl2Rc_TryReleaseBox.EItemType.E_DECORATION_ITEM, info.m_customItems,
                 server.Db.custom_item.Values.Where(c => c.type.Value > 0).Select(c => new[] { c.id.Value, c.grade.Value }));
             int weapons = s_random.Next(info.m_weaponsMin, info.m_weaponsMax + 1);

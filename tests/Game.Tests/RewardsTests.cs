@@ -121,6 +121,11 @@ namespace Game.Tests
             Assert.Equal(new[] { "2 Pilot3 300", "3 Pilot1 150", "4 Pilot4 100" }, Reopen(view, 181));
             Assert.Equal("1 Pilot2 500", Rows(view.m_itemsTop5)[0]);
             Assert.True(Stage.PlayUntil(() => view.m_content.alpha >= 1));
+
+            // back in the hangar within the 180 s, the new board shows the cached top at once
+            Application.LoadLevel("MechAngar");
+            Stage.Play(0.1f);
+            Assert.Equal("1 Pilot2 500", Rows(Object.FindObjectOfType<TopPlayerView>().m_itemsTop5)[0]);
         }
 
         /// <summary>Shows the board again after some seconds and returns its rows around the player.</summary>
@@ -227,8 +232,9 @@ namespace Game.Tests
             Assert.Equal("Armor plate", page.m_selectWeapon.m_infoView.m_name.text);
             Assert.NotNull(buy.GetComponent<Canvas>());
 
+            int golds = Rc.Golds;
             buy.GetComponent<Button>().OnPointerClick(null);
-            Stage.Play(0.1f);
+            Assert.True(Stage.PlayUntil(() => Rc.Golds == golds - StaticDb.Instance.weapon[53].price.Value));
             Assert.False(tutorial.gameObject.activeSelf);
             Assert.Null(buy.GetComponent<Canvas>());
             AssertEventSent("tutorial_complite");
