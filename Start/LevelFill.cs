@@ -14,7 +14,8 @@ namespace GameStart
     /// <summary>
     /// What a battle level's scene file holds besides its roots' references, put in when the
     /// level is built: the ground (a box on the Default layer whose top is y = 0, 100 x 100 round
-    /// the room's middle at 50, 50) and a crate that breaks when a player walks into it; the HUD's
+    /// the room's middle at 50, 50), a crate that breaks when a player walks into it and a
+    /// lighting area that tints the ambient light round 50, 80 while it is in view; the HUD's
     /// animated labels (each text with its own effects player), its overlays and dialogs hidden
     /// until needed, the minimap's layer and marker, the radar's size, the emoji picker's items and
     /// a weapon slot button (with its drop button) for each slot type; and the objects of the
@@ -38,6 +39,12 @@ namespace GameStart
             env.m_deathEffect = new GameObject("CrateBreak", typeof(Utils.ObjectInPool)).transform;
             env.m_deathEffect.gameObject.SetActive(false);
             crate.SetActive(true);
+
+            LightingArea lighting = Scenes.Add<LightingArea>(transform, "LightingArea");
+            lighting.transform.position = new Vector3(50, 0, 80);
+            lighting.m_fRadius = 10;
+            lighting.m_color = new Color(0.2f, 0.3f, 0.6f);
+            lighting.m_fChangeTime = 2;
 
             BattleUi ui = FindObjectOfType<BattleUi>();
             Hud(ui);

@@ -368,7 +368,8 @@ namespace GameServer
         {
             if (GameRules == EGameRules.Deathmatch)
                 return s_spawns[player.Id % s_spawns.Length];
-            return s_bases[player.Team - 1] + new Vector3(0, 0, (player.Id % 3 - 1) * 3f);
+            // 8 units towards the middle, clear of the base (6 units wide in the start's level)
+            return s_bases[player.Team - 1] + new Vector3(player.Team == TEAM.Team1 ? 8f : -8f, 0, (player.Id % 3 - 1) * 3f);
         }
 
         /// <summary>Puts the mech at a point, alive, with the full hp of its vehicle.</summary>

@@ -3,6 +3,8 @@
 //   --battle-port 5056  --rules Deathmatch  --level L   the battle room, its game mode and level
 //                               (Map_3 by default, Map_3_<rules> for another mode)
 //   --bot N                     N bots walking in the battle room
+//   --servers N                 lists the battle room under N names, which the Lobby pings
+//   --group N                   each N accounts that log in form a group, the first its leader
 //   --round-seconds 300  --score 10   the round's length and the score that ends it
 //   --money N  --golds N        gems and gold of a new account (30, 1000)
 //   --weapon ID                 equips this weapon on every new account too (repeatable)
@@ -36,6 +38,8 @@ namespace GameServer
                     case "--level": options.Level = value; break;
                     case "--rules": options.GameRules = (MMO.Common.World.Rules.EGameRules)Enum.Parse(typeof(MMO.Common.World.Rules.EGameRules), value); break;
                     case "--bot": options.Bots = Int(value); break;
+                    case "--servers": options.Servers = Int(value); break;
+                    case "--group": options.GroupSize = Int(value); break;
                     case "--round-seconds": options.RoundSeconds = Int(value); break;
                     case "--score": options.ScoreToWin = Int(value); break;
                     case "--money": options.StartMoney = Int(value); break;

@@ -42,11 +42,22 @@ namespace GameServer
             return r;
         }
 
-        /// <summary>What the client hears right after its login: its group.</summary>
+        /// <summary>
+        /// What the client hears right after its login: its group, or the group it completes
+        /// when each GroupSize accounts that log in form one.
+        /// </summary>
         public static void AfterLogin(Server server, Account account)
         {
             if (account.Group != null)
                 server.SendEvent(account, ERcEventCode.ChangeGroupState, GroupState(account.Group, 1));
+            else if (server.Options.GroupSize > 1 && !server.NextGroup.Contains(account))
+            {
+                server.NextGroup.Add(account);
+                if (server.NextGroup.Count < server.Options.GroupSize)
+                    return;
+                server.MakeGroup(server.NextGroup.ToArray());
+                server.NextGroup.Clear();
+            }
         }
 
         public static object Handle(Server server, Account account, EOperationCode code, string data, out EOpRet ret)
@@ -441,11 +452,13 @@ namespace GameServer
             return s;
         }
 
-        /// <summary>The one battle server: the battle room of this server.</summary>
+        /// <summary>The battle room of this server, under one name or (Servers) more: "Battle", "Battle2", ...</summary>
         static Cl2Rc_GetGameServersList.Response GameServersList(Server server)
         {
             Cl2Rc_GetGameServersList.Response r = new Cl2Rc_GetGameServersList.Response();
             r.m_servers["Battle"] = server.BattleAddress;
+            for (int i = 2; i <= server.Options.Servers; i++)
+                r.m_servers["Battle" + i] = server.BattleAddress;
             return r;
         }
 

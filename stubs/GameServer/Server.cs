@@ -50,6 +50,10 @@ namespace GameServer
         /// <summary>The level and rules of the battle room, sent with each join.</summary>
         public string Level;
         public EGameRules GameRules = EGameRules.Deathmatch;
+        /// <summary>Each this many accounts that log in form a group, the first its leader (--group N).</summary>
+        public int GroupSize;
+        /// <summary>The names the battle room is listed under (--servers N), which the Lobby pings.</summary>
+        public int Servers = 1;
 
         /// <summary>The level given, else the start's level of the rules: "Map_3", "Map_3_" + the rules of another mode.</summary>
         public string LevelName
@@ -65,6 +69,8 @@ namespace GameServer
         readonly HttpListener m_http = new HttpListener();
         readonly object m_lock = new object();
         readonly Dictionary<Account, PeerConnection> m_online = new Dictionary<Account, PeerConnection>();
+        /// <summary>The accounts logged in towards the next group (GroupSize).</summary>
+        public readonly List<Account> NextGroup = new List<Account>();
 
         public Server(ServerOptions options)
         {

@@ -161,14 +161,19 @@ namespace ExitGames.Client.Photon
             lock (s) s.Write(frame, 0, frame.Length);
         }
 
-        /// <summary>Reads one frame; false at the end of the stream.</summary>
+        /// <summary>
+        /// Reads one frame; false at the end of the stream, or at what is no frame (such as the
+        /// HTTP request of a ping), which ends the connection.
+        /// </summary>
         internal static bool ReadFrame(Stream s, out byte kind, out object body)
         {
             kind = 0;
             body = null;
             byte[] head = ReadExactly(s, 4);
             if (head == null) return false;
-            byte[] data = ReadExactly(s, BitConverter.ToInt32(head, 0));
+            int length = BitConverter.ToInt32(head, 0);
+            if (length < 1 || length > 1 << 24) return false;
+            byte[] data = ReadExactly(s, length);
             if (data == null) return false;
             kind = data[0];
             byte[] rest = new byte[data.Length - 1];

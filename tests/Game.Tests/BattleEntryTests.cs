@@ -35,10 +35,13 @@ namespace Game.Tests
         [Fact]
         public void InAGroupTheLeadersStartNeedsAReadyMemberAndLoadsTheLobby()
         {
-            Account account = OpenHangar();
-            Account friend = Server.Accounts.Create("friend");
-            Server.MakeGroup(account, friend);
-            Assert.True(Stage.PlayUntil(() => Rc.Group != null));
+            OpenHangar(new ServerOptions { GroupSize = 2 });
+            string leader = Stage.Folder;
+            // a friend logs in on another device, which forms the group; the leader comes back
+            OpenGame();
+            Stage.Reopen(leader);
+            WaitForHangar();
+            Assert.True(Stage.PlayUntil(() => Rc.Group != null && Rc.Group.Members[0].accountId == Rc.AccountId));
 
             Hangar.OnPressStartBtn();
             Stage.PlayUntil(() => !LevelIs("MechAngar"), 1f);

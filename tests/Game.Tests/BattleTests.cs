@@ -158,6 +158,12 @@ namespace Game.Tests
             }
             LocalPlayer.transform.position += new Vector3(0, 0, 10);
             Assert.True(Stage.PlayUntil(() => ServerPlayer(bot.Id).Hp < bot.HpMax, 20));
+
+            // the turret destroyed leaves the level, its scripts reading nothing gone on the way out
+            lock (Server.Lock)
+                Server.Battle.Damage(Server.Battle.Players.Single(p => p.Owner != null), 100000, ServerPlayer(bot.Id));
+            Assert.True(Stage.PlayUntil(() => Object.FindObjectOfType<LevelObjects.AI.AiTurret>() == null));
+            Assert.DoesNotContain("NullReferenceException", EntryPoint.AppEntry.Instance.Log);
         }
 
         [Fact]
@@ -212,6 +218,7 @@ namespace Game.Tests
             Object.FindObjectOfType<BattleMenuDlg>().OnPressExit();
             Assert.True(Stage.PlayUntil(() => !Server.Battle.Players.Any()));
             Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
+            Assert.DoesNotContain("NullReferenceException", EntryPoint.AppEntry.Instance.Log);
         }
 
         [Theory]
@@ -235,6 +242,7 @@ namespace Game.Tests
             final.m_exit.OnPointerClick(null);
             Assert.Contains("Advertisement.Show: video", EntryPoint.AppEntry.Instance.Log.Substring(logged));
             Assert.True(Stage.PlayUntil(() => LevelIs("MechAngar")));
+            Assert.DoesNotContain("NullReferenceException", EntryPoint.AppEntry.Instance.Log.Substring(logged));
             Assert.DoesNotContain(Server.Battle.Players, p => !p.IsBot);
             RewardEndGameDlg reward = Object.FindObjectOfType<RewardEndGameDlg>();
             Assert.True(Stage.PlayUntil(() => reward.m_rewardSilver.text == account.Rewards.Single().Gold.ToString()));

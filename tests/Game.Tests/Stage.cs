@@ -29,10 +29,15 @@ namespace Game.Tests
                 File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "settings.json")));
             foreach (KeyValuePair<string, object> kv in settings)
                 values[kv.Key] = kv.Value;
-            string file = Path.Combine(Folder, "settings.json");
-            File.WriteAllText(file, JsonSerializer.Serialize(values));
+            File.WriteAllText(Path.Combine(Folder, "settings.json"), JsonSerializer.Serialize(values));
+            Reopen(Folder);
+        }
 
-            Host.Reset(Folder, file);
+        /// <summary>Opens scene 0 again on the device of a folder opened before, with its PlayerPrefs and settings.</summary>
+        public static void Reopen(string folder)
+        {
+            Folder = folder;
+            Host.Reset(Folder, Path.Combine(Folder, "settings.json"));
             Reseption.RcClient.Instance = null;
             // A new run reads its LocalStorage from its own PlayerPrefs, and has its own store.
             foreach (Type type in new[] { typeof(Core.LocalStorage), typeof(Utils.IAP) })

@@ -18,6 +18,8 @@ namespace Build3D
 
         private float m_yaw;
         private float m_pitch = 5f;
+        /// <summary>The frame whose drag has turned the view; the player calls OnUpdate twice a frame.</summary>
+        private int m_turnFrame = -1;
 
         public LevelObjects.Player Player { get; set; }
         public Camera Camera { get; private set; }
@@ -44,10 +46,14 @@ namespace Build3D
 
         public void OnUpdate()
         {
-            Vector2 delta = TouchCameraController.Delta;
-            float fSens = GameSettings.GetCameraSens() * Time.deltaTime;
-            m_yaw += delta.x * fSens;
-            m_pitch = Mathf.Clamp(m_pitch - delta.y * fSens, -30f, 60f);
+            if (m_turnFrame != Time.frameCount)
+            {
+                m_turnFrame = Time.frameCount;
+                Vector2 delta = TouchCameraController.Delta;
+                float fSens = GameSettings.GetCameraSens() * Time.deltaTime;
+                m_yaw += delta.x * fSens;
+                m_pitch = Mathf.Clamp(m_pitch - delta.y * fSens, -30f, 60f);
+            }
             Quaternion rotation = Quaternion.Euler(m_pitch, m_yaw, 0);
             Vector3 head = transform.position + Vector3.up * HEAD_HEIGHT;
             Camera.transform.rotation = rotation;

@@ -21,6 +21,8 @@ namespace Core
 
         private readonly List<Action<Item>> m_waitPlayerConnected = new List<Action<Item>>();
         private NetGame m_netGame;
+        /// <summary>The battle has been left; its NetGame stays readable until the level has gone.</summary>
+        private bool m_ended;
         private bool m_worldLoaded;
         private DestructibleEnvPoolObj m_destructibleEnvPool;
 
@@ -82,6 +84,7 @@ namespace Core
         {
             EndGame();
             Settings = settings;
+            m_ended = false;
             m_worldLoaded = false;
             m_netGame = new NetGame(settings);
             m_netGame.OnConnectingResult += NetGame_OnConnectingResult;
@@ -95,24 +98,28 @@ namespace Core
         }
 
         /// <summary>
-        /// Leaves the battle: the connection is closed and nothing more of it is told.
+        /// Leaves the battle: the connection is closed and nothing more of it is told. The
+        /// NetGame stays for the level's scripts, which still run until the level unloads.
         /// </summary>
         public void EndGame()
         {
-            if (m_netGame == null)
+            if (m_netGame == null || m_ended)
                 return;
             m_netGame.Disconnect();
-            m_netGame = null;
+            m_ended = true;
             m_waitPlayerConnected.Clear();
         }
 
         /// <summary>
-        /// Delivers what the battle server sent; the entry object calls it every frame.
+        /// Delivers what the battle server sent; the entry object calls it every frame. A game
+        /// left is dropped once its level's rules have gone.
         /// </summary>
         public void Update()
         {
-            if (m_netGame != null)
+            if (m_netGame != null && !m_ended)
                 m_netGame.Update();
+            else if (m_ended && Rules == null)
+                m_netGame = null;
         }
 
         /// <summary>
@@ -254,7 +261,9 @@ namespace Core
         }
 
         /// <summary>
-        /// The item has left the world: its view is let go, a pooled one back to its pool.
+        /// The item has left the world: its view is let go, a pooled one back to its pool; a
+        /// destroyed one keeps its item until it goes (ItemView.OnDestroy lets it go), as its
+        /// scripts still run in this frame.
         /// </summary>
         private void Item_OnDestroy(Item item)
         {
@@ -262,10 +271,12 @@ namespace Core
             if (obj == null)
                 return;
             LevelObjects.ItemView view = obj.GetComponent<LevelObjects.ItemView>();
-            view.AttachTo(null);
             Utils.ObjectInPool pooled = obj.GetComponent<Utils.ObjectInPool>();
             if (pooled != null)
+            {
+                view.AttachTo(null);
                 pooled.SetNoUse(view.DestroyDelay);
+            }
             else
                 EntryPoint.AppEntry.DestroyGameObject(obj.gameObject, view.DestroyDelay);
         }
