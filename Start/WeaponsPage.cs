@@ -11,8 +11,8 @@ namespace GameStart
     /// What the hangar's scene file holds on the weapons page besides its wired references: one
     /// WeaponSlot per slot type under the slot root, named after it, the stat rows of the weapon
     /// info (shown, as no script shows it) and its buy button's click, one row per upgrade type in
-    /// the upgrade dialog, and each label under the panel it belongs to, named after what it shows. The slot and row templates are wired
-    /// as the scene's references are.
+    /// the upgrade dialog, and each label under the panel it belongs to, named after what it shows.
+    /// The slot and row templates are wired as the scene's references are.
     /// </summary>
     public class WeaponsPage : MonoBehaviour
     {
