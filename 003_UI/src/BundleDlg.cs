@@ -39,6 +39,7 @@ public class BundleDlg : MonoBehaviour
     void OnDestroy()
     {
         Utils.IAP.Instance.onOperationComplete -= OnCompeteBuy;
+        Utils.IAP.Instance.onInitComplite -= OnInitComplete;
     }
 
     void OnEnable()
@@ -56,15 +57,18 @@ public class BundleDlg : MonoBehaviour
         }
         else
         {
-            // The price is filled in once store initialization finishes. Each enable made before
-            // that point adds another handler.
-            Utils.IAP.Instance.onInitComplite += (sucess) =>
-            {
-                if (sucess)
-                {
-                    price.text = Utils.IAP.Instance.GetPrice(m_bundleData.store_id.Value);
-                }
-            };
+            // The price is filled in once store initialization finishes; removing before adding
+            // keeps one handler after repeated enables.
+            Utils.IAP.Instance.onInitComplite -= OnInitComplete;
+            Utils.IAP.Instance.onInitComplite += OnInitComplete;
+        }
+    }
+
+    void OnInitComplete(bool sucess)
+    {
+        if (sucess)
+        {
+            price.text = Utils.IAP.Instance.GetPrice(m_bundleData.store_id.Value);
         }
     }
 

@@ -57,7 +57,7 @@ namespace Game.Tests
         [Fact]
         public void ASwitchAndAReloadChangeTheSlotHud()
         {
-            OpenBattle(new ServerOptions { Weapons = { 23 } });
+            OpenBattle(new ServerOptions { Weapons = { 23, 17 } });
             LocalPlayerWeaponSlot pistol = Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL);
 
             pistol.OnActivate();
@@ -72,6 +72,38 @@ namespace Game.Tests
             Assert.True(Stage.PlayUntil(() => pistol.m_cooldown.fillAmount > 0));
             Assert.True(Stage.PlayUntil(() => pistol.m_bulletsCount.text == "12/47"));
             Assert.Equal(0, pistol.m_cooldown.fillAmount);
+
+            // a switch while the rocket launcher charges ends its fire
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.AUTO2).OnActivate();
+            Core.Weapon.WeaponController launcher = LocalPlayer.ActiveWeapon;
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => launcher.IsInFire));
+            pistol.OnActivate();
+            HoldFire(false);
+            Assert.False(launcher.IsInFire);
+        }
+
+        [Fact]
+        public void AShotsRecoilComesBackToRestAndABarrelHiddenWhileFiringShowsWhenFireEnds()
+        {
+            OpenBattle(new ServerOptions { Weapons = { 25 } });
+            Core.Weapon.WeaponView gun = LocalPlayer.ActiveWeapon.View;
+            gun.m_animationPower = 1;
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => gun.transform.localPosition.x > 0.5f));
+            HoldFire(false);
+            Stage.Play(1f);
+            Assert.Equal(Vector3.zero, gun.transform.localPosition);
+
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.AUTO2).OnActivate();
+            Core.Weapon.WeaponView laser = LocalPlayer.ActiveWeapon.View;
+            laser.m_animType = Core.Weapon.EWeaponAnimationType.HIDE;
+            laser.m_animationTime = 10;
+            HoldFire(true);
+            Assert.True(Stage.PlayUntil(() => !laser.m_animationElement.gameObject.activeSelf));
+            HoldFire(false);
+            Assert.True(Stage.PlayUntil(() => !LocalPlayer.ActiveWeapon.IsInFire));
+            Assert.True(laser.m_animationElement.gameObject.activeSelf);
         }
 
         [Fact]
@@ -106,10 +138,15 @@ namespace Game.Tests
             Assert.Equal(kits - 1, account.FindWeapon(55).count.Value);
             Assert.NotNull(LocalPlayer.GetComponentInChildren<InteractorView>());
 
+            // a gun that cannot fire in flight dims its slot until the landing
+            LocalPlayer.WeaponControllers[0].m_canFireOnFly = false;
+            LocalPlayerWeaponSlot gun = Slot(MMO.DbProxy.StaticData.EWeaponSlotType.AUTO1);
             Slot(MMO.DbProxy.StaticData.EWeaponSlotType.Skill0).OnActivate();
             Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() != null && LocalPlayer.MovementCtrl.FlyMode));
+            Assert.True(Stage.PlayUntil(() => gun.m_canvasGroup.alpha == 0.5f));
             Assert.True(Stage.PlayUntil(() => LocalPlayer.GetComponentInChildren<InteractorJump>() == null));
             Assert.False(LocalPlayer.MovementCtrl.FlyMode);
+            Assert.True(Stage.PlayUntil(() => gun.m_canvasGroup.alpha == 1f));
 
             Slot(MMO.DbProxy.StaticData.EWeaponSlotType.ARMOR_HEAD).OnActivate();
             HoldFire(true);
@@ -123,15 +160,29 @@ namespace Game.Tests
         public void ADroppedWeaponLiesInTheLevelAndIsPickedUpInReach()
         {
             OpenBattle(new ServerOptions { Weapons = { 23 } });
-            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL).DropWeapon();
+            int machineGun = LocalPlayer.ActiveWeapon.Id;
+            Slot(MMO.DbProxy.StaticData.EWeaponSlotType.AUTO1).DropWeapon();
             LevelObjects.Weapon lying = Shown<LevelObjects.Weapon>();
-            Assert.Null(LocalPlayer.WeaponControllers[1]);
-            Assert.Equal(23, lying.Record.id.Value);
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.WeaponControllers[0] == null));
+            Assert.Equal(machineGun, lying.Record.id.Value);
 
+            // with no weapon in hand the HUD runs, the view turns and another slot is taken
+            Assert.Null(LocalPlayer.ActiveWeapon);
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            ui.OnChangeViewBtn();
+            ui.OnChangeViewBtn();
+            LocalPlayerWeaponSlot pistol = Slot(MMO.DbProxy.StaticData.EWeaponSlotType.PISTOL);
+            pistol.OnActivate();
+            Assert.Same(LocalPlayer.WeaponControllers[1], LocalPlayer.ActiveWeapon);
+
+            // picked up into its slot, it leaves the pistol in hand
             LocalPlayer.transform.position = lying.transform.position;
-            Assert.True(Stage.PlayUntil(() => LocalPlayer.WeaponControllers[1] != null));
-            Assert.Equal(23, LocalPlayer.WeaponControllers[1].Id);
+            Assert.True(Stage.PlayUntil(() => LocalPlayer.WeaponControllers[0] != null));
+            Assert.Equal(machineGun, LocalPlayer.WeaponControllers[0].Id);
             Assert.Null(Object.FindObjectOfType<LevelObjects.Weapon>());
+            Assert.Same(LocalPlayer.WeaponControllers[1], LocalPlayer.ActiveWeapon);
+            Assert.False(LocalPlayer.WeaponControllers[0].IsEquipped);
+            Assert.DoesNotContain("NullReferenceException", EntryPoint.AppEntry.Instance.Log);
         }
 
         [Fact]
@@ -192,6 +243,34 @@ namespace Game.Tests
             ObjectLable label = Object.FindObjectOfType<ObjectLable>();
             Assert.True(Stage.PlayUntil(() => label.m_emojiView.sprite == Factory.Instance.FindEmoji("cool").Value.m_sprite));
             Assert.True(label.m_emojiCloud.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheTeamListRanksByKillsThoseMadeBeforeJoiningTooAndHidesWhenClosedMidFade()
+        {
+            OpenHangar(new ServerOptions { Bots = 3 });
+            BattlePlayer[] bots = Server.Battle.Players.ToArray();
+            Server.Battle.Damage(bots[1], 100000, bots[0]);
+            Server.Battle.Damage(bots[2], 100000, bots[0]);
+            StartBattle(EGameRules.Deathmatch);
+            Assert.True(Stage.PlayUntil(() => LocalPlayer != null && LocalPlayer.View != null));
+            BattleUi ui = Object.FindObjectOfType<BattleUi>();
+            TeamListDlg dialog = ui.m_teamListDlg;
+            RectTransform list = dialog.m_myTeamList;
+            ui.OnShowCommandsInfoDlg();
+            Assert.True(Stage.PlayUntil(() => list.GetComponentsInChildren<InGameTeamListElement>().Length == 4));
+
+            Server.Battle.Damage(ServerPlayer(LocalPlayer.Item.Id), 100000, bots[1]);
+            Assert.True(Stage.PlayUntil(() => list.GetChild(1).GetComponent<InGameTeamListElement>().m_name.text == bots[1].Name));
+            Assert.Equal(bots[0].Name, list.GetChild(0).GetComponent<InGameTeamListElement>().m_name.text);
+
+            Assert.True(Stage.PlayUntil(() => dialog.m_group.alpha == 1));
+            dialog.Show(false);
+            Assert.True(Stage.PlayUntil(() => !dialog.gameObject.activeSelf));
+            dialog.Show(true);
+            Stage.Play(0.2f);
+            dialog.Show(false);
+            Assert.True(Stage.PlayUntil(() => !dialog.gameObject.activeSelf, 3));
         }
 
         [Fact]

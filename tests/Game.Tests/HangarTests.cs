@@ -50,6 +50,24 @@ namespace Game.Tests
             customize.OnPressCancel();
             Assert.Equal(LocalStorage.DEF_VEHICLE, Hangar.CurrVehicleId);
 
+            // with the first two mechs hidden too, next from the last and prev from the third
+            // wrap round past the hidden ones
+            MMO.DbProxy.DbValue<int> shown = StaticDb.Instance.vehicle[0].show_in_game;
+            try
+            {
+                StaticDb.Instance.vehicle[0].show_in_game = StaticDb.Instance.vehicle[1].show_in_game = new MMO.DbProxy.DbValue<int>(0);
+                Hangar.ChangePreviewTank(6);
+                customize.OnPressNextMech();
+                Assert.Equal(2, Hangar.CurrVehicleId);
+                customize.OnPressPrevMech();
+                Assert.Equal(6, Hangar.CurrVehicleId);
+            }
+            finally
+            {
+                StaticDb.Instance.vehicle[0].show_in_game = StaticDb.Instance.vehicle[1].show_in_game = shown;
+            }
+            Hangar.ChangePreviewTank(LocalStorage.DEF_VEHICLE);
+
             lock (Server.Lock)
                 account.VipEnd = DateTime.UtcNow.AddDays(1);
             Cl2Rc_DeveloperHack.SendRequest(Rc, "golds 0", (handler, ret) => { });

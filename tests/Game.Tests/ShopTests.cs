@@ -115,6 +115,7 @@ namespace Game.Tests
             BuyCoinsDlg shop = OpenShop();
             PastTheReceiptCheck(Delivered(() => Tap(shop, BuyGemsItem.EProducts.GOLDS_PACK_SMALL)));
             Assert.Equal(30 + 1000, account.Money);
+            Assert.Contains("Analytics event iap_complite packId=cube.smallbox, price=0.99, currency=USD, ", EntryPoint.AppEntry.Instance.Log);
             Assert.True(Rc.Sales.small_x20 && account.Sales.small_x20);
             PastTheReceiptCheck(Delivered(() => Tap(OpenShop(), BuyGemsItem.EProducts.GOLDS_PACK_SMALL)));
             Assert.Equal(30 + 1000 + 750, account.Money);
@@ -132,6 +133,7 @@ namespace Game.Tests
             PastTheReceiptCheck(Delivered(starter.OnPressBuy));
             PlayUntilAnswered();
             Assert.Equal(0f, starter.m_canvasGroup.alpha);
+            Assert.False(starter.m_canvasGroup.blocksRaycasts || starter.m_canvasGroup.interactable);
             Assert.Equal(account.FindWeapon(54).id.Value, Rc.TryGetEquipSlotValue(EWeaponSlotType.ARMOR_HEAD));
             Assert.Equal(account.FindWeapon(55).id.Value, Rc.TryGetEquipSlotValue(EWeaponSlotType.Heal));
             Application.LoadLevel("MechAngar");

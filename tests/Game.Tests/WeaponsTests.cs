@@ -64,6 +64,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePickerSelectsAsItScrollsSidewaysPreviewsOnEachMountAndLeavingItSettlesTheMechAndCamera()
+        {
+            OpenHangar();
+            SetupWeapons page = Hangar.m_weaponsPage;
+            Hangar.OnPressOpenBuyWeapons();
+            PlayUntilAnswered();
+            Vector3 home = page.m_camera.transform.localPosition;
+            page.m_targetPos = home + new Vector3(0, 0, 10);
+            page.m_mechView.m_target.SetParent(null);
+            page.m_mechView.m_target.position = new Vector3(100, 0, 0);
+            Core.Weapon.WeaponSlot mount = new GameObject("Mount2", typeof(Core.Weapon.WeaponSlot)).GetComponent<Core.Weapon.WeaponSlot>();
+            mount.m_type = EWeaponSlotType.AUTO1;
+            mount.m_visual = true;
+            mount.transform.SetParent(page.Mech.transform, false);
+            page.Mech.m_weaponSlots = page.Mech.m_weaponSlots.Concat(new[] { mount }).ToArray();
+            UI.MechSetup.WeaponSlot slot = page.Slots.First(s => s.m_weaponSlotType == EWeaponSlotType.AUTO1);
+            slot.OnPressChange();
+            Stage.Play(0.1f);
+            SelectSlotWeapon picker = page.m_selectWeapon;
+
+            picker.m_list.horizontalNormalizedPosition = 1;
+            Stage.Play(0.1f);
+            Assert.Equal(picker.m_content.GetComponentsInChildren<WeaponsListItem>().Last().WeaponDbId, slot.WeaponDbId);
+            Pick(picker, RIFLE);
+            Assert.Equal(new[] { "WeaponView" + RIFLE + "(Clone)", "WeaponView" + RIFLE + "(Clone)" },
+                page.Mech.GetComponentsInChildren<WeaponView>().Select(v => v.name));
+
+            // the mech's slide stopped midway ends where it was going; closing stops the camera
+            Assert.NotEqual(page.m_mechView.m_target.position, page.m_mechView.transform.position);
+            page.m_mechView.gameObject.SetActive(false);
+            Assert.Equal(page.m_mechView.m_target.position, page.m_mechView.transform.position);
+            page.m_mechView.gameObject.SetActive(true);
+            page.OnCloseChangeSlotDlg();
+            Stage.Play(0.5f);
+            Assert.Equal(home, page.m_camera.transform.localPosition);
+        }
+
+        [Fact]
         public void BuyingAnAffordableWeaponOwnsItAndTakesItsPriceATooDearOneOpensTheShop()
         {
             Account account = OpenHangar();

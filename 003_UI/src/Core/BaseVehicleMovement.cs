@@ -260,13 +260,15 @@ namespace Core {
                             + missVec * Time.deltaTime;
 
             // A rising jump skips the ground checks. The speed drops by JUMP_POWER per second, so
-            // a jump lasts about one second.
+            // a jump lasts about one second. Under the parachute the jump does not rise and is
+            // not kept for later.
             if (m_jumpSpeed > 0) {
                 if (!InParachuteMode) {
                     motion += Vector3.up * m_jumpSpeed * Time.deltaTime;
                     m_jumpSpeed -= JUMP_POWER * Time.deltaTime;
                     return vMove + motion;
                 }
+                m_jumpSpeed = 0;
             }
 
             if (m_characterController.isGrounded) {

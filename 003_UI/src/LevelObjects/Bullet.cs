@@ -328,7 +328,7 @@ namespace LevelObjects
                     transform.GetChild(i).gameObject.layer = m_selfBulletLayer;
                 }
             }
-            else if (m_foreignBulletLayer >= 0)
+            else if (!ItemBullet.IsMine && m_foreignBulletLayer >= 0)
             {
                 gameObject.layer = m_foreignBulletLayer;
                 for (int i = 0; i < transform.childCount; i++)
@@ -485,6 +485,7 @@ namespace LevelObjects
             // geometry between the blast and its body; if none qualify, one untargeted explosion
             // is sent.
             bool bExplosion = false;
+            System.Collections.Generic.List<ForeignPlayer> reported = new System.Collections.Generic.List<ForeignPlayer>();
             var cs = Physics.OverlapSphere(pos, ItemBullet.DbRecord.explosion_radius.Value, m_mask.value);
             if (cs != null)
             {
@@ -497,6 +498,8 @@ namespace LevelObjects
                     if (player == null) continue;
                     if (player.State != MMO.Common.EItemStates.Live) continue;
                     if (player.Item.Team == Core.Game.Instance.Rules.LocalPlayer.Item.Team) continue;
+                    // A player with several colliders is reported once.
+                    if (reported.Contains(player)) continue;
                     
                     RaycastHit hitInfo;
                     Ray ray = new Ray(pos, player.View.m_bodyRenderer.bounds.center - pos);
@@ -506,6 +509,7 @@ namespace LevelObjects
                     {
                         Core.Game.Instance.NetGame.Avatar.TryCreateExplosion(pos, Item.Id, player.Item.Id, ItemBullet.WeaponDbId);
                         bExplosion = true;
+                        reported.Add(player);
                     }
                 }
             }

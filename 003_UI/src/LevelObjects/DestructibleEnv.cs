@@ -35,6 +35,8 @@ namespace LevelObjects
         public float m_fMoveDist;
         public Transform m_deathEffect;
         public bool m_bRest;
+        // Where a random walk first started; later enables keep walking round it.
+        private Vector3? m_vWalkStartPos;
 
         public void SetCellPos(int x, int y)
         {
@@ -124,7 +126,9 @@ namespace LevelObjects
 
         IEnumerator AnimateRandomWalk()
         {
-            Vector3 vStartPos = transform.position;
+            if (!m_vWalkStartPos.HasValue)
+                m_vWalkStartPos = transform.position;
+            Vector3 vStartPos = m_vWalkStartPos.Value;
             Vector3 vDir = new Vector3(
                 Random.Range(-1.0f, 1.0f),
                 0,

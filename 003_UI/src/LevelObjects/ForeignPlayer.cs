@@ -213,7 +213,7 @@ namespace LevelObjects
         }
 
         /// <summary>
-        /// The two weapon events hooked on the avatar item are not removed here.
+        /// The two weapon events hooked on the avatar item are removed here too.
         /// </summary>
         protected override void OnDetachItem()
         {
@@ -226,6 +226,8 @@ namespace LevelObjects
             Item.PropertyChanged -= Item_PropertyChanged;
             Item.OnShowEmoji -= Item_OnShowEmoji;
             Item.onJump -= Item_OnJump;
+            ((MMO.Client.Unity.Items.AvatarItem)Item).onChangeWeapon -= Item_ChangeWepon;
+            ((MMO.Client.Unity.Items.AvatarItem)Item).onChangeActiveWeapon -= Item_ChangeActiveWeapon;
         }
 
         /// <summary>
@@ -281,8 +283,6 @@ namespace LevelObjects
             MMO.Client.Unity.Weapon.BaseWeapon[] wps = ((MMO.Client.Unity.Items.AvatarItem)item).Inventory.WeaponsBySlots;
             for (int i = 0; i < wps.Length; ++i)
             {
-                // A newly created controller is never made active here, even if its id matches the
-                // active weapon id.
                 if (m_weaponControllers[i] == null && wps[i] != null)
                 {
                     m_weaponControllers[i] = GameObject.Instantiate(Factory.Instance.m_weapons[wps[i].Id]);
@@ -290,6 +290,10 @@ namespace LevelObjects
                     m_weaponControllers[i].transform.parent = View.GetWeaponSlot(i).transform;
                     m_weaponControllers[i].transform.localPosition = Vector3.zero;
                     m_weaponControllers[i].transform.localRotation = Quaternion.identity;
+                    if (activeWeaponId >= 0 && m_weaponControllers[i].Id == activeWeaponId)
+                    {
+                        SetActiveWeapon(m_weaponControllers[i]);
+                    }
                 }
                 else if (m_weaponControllers[i] != null)
                 {

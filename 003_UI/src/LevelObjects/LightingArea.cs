@@ -24,9 +24,10 @@ namespace LevelObjects
         private Color m_startColor;
         private void OnEnable()
         {
-            // The ground colour seen at enable becomes the colour restored when the camera leaves
-            // the zone, so any earlier change to it is kept as the baseline.
-            m_startColor = RenderSettings.ambientGroundColor;
+            // The ground colour seen at enable outside the zone becomes the colour restored when
+            // the camera leaves it, so any earlier change to it is kept as the baseline.
+            if (!m_bActive)
+                m_startColor = RenderSettings.ambientGroundColor;
             StartCoroutine(CheckDist());
         }
         private void OnDisable()

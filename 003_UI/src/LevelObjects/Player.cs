@@ -135,6 +135,7 @@ public class Player : ItemView {
 		Item.SetProperty -= Item_SetProperty;
         Item.OnShowEmoji -= Item_OnShowEmoji;
         GameSettings.onChangeAutoAttack -= OnChangeAutoAttack;
+		Item.onItemSynchPos -= Item_OnItemSynchPos;
 
 		((AvatarItem)Item).onChangeWeapon -= Item_ChangeWepon;
 	}
@@ -353,6 +354,10 @@ public class Player : ItemView {
 				if (m_weaponControllers[i].WeaponRecord.id.Value == weapons[i].Record.id.Value)
 				{
 					m_weaponControllers[i].RefrashInstance(weapons[i], View.GetWeaponSlot(i), this);
+					if (iId >= 0 && m_weaponControllers[i].Id == iId)
+					{
+						SetActiveWeapon(m_weaponControllers[i]);
+					}
 				}
 				else if(m_weaponControllers[i].WeaponRecord.id.Value!=weapons[i].Record.id.Value)
                 {
@@ -368,8 +373,8 @@ public class Player : ItemView {
                     {
                         m_weaponControllers[i].PlayPickupEffect();
                     }
-                    // A replaced controller becomes active again only if it keeps the id the old
-                    // active weapon had.
+                    // A kept or replaced controller becomes active again only if it keeps the id
+                    // the old active weapon had.
                     if (iId >= 0 &&m_weaponControllers[i].Id== iId)
                     {
                         SetActiveWeapon(m_weaponControllers[i]);
@@ -578,9 +583,8 @@ public class Player : ItemView {
     public bool SetViewMode(bool fpsMode)
     {
         m_camera.FirstPersonMode = fpsMode;
-        // Weapons with reticle zoom above 1 switch to sniper mode in first person; this throws if
-        // no weapon is active.
-        if(fpsMode && ActiveWeapon.WeaponRecord.reticle_zoom.Value>1)
+        // Weapons with reticle zoom above 1 switch to sniper mode in first person.
+        if(fpsMode && ActiveWeapon != null && ActiveWeapon.WeaponRecord.reticle_zoom.Value>1)
         {
             m_camera.SetSniperMode(true);
         }

@@ -126,7 +126,7 @@ namespace UI
 
         m_openByMoney.text = StaticDb.Instance.box[boxId].open_cost.ToString();
       }
-      if(innerBoxId > 0)
+      if(innerBoxId >= 0)
       {
         m_stateOpen.gameObject.SetActive(false);
         m_stateOpenOther.gameObject.SetActive(true);

@@ -38,7 +38,7 @@ namespace UI
     {
       int box = RcClient.Instance.Rc.BoxSlots.GetBoxBySlot(SlotIndex);
 
-      if(box > 0)
+      if(box >= 0)
       {
         m_icon.sprite = LevelObjects.Factory.Instance.m_boxes[box].sprite;
         m_openTime.text  = ((int)StaticDb.Instance.box[box].open_time / 3600).ToString() + "h";

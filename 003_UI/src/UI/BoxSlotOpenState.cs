@@ -36,7 +36,7 @@ namespace UI
     {
       int box = RcClient.Instance.Rc.BoxSlots.GetBoxBySlot(SlotIndex);
 
-      if (box > 0)
+      if (box >= 0)
       {
         m_icon.sprite = LevelObjects.Factory.Instance.m_boxes[box].sprite;
         m_price.text  = StaticDb.Instance.box[box].open_cost.ToString();

@@ -28,6 +28,7 @@ namespace UI
             if (avatar != null)
             {
                 m_name.text = Core.Game.Instance.LocalizeString(m_item.Name);
+                Kills = avatar.KillsStats;
                 m_kills.text = avatar.KillsStats.ToString();
                 m_death.text = avatar.DeathStats.ToString();
                 m_level.text = Core.Game.Xp2LevelName(avatar.Xp);

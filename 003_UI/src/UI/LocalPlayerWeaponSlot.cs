@@ -30,7 +30,7 @@ namespace UI
         public void OnActivate()
         {
             // While the active weapon locks the slots, taps on any slot are ignored.
-            if (Game.Instance.Rules.LocalPlayer.ActiveWeapon.LockWeaponSlots)
+            if (Game.Instance.Rules.LocalPlayer.ActiveWeapon != null && Game.Instance.Rules.LocalPlayer.ActiveWeapon.LockWeaponSlots)
             {
                 return;
             }
@@ -164,6 +164,8 @@ namespace UI
                     {
                         m_dropWeapon.gameObject.SetActive(false);
                     }
+                    // The same instance filled again is set up again.
+                    m_currInstanceId = -1;
                     // 当选中的武器没子弹的时候必须换一个，否则不让开枪
                     if (Core.Game.Instance.Rules.LocalPlayer.PrewActiveWeapon != null && Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon == weaponController)
                     {
@@ -174,8 +176,9 @@ namespace UI
                 }
                 else
                 {
-                    // Icon, interactability and drop button are set up again only when a different
-                    // weapon instance fills the slot. Swords are shown but can't be pressed.
+                    // Icon, interactability and drop button are set up again only when another
+                    // weapon instance, or one that was empty, fills the slot. Swords are shown but
+                    // can't be pressed.
                     if (m_currInstanceId != weaponController.InstanceId)
                     {
                         m_oldBulletsCount = -999;
@@ -198,6 +201,10 @@ namespace UI
                 if (!weaponController.IsCanFire())
                 {
                     m_canvasGroup.alpha = 0.5f;
+                }
+                else
+                {
+                    m_canvasGroup.alpha = 1.0f;
                 }
 
                 UpdateBulletsLable(weaponController);
@@ -227,7 +234,7 @@ namespace UI
 
                 // A one-shot weapon that has fired at least once and is active in this slot gives
                 // control back to the previous weapon, unless it locks the slots.
-                if (Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon.m_oneShoot && Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon.ShootCount >= 1 && Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon == weaponController
+                if (Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon != null && Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon.m_oneShoot && Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon.ShootCount >= 1 && Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon == weaponController
                     && !Core.Game.Instance.Rules.LocalPlayer.ActiveWeapon.LockWeaponSlots)
                 {
                     Core.Game.Instance.Rules.LocalPlayer.SetActiveWeapon(Core.Game.Instance.Rules.LocalPlayer.PrewActiveWeapon);

@@ -223,7 +223,7 @@ namespace UI
                 }
 
                 // Seeing an emoji within 60 units makes the label opaque again.
-                if (Core.Game.Instance.Rules.LocalPlayer.Camera3d.Camera != null)
+                if (Core.Game.Instance.Rules.LocalPlayer != null && Core.Game.Instance.Rules.LocalPlayer.Camera3d.Camera != null)
                 {
                     var cam = Core.Game.Instance.Rules.LocalPlayer.Camera3d.Camera;
                     if (cam != null)
@@ -238,8 +238,8 @@ namespace UI
                 m_emojiCloud.gameObject.SetActive(true);
                 m_content.gameObject.SetActive(true);
 
-                // Each call schedules its own hide, so an older timer can close a newer emoji
-                // early.
+                // The hide of an earlier emoji is cancelled, so each shows for four seconds.
+                CancelInvoke("HideEmoji");
                 Invoke("HideEmoji", 4.0f);
             }
         }

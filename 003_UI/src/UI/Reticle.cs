@@ -24,7 +24,7 @@ namespace UI
             // Update is called once per frame
             void Update()
             {
-                if (Game.Instance.Rules.LocalPlayer != null)
+                if (Game.Instance.Rules != null && Game.Instance.Rules.LocalPlayer != null)
                 {
                     var weaponController = Game.Instance.Rules.LocalPlayer.ActiveWeapon;
                     if (weaponController == null)

@@ -15,6 +15,9 @@ namespace UI
             {
                 string path = Application.persistentDataPath + "/data" + Application.version + ".bin";
                 Debug.Log(">>> Try load db file:" + path);
+                // No file was downloaded: the built-in data stays, and nothing failed.
+                if (!System.IO.File.Exists(path))
+                    return;
                 using (System.IO.FileStream f = System.IO.File.Open(path, System.IO.FileMode.Open))
                 {
                     Debug.Log(">>> db file length:" + f.Length);
@@ -72,9 +75,11 @@ namespace UI
 
             try
             {
+                // A failed download is not saved or loaded; it is reported below.
                 if (www.error != null)
                 {
                     Debug.LogError(www.error);
+                    throw new System.Exception(www.error);
                 }
                 Debug.Log("Download done: " + Application.persistentDataPath + "/data" + Application.version + ".bin");
                 System.IO.File.WriteAllBytes(Application.persistentDataPath + "/data" + Application.version + ".bin", www.bytes);

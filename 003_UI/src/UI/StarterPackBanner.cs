@@ -26,8 +26,9 @@ namespace UI
 
         public void OnPressBuy()
         {
-            // The handler is added on every press and is never removed, so repeated presses stack
-            // duplicate callbacks.
+            // Removing before adding keeps one subscription after repeated presses; OnDestroy
+            // removes it.
+            m_inapp.onOperationComplete -= OnCompeteBuy;
             m_inapp.onOperationComplete += OnCompeteBuy;
             m_inapp.TryBuy(m_productName);
         }
@@ -50,6 +51,17 @@ namespace UI
                 });
 
                 m_canvasGroup.alpha = 0;
+                m_canvasGroup.blocksRaycasts = false;
+                m_canvasGroup.interactable = false;
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (m_inapp != null)
+            {
+                m_inapp.onOperationComplete -= OnCompeteBuy;
+                m_inapp.onInitComplite -= OnInitComplete;
             }
         }
 
@@ -86,13 +98,10 @@ namespace UI
             if (m_inapp.Inited)
                 m_price.text = m_inapp.GetPrice(m_productName);
             else
-                m_inapp.onInitComplite += (bool sucess) =>
-                {
-                    if (sucess)
-                    {
-                        m_price.text = m_inapp.GetPrice(m_productName);
-                    }
-                };
+            {
+                m_inapp.onInitComplite -= OnInitComplete;
+                m_inapp.onInitComplite += OnInitComplete;
+            }
 
             if (m_packType == ESalePackType.StarterPack)
             {

@@ -37,6 +37,8 @@ namespace UI
             {
                 gameObject.SetActive(true);
             }
+            // A fade still running in the other direction is stopped first.
+            StopAllCoroutines();
             StartCoroutine(AnimateShow(bShow));  
             var lists = transform.GetComponentsInChildren<InGameTeamListElement>();
             foreach (var list in lists)

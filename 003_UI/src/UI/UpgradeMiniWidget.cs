@@ -103,8 +103,8 @@ namespace UI
 
                 m_icon.sprite = LevelObjects.Factory.Instance.GetWeaponSprite(m_weaponItem.weapon_id.Value);
 
-                // Each call starts another loop, so repeated updates can run several timers side
-                // by side.
+                // The loop of an earlier call is stopped, so one timer runs.
+                StopAllCoroutines();
                 StartCoroutine(UpdateTimeAndPrice());
             }
         }

@@ -38,8 +38,8 @@ namespace Utils
             backBuffer.ReadPixels(textureRect, 0, 0);
             backBuffer.Apply();
 
-            // A new render texture is made each time the object is enabled; earlier ones assigned
-            // to m_target are not released here.
+            // A new render texture is made each time the object is enabled; the one made before is
+            // destroyed when it is replaced.
             RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 0);
             rt.filterMode = FilterMode.Bilinear;
             Blur(backBuffer, rt);
@@ -47,6 +47,8 @@ namespace Utils
 
             UnityEngine.Object.Destroy(backBuffer);
 
+            if (m_target.texture is RenderTexture)
+                UnityEngine.Object.Destroy(m_target.texture);
             m_target.texture = rt;
             m_target.enabled = true;
             m_childrens.alpha = 1.0f;

@@ -26,8 +26,8 @@ namespace Utils
                 }
                 catch (System.Exception e)
                 {
-                    // Target is null for static handlers, so this line would throw in that case.
-                    Debug.LogError("CallSafeAction exception proc:" + proc.Target.ToString() + "." + proc.Method.Name + " :" + e.ToString());
+                    // Target is null for static handlers, which are named by their type.
+                    Debug.LogError("CallSafeAction exception proc:" + (proc.Target ?? proc.Method.DeclaringType) + "." + proc.Method.Name + " :" + e.ToString());
                 }
             }
         }

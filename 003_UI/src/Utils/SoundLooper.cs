@@ -28,12 +28,13 @@ namespace Utils
         }
 
         /// <summary>
-        /// Stops every coroutine, including one started by OnEnable, but leaves m_looping
-        /// unchanged, so StartLoop returns early until StopLoop runs.
+        /// Stops every coroutine, including one started by OnEnable, and ends the loop, so
+        /// StartLoop starts it again.
         /// </summary>
         public void Stop()
         {
             StopAllCoroutines();
+            m_looping = false;
             if ( m_source != null )
             {
                 m_source.loop = false;

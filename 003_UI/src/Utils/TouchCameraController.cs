@@ -11,8 +11,7 @@ namespace Utils
     public class TouchCameraController: MonoBehaviour, IDragHandler,IBeginDragHandler, IEndDragHandler
     {
         /// <summary>
-        /// Overridden from remote settings in Start, but OnDrag uses a fixed 0.016 factor rather
-        /// than this value.
+        /// Overridden from remote settings in Start; OnDrag scales the drag by a thousandth of it.
         /// </summary>
         private float m_sens = 16;
         private int m_fingerId = -10;
@@ -31,8 +30,8 @@ namespace Utils
 
         public void OnDrag( PointerEventData eventData )
         {
-            // A 100-pixel drag adds 1.6 to Delta. It grows until the drag ends.
-            Delta += eventData.delta * 0.016f;
+            // At the default 16, a 100-pixel drag adds 1.6 to Delta. It grows until the drag ends.
+            Delta += eventData.delta * m_sens * 0.001f;
             if ( onDeltaChange != null )
             {
                 onDeltaChange();

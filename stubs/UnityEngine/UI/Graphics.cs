@@ -110,7 +110,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public float verticalNormalizedPosition { get; set; }
+        public float horizontalNormalizedPosition { get; set; }
     }
 
     public class CanvasScaler : UIBehaviour { }

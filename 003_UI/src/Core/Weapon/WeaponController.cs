@@ -242,9 +242,9 @@ namespace Core.Weapon
                 Destroy(clone.gameObject, 1f);
             }
 
-            if (m_shootDelayEffect != null)
+            if (m_shootDelayEffectPref != null)
             {
-                var clone = Instantiate(m_shootDelayEffect, new Vector3(0f, -1000f, 0f), Quaternion.identity);
+                var clone = Instantiate(m_shootDelayEffectPref, new Vector3(0f, -1000f, 0f), Quaternion.identity);
                 Destroy(clone.gameObject, 1f);
             }
         }
@@ -259,9 +259,10 @@ namespace Core.Weapon
 
             s_oldGenInstanceId++;
 
+            // The handler moves from the old BaseWeapon to the new one, so OnDestroy removes the
+            // only subscription.
+            this.m_baseWeapon.onChangeState -= BaseWeapon_OnChangeState;
             this.m_baseWeapon = baseWeapon;
-            // The handler is added to the new BaseWeapon, but the old one still holds its
-            // subscription. OnDestroy only removes the one from the current m_baseWeapon.
             this.m_baseWeapon.onChangeState += BaseWeapon_OnChangeState;
             this.m_traceDist = baseWeapon.RecordBullet.speed.Value * baseWeapon.RecordBullet.life_time.Value;
         }
@@ -390,6 +391,8 @@ namespace Core.Weapon
                 // already emitted can fade out.
                 m_shootDelayEffect.emissionRate = 0f;
                 Destroy(m_shootDelayEffect.gameObject, 2f);
+                // The next fire makes its own charge effect.
+                m_shootDelayEffect = null;
             }
 
             if(m_shootType == EWeaponShootType.RAY)
@@ -649,8 +652,8 @@ namespace Core.Weapon
                     {
                         m_fireEffects.transform.forward = (hitPoint - BulletSpawnPoint.position).normalized;
                         m_fireEffects.OnShoot();
-                        m_shootCount++;
                     }
+                    m_shootCount++;
 
                     if(m_targeting != null)
                         m_targeting.OnShoot();
@@ -795,9 +798,9 @@ namespace Core.Weapon
                 m_weaponView.transform.localRotation = Quaternion.identity;
             }
 
-            // Unequipping always ends firing as a local request, so a charge that has not finished
-            // keeps firing.
-            EndFire();
+            // Unequipping ends firing as the server would, so a charge that has not finished stops
+            // too.
+            EndFire(true);
         }
         public void PlayPickupEffect()
         {

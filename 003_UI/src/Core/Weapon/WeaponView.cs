@@ -30,6 +30,7 @@ namespace Core.Weapon
         public Vector3 m_slotOffset;
 
         ParticleSystem[] m_arParticles;
+        bool m_sawSpinning;
         private void Start()
         {
             if (m_animType == EWeaponAnimationType.PARTICLES)
@@ -59,8 +60,11 @@ namespace Core.Weapon
         public void EndFire()
         {
             // This stops every coroutine, including one-off fire animations that are still
-            // running.
+            // running; an element hidden by HIDE is shown again.
             this.StopAllCoroutines();
+            m_sawSpinning = false;
+            if (m_animType == EWeaponAnimationType.HIDE)
+                m_animationElement.gameObject.SetActive(true);
         }
 
         public void PlayFireAnimation()
@@ -99,12 +103,15 @@ namespace Core.Weapon
                 
                 while (true)
                 {
-                    // PingPong uses absolute time, so the recoil phase depends on when firing
-                    // starts, not on startTime.
-                    transform.localPosition = Vector3.Lerp(Vector3.zero, offset, Mathf.PingPong(Time.time, m_animationTime));
+                    // The recoil starts at rest when firing starts and reaches the full offset
+                    // after m_animationTime.
+                    transform.localPosition = Vector3.Lerp(Vector3.zero, offset, Mathf.PingPong(Time.time - startTime, m_animationTime) / m_animationTime);
 
                     if (!loop && Time.time - startTime > m_animationTime * 2f)
+                    {
+                        transform.localPosition = Vector3.zero;
                         yield break;
+                    }
 
                     yield return null;
                 }
@@ -115,7 +122,11 @@ namespace Core.Weapon
                 var saw = m_animationElement.GetChild(0);
                 float startTime = Time.time;
 
-                // The saw loops until EndFire, even for one-off fire animations.
+                // The saw loops until EndFire, even for one-off fire animations; one that is
+                // already spinning is not started again.
+                if (m_sawSpinning)
+                    yield break;
+                m_sawSpinning = true;
                 while (true)
                 {
                     saw.localRotation = Quaternion.Euler(0f, 0f, -Time.time * m_animationTime);

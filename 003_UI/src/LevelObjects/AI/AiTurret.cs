@@ -98,7 +98,7 @@ namespace LevelObjects.AI
                 {
                     m_owner.WeaponControllers[0].SetRayTargetPoint(m_owner.WeaponControllers[0].BulletSpawnPoint.position + m_owner.WeaponControllers[0].BulletSpawnPoint.forward * dir.magnitude);
                     m_owner.WeaponControllers[0].BeginFire();
-                    m_animation.localRotation = m_animation.localRotation * Quaternion.Euler(0, 0, Time.time * 10);
+                    m_animation.localRotation = m_animation.localRotation * Quaternion.Euler(0, 0, Time.deltaTime * 10);
                 }
                 else
                 {

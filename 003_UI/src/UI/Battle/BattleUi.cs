@@ -155,7 +155,7 @@ namespace UI.Battle
             // Zoom above 1 marks a sniper weapon. Its scope reticle and camera sniper mode are
             // used only in first-person view; other weapons always get the plain reticle and
             // sniper mode off.
-            if (Game.Instance.Rules.LocalPlayer.ActiveWeapon.WeaponRecord.reticle_zoom.Value > 1f)
+            if (Game.Instance.Rules.LocalPlayer.ActiveWeapon != null && Game.Instance.Rules.LocalPlayer.ActiveWeapon.WeaponRecord.reticle_zoom.Value > 1f)
             {
                 m_reticle.gameObject.SetActive(!Game.Instance.Rules.LocalPlayer.FPSCamMode);
                 m_sniperReticle.gameObject.SetActive(Game.Instance.Rules.LocalPlayer.FPSCamMode);

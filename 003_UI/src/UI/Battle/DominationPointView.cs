@@ -28,9 +28,14 @@ namespace UI.Battle
    					return m_domPoint;
    				}
    				// This setter must run before Start, because Start reads m_domPoint. It also fills
-   				// the widget at once. Each assignment adds another event subscription.
+   				// the widget at once. The point assigned before is let go.
    				set
    				{
+   					if (m_domPoint != null)
+   					{
+   						m_domPoint.onChangeCaptureProgress -= OnChangeProgress;
+   						m_domPoint.onChangeTeam -= OnChangeTeam;
+   					}
    					m_domPoint = value;
        				m_domPoint.onChangeCaptureProgress += OnChangeProgress;
        				m_domPoint.onChangeTeam += OnChangeTeam;
@@ -66,6 +71,15 @@ namespace UI.Battle
 
                     }
                 });
+   			}
+
+   			private void OnDestroy()
+   			{
+   				if (m_domPoint != null)
+   				{
+   					m_domPoint.onChangeCaptureProgress -= OnChangeProgress;
+   					m_domPoint.onChangeTeam -= OnChangeTeam;
+   				}
    			}
 
    			void OnChangeProgress(float progress)

@@ -33,7 +33,7 @@ namespace UI.MechSetup
 		{
 			int id = m_owner.CurrVehicleId + 1 + add;
 			if(id >= Factory.Instance.m_tanks.Length)
-				id = 0;
+				id -= Factory.Instance.m_tanks.Length;
 			if(StaticDb.Instance.vehicle[id].show_in_game.Value == 0)
 			{
 				OnPressNextMech(add+1);
@@ -45,10 +45,10 @@ namespace UI.MechSetup
 		public void OnPressPrevMech(int add = 0)
 		{
 			int id = m_owner.CurrVehicleId - 1 + add;
-			// When the index wraps to the end, the accumulated offset is added again. The table
-			// has to have an entry for every factory tank index.
+			// The index wraps to the end of the list. The table has to have an entry for every
+			// factory tank index.
 			if(id < 0)
-				id = Factory.Instance.m_tanks.Length - 1 + add;
+				id += Factory.Instance.m_tanks.Length;
 			if(StaticDb.Instance.vehicle[id].show_in_game.Value == 0)
 			{
 				OnPressPrevMech(add-1);

@@ -82,15 +82,15 @@ namespace UI.MechSetup
 
             // The scroll position is the sibling index divided by (childCount - 1). If the list is
             // empty, m_arItems[0] throws.
-            m_list.verticalNormalizedPosition = 1.0f - ((float)m_arItems[startItem].transform.GetSiblingIndex() / ((float)m_content.childCount - 1));
+            m_list.horizontalNormalizedPosition = ((float)m_arItems[startItem].transform.GetSiblingIndex() / ((float)m_content.childCount - 1));
             Update();
         }
 
 
         public  void OnClickVehicleList(int index)
         {
-            // With index 2 of 5 children: 1 - 2/4 = 0.5.
-            m_list.verticalNormalizedPosition = 1.0f - ((float)index / (float)((m_content.childCount - 1)));
+            // With index 2 of 5 children: 2/4 = 0.5.
+            m_list.horizontalNormalizedPosition = ((float)index / (float)((m_content.childCount - 1)));
         }
 
         public void OnPressOpenUpgradesDlg()
@@ -135,8 +135,8 @@ namespace UI.MechSetup
         void Update()
         {
             // Rounds the scroll position to the nearest child index. For example, with 5 children
-            // and a position of 0.4: 0.6 * 4 + 0.5 = 2.9, which gives index 2.
-            int selectedIndex = (int)(((1.0f - m_list.verticalNormalizedPosition) * ((float)m_content.childCount - 1)) + 0.5f);
+            // and a position of 0.6: 0.6 * 4 + 0.5 = 2.9, which gives index 2.
+            int selectedIndex = (int)((m_list.horizontalNormalizedPosition * ((float)m_content.childCount - 1)) + 0.5f);
             if (selectedIndex >= m_arItems.Count)
                 selectedIndex = m_arItems.Count - 1;
 
@@ -170,7 +170,7 @@ namespace UI.MechSetup
             // selected item so it snaps to it.
             if (!Input.GetMouseButton(0)) 
             {
-                m_list.verticalNormalizedPosition = 1.0f - Mathf.Lerp(1.0f - m_list.verticalNormalizedPosition, ((float)m_currentSelected.transform.GetSiblingIndex() / ((float)m_content.childCount - 1)), 0.1f);
+                m_list.horizontalNormalizedPosition = Mathf.Lerp(m_list.horizontalNormalizedPosition, ((float)m_currentSelected.transform.GetSiblingIndex() / ((float)m_content.childCount - 1)), 0.1f);
             }
         }
     }

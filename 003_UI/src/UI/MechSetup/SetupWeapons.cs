@@ -51,8 +51,8 @@ namespace UI.MechSetup
             if (m_selectWeapon.gameObject.activeInHierarchy)
                 return;
 
-            // This coroutine never ends on its own. OnPressBackFromSlot stops it with
-            // StopAllCoroutines, and disabling the object also stops it.
+            // This coroutine never ends on its own. OnPressBackFromSlot and OnCloseChangeSlotDlg
+            // stop it with StopAllCoroutines, and disabling the object also stops it.
             StartCoroutine(AnimCameraTarget());
             if (m_mechView != null)
             {
@@ -79,8 +79,8 @@ namespace UI.MechSetup
                 m_mechView.m_reverse = true;
                 m_mechView.Play();
             }
-            // The camera is reset here, but the coroutine is not stopped, so it can pull the
-            // camera back toward m_targetPos.
+            // The camera animation is stopped and the camera reset.
+            StopAllCoroutines();
             m_camera.transform.localPosition = m_startCameraPos;
             m_slotRoot.gameObject.SetActive(true); 
             if (m_buttonsPanel != null)
@@ -96,10 +96,11 @@ namespace UI.MechSetup
             Cl2Sv_TrySpawn.SendRequest(Game.Instance.NetGame, vc);
             foreach (WeaponSlot slot in m_slots)
             {
+                // An empty slot (-1) logs nothing.
+                if (slot.WeaponDbId < 0)
+                    continue;
                 string value = "UseWeapon";
                 Dictionary<string, object> dict = new Dictionary<string, object>();
-                // Throws if a slot's WeaponDbId is not in the weapon table, for example an empty
-                // slot.
                 dict.Add("name", StaticDb.Instance.weapon[slot.WeaponDbId].name.Value);
                 Fabric.Answers.Answers.LogCustom(value, dict);
             }

@@ -239,7 +239,7 @@ namespace UI.MechSetup
 
             // Refresh runs on success and on a server-side refusal, but not when the operation
             // itself failed.
-            UpdateData(m_currWeaponId, m_selectedItemInList);
+            UpdateData(m_currWeaponId, m_selectedItemInList, m_selectSlotWeapon);
 
             if (response.m_success && StaticDb.Instance.weapon[response.m_weaponId].is_hard_price.Value == 1)
             {

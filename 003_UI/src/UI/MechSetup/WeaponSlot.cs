@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Core.Weapon;
 using LevelObjects;
 using MMO.DbProxy;
@@ -21,7 +22,7 @@ namespace UI.MechSetup
 
         SetupWeapons m_owner;
 
-        WeaponView m_weaponView = null;
+        List<WeaponView> m_weaponViews = new List<WeaponView>();
 
         public int WeaponDbId { get; private set; }
 
@@ -48,7 +49,7 @@ namespace UI.MechSetup
 
         /// <summary>
         /// An invalid id becomes the first owned weapon for this slot type, or -1 for empty; the
-        /// old preview is always destroyed first so only one exists.
+        /// old previews are always destroyed first so only the new weapon's exist.
         /// </summary>
         public void SetWeapon(int dbId, bool saveToStorage = true, bool visualToActiveWeapon = false)
         {
@@ -59,11 +60,14 @@ namespace UI.MechSetup
 
             WeaponDbId = dbId;
 
-            if (m_weaponView != null)
+            foreach (WeaponView view in m_weaponViews)
             {
-                Destroy(m_weaponView.gameObject);
+                if (view != null)
+                {
+                    Destroy(view.gameObject);
+                }
             }
-            m_weaponView = null;
+            m_weaponViews.Clear();
 
             if (WeaponDbId == -1)
             {
@@ -91,10 +95,9 @@ namespace UI.MechSetup
                 m_icon.sprite = LevelObjects.Factory.Instance.m_weapons[WeaponDbId].m_icon;
                 m_name.text = StaticDb.Instance.weapon[WeaponDbId].name.Value;
 
-                var id = Reseption.RcClient.Instance.Rc.TryGetEquipSlotValue(m_weaponSlotType);
-                StaticData.item item = Reseption.RcClient.Instance.Rc.FindItem(id);
-                // The count shows only for stacks of more than one, so the text from an earlier
-                // weapon can stay.
+                // The count of the first owned item of this weapon, shown only for stacks of more
+                // than one.
+                StaticData.item item = System.Linq.Enumerable.FirstOrDefault(Reseption.RcClient.Instance.Rc.Items, it => !it.weapon_id.IsNull && it.weapon_id.Value == WeaponDbId);
                 if (item != null && item.count.Value > 1)
                 {
                     m_name.text = StaticDb.Instance.weapon[WeaponDbId].name.Value;
@@ -103,9 +106,12 @@ namespace UI.MechSetup
                         m_count.text = item.count.Value.ToString();
                     }
                 }
+                else if (m_count != null)
+                {
+                    m_count.text = string.Empty;
+                }
 
-                // A preview is built for each visual mech slot of this type, and only the last one
-                // is kept for later destruction.
+                // A preview is built for each visual mech slot of this type.
                 foreach (var iter in m_owner.Mech.m_weaponSlots)
                 {
                     if (iter.m_type == m_weaponSlotType && iter.m_visual)
@@ -142,7 +148,7 @@ namespace UI.MechSetup
                         }
                         wv.transform.localRotation = Quaternion.identity;
                         wv.Init(false);
-                        m_weaponView = wv;
+                        m_weaponViews.Add(wv);
                     }
                 }
             }

@@ -76,12 +76,12 @@ namespace UI.MiniMap
         public void OnDestroyTile(SimpleElement tile)
         {
             TileInfo el = null;
-            // The entry stays in the dictionary after its marker is destroyed, and the null checks
-            // cover that stale entry.
+            // The entry leaves the dictionary with its marker, so a rebuild does not place it.
             if (m_arTiles.TryGetValue(tile, out el) == true)
             {
                 if (el.m_element != null)
                     AppEntry.DestroyGameObject(el.m_element.gameObject);
+                m_arTiles.Remove(tile);
             }
         }
 

@@ -322,12 +322,16 @@ namespace Utils.Analytics
                 string nameEvent = "first_iap_complite";
                 Dictionary<string, object> paramsEv = new Dictionary<string, object>();
                 paramsEv.Add("packId", packId);
+                paramsEv.Add("price", (float)price);
+                paramsEv.Add("currency", isoCode);
                 CustomEvent(nameEvent, paramsEv);
             }
 
             string name = "iap_complite";
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("packId", packId);
+            param.Add("price", (float)price);
+            param.Add("currency", isoCode);
             param.Add("count", co);
 
             CustomEvent(name, param);
@@ -498,6 +502,7 @@ namespace Utils.Analytics
             string nameEvent = "buy_weapon";
             Dictionary<string, object> paramsEv = new Dictionary<string, object>();
             paramsEv.Add("name", name);
+            paramsEv.Add("level", level);
 
             CustomEvent(nameEvent, paramsEv);
         }

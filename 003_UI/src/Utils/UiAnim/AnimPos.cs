@@ -45,7 +45,7 @@ namespace Utils.UiAnim
             StopAllCoroutines();
             if ( m_inAnim )
             {
-                ApplyPos( !m_reverse );
+                ApplyPos( m_reverse );
                 if ( m_onEnd != null )
                 {
                     m_onEnd.Invoke();

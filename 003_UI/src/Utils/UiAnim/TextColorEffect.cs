@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +12,7 @@ namespace Utils.UiAnim
         public Color m_endColor;
         public float m_effectTime;
 
-        Coroutine m_corutine;
+        Dictionary<Text, Coroutine> m_corutines = new Dictionary<Text, Coroutine>();
 
         /// <summary>
         /// The coroutine runs on the label, so disabling the label stops it.
@@ -22,20 +23,22 @@ namespace Utils.UiAnim
             {
                 return;
             }
-            // Stops the earlier animation so two colour lerps never overlap on the same label.
-            if ( m_corutine != null )
+            // Stops the label's earlier animation so two colour lerps never overlap on it; each
+            // label that shares the asset keeps its own handle.
+            Coroutine corutine;
+            if ( m_corutines.TryGetValue( source, out corutine ) && corutine != null )
             {
-                source.StopCoroutine( m_corutine );
+                source.StopCoroutine( corutine );
             }
-            m_corutine = source.StartCoroutine( EffectAnim( source ) );
+            m_corutines[ source ] = source.StartCoroutine( EffectAnim( source ) );
         }
 
         /// <summary>
-        /// Only forgets the handle; a running animation is not stopped.
+        /// Only forgets the handles; a running animation is not stopped.
         /// </summary>
         public override void Stop()
         {
-            m_corutine = null;
+            m_corutines.Clear();
         }
 
         public IEnumerator EffectAnim( Text source )

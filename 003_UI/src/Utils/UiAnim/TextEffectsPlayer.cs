@@ -15,6 +15,11 @@ namespace Utils.UiAnim
 
         public void ChangeText( string text )
         {
+            // A label not enabled yet finds its text here.
+            if ( m_source == null )
+            {
+                m_source = GetComponent<Text>();
+            }
             // Equal text plays no effects, so repeated score updates stay quiet.
             if ( m_source.text != text )
             {

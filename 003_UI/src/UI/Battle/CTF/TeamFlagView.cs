@@ -27,6 +27,12 @@ namespace UI.Battle.CTF
 			Game.Instance.WaitPlayerConnected(OnPlConnected);
     	}
 
+    	private void OnDestroy()
+    	{
+			if (Game.Instance.Rules != null)
+				Game.Instance.Rules.onChangeLocalPlayerTeam -= OnLocalPlayerChangeTeam;
+    	}
+
     	void OnPlConnected(Item player)
     	{
 			// Colour depends on the local team, so it is set on connect and again on each team
