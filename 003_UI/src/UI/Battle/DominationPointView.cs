@@ -31,11 +31,7 @@ namespace UI.Battle
    				// the widget at once. The point assigned before is let go.
    				set
    				{
-   					if (m_domPoint != null)
-   					{
-   						m_domPoint.onChangeCaptureProgress -= OnChangeProgress;
-   						m_domPoint.onChangeTeam -= OnChangeTeam;
-   					}
+   					LetGoOfPoint();
    					m_domPoint = value;
        				m_domPoint.onChangeCaptureProgress += OnChangeProgress;
        				m_domPoint.onChangeTeam += OnChangeTeam;
@@ -74,6 +70,12 @@ namespace UI.Battle
    			}
 
    			private void OnDestroy()
+   			{
+   				LetGoOfPoint();
+   			}
+
+   			/// <summary>Removes the handlers from the point shown, if any.</summary>
+   			void LetGoOfPoint()
    			{
    				if (m_domPoint != null)
    				{
