@@ -31,7 +31,7 @@ namespace MMO.Client.Unity
         private readonly SentOperations m_sent = new SentOperations();
         private readonly Dictionary<EItemType, Dictionary<int, Item>> m_items = new Dictionary<EItemType, Dictionary<int, Item>>();
         private readonly Dictionary<int, Item> m_itemsById = new Dictionary<int, Item>();
-        private readonly Queue<long> m_moveSendTicks = new Queue<long>();
+        private readonly Queue<long> m_moveSendTimes = new Queue<long>();
         private readonly Stopwatch m_clock = Stopwatch.StartNew();
         private readonly Scene m_scene = new Scene();
 
@@ -123,7 +123,7 @@ namespace MMO.Client.Unity
             if (code == EItemRequestCode.ItemMove)
             {
                 LostMoveFrame++;
-                m_moveSendTicks.Enqueue(m_clock.ElapsedMilliseconds);
+                m_moveSendTimes.Enqueue(m_clock.ElapsedMilliseconds);
             }
             Send(new ItemRequest(code, request), null);
         }
@@ -148,7 +148,7 @@ namespace MMO.Client.Unity
             {
                 LostMoveFrame = 0;
                 MoveSuccessTime = UnityEngine.Time.time;
-                PingTime = (int)(m_clock.ElapsedMilliseconds - m_moveSendTicks.Dequeue());
+                PingTime = (int)(m_clock.ElapsedMilliseconds - m_moveSendTimes.Dequeue());
             }
             Complete(handler, (EOpRet)response.ReturnCode);
         }

@@ -16,8 +16,7 @@ namespace MMO.Client.Unity.Operations
 
         public static void SendRequest(Rc rc, Action<IOperationHandler, EOpRet> callback)
         {
-            Handler handler = new Handler();
-            rc.Send(handler, callback);
+            rc.Send(new Handler(), callback);
         }
     }
 }

@@ -18,8 +18,7 @@ namespace MMO.Client.Unity.Operations
         /// </summary>
         public static void SendRequest(NetGame game, Action<IOperationHandler, EOpRet> callback)
         {
-            Handler handler = new Handler();
-            game.Send(handler, callback);
+            game.Send(new Handler(), callback);
         }
     }
 }

@@ -232,9 +232,9 @@ namespace MMO.Client.Unity.Reseption
         /// </summary>
         private void Complete(OperationHandler handler, EOpRet ret)
         {
-            AccountResponse changed = handler.GetResponse() as AccountResponse;
-            if (changed != null && changed.m_account != null)
-                OnAccount(changed.m_account);
+            AccountResponse accountResponse = handler.GetResponse() as AccountResponse;
+            if (accountResponse != null && accountResponse.m_account != null)
+                OnAccount(accountResponse.m_account);
             handler.OnResponse(this, ret);
             if (handler.m_callback != null)
                 handler.m_callback(handler, ret);
