@@ -44,8 +44,7 @@ namespace StaticData
         /// </summary>
         public string GetReplicationTables2Json()
         {
-            ReplicateTables t = GetReplicationTables();
-            return JSON.Serialize(t);
+            return JSON.Serialize(GetReplicationTables());
         }
     }
 }
