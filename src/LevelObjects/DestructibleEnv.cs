@@ -160,7 +160,7 @@ namespace LevelObjects
                         // random heading.
                         if (Random.Range(0, 100) < 3)
                         {
-                            yield return new WaitForSeconds((float)Random.Range(1f, 3f));
+                            yield return new WaitForSeconds(Random.Range(1f, 3f));
                             vDir = new Vector3(
                                 Random.Range(-1.0f, 1.0f),
                                 0,

@@ -209,7 +209,7 @@ namespace LevelObjects
             {
                 return null;
             }
-            InteractorView iv = (InteractorView)GameObject.Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation);
+            InteractorView iv = GameObject.Instantiate(m_interactors[iInteratorId], parent.position, parent.rotation);
             // The instance is spawned at the parent's pose and then parented, keeping that world
             // pose.
             iv.transform.parent = parent;
@@ -234,8 +234,7 @@ namespace LevelObjects
         public Transform InstanceBullet(int iBulletId, Vector3 vPos, Quaternion qRol)
         {
             //при помощи пула
-            Transform result = m_bulletsPool.Instantiate(m_bullets[iBulletId].GetComponent<ObjectInPool>(), vPos, qRol).transform;
-            return result;
+            return m_bulletsPool.Instantiate(m_bullets[iBulletId].GetComponent<ObjectInPool>(), vPos, qRol).transform;
         }
 
 		/// <summary>
@@ -332,20 +331,20 @@ namespace LevelObjects
             if (viewId == 0)
             {
                 viewId = iId;
-                tankViewPerfab = (TankView)m_tanks[0];
+                tankViewPerfab = m_tanks[0];
             }
             else if (m_tanks.Length <= viewId)
             {
-                tankViewPerfab = (TankView)m_tanks[0];
+                tankViewPerfab = m_tanks[0];
             } else if (m_tanks[viewId] == null)
             {
-                tankViewPerfab = (TankView)m_tanks[0];
+                tankViewPerfab = m_tanks[0];
             }
             else
             {
                 tankViewPerfab = m_tanks[viewId];
             }
-            TankView tv = (TankView)GameObject.Instantiate(tankViewPerfab, parent.position, parent.rotation, parent);
+            TankView tv = GameObject.Instantiate(tankViewPerfab, parent.position, parent.rotation, parent);
             // Resets the local pose so the view sits exactly on the parent.
             tv.transform.localPosition = Vector3.zero;
             tv.transform.localRotation = Quaternion.identity;

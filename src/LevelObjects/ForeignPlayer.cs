@@ -208,8 +208,7 @@ namespace LevelObjects
             ((MMO.Client.Unity.Items.AvatarItem)Item).onChangeWeapon += Item_ChangeWepon;
             ((MMO.Client.Unity.Items.AvatarItem)Item).onChangeActiveWeapon += Item_ChangeActiveWeapon;
             ItemReplicationSnapshot currState = (this.Item as MMO.Client.Unity.Items.ForeignItem).Replication;
-            byte state = currState.m_state;
-            this.Item_StateChanged((EItemStates)state, this.State);
+            this.Item_StateChanged((EItemStates)currState.m_state, this.State);
         }
 
         /// <summary>
@@ -280,7 +279,7 @@ namespace LevelObjects
             // negative id leaves no active weapon.
             ActiveWeapon = null;
             MMO.Client.Unity.Items.ForeignItem item = Item as MMO.Client.Unity.Items.ForeignItem;
-            MMO.Client.Unity.Weapon.BaseWeapon[] wps = ((MMO.Client.Unity.Items.AvatarItem)item).Inventory.WeaponsBySlots;
+            MMO.Client.Unity.Weapon.BaseWeapon[] wps = item.Inventory.WeaponsBySlots;
             for (int i = 0; i < wps.Length; ++i)
             {
                 if (m_weaponControllers[i] == null && wps[i] != null)

@@ -43,7 +43,6 @@ namespace LevelObjects
         private IEnumerator FillNewColor(Color c, bool bActive)
         {
             yield return   null;
-            bool bCurrActive = bActive;
             float fStartTime = Time.time;
             Color start = RenderSettings.ambientGroundColor;
             while (true)

@@ -185,8 +185,7 @@ public class Player : ItemView {
         }
         else if (name == "move_speed")
         {
-            int iMoveSpeed = (int)(Item.Property["move_speed"] as int?);
-            MoveSpeed = iMoveSpeed;
+            MoveSpeed = (int)(Item.Property["move_speed"] as int?);
         }
         else if (name == "damage_mult")
         {
@@ -239,8 +238,7 @@ public class Player : ItemView {
 		}
         if (item.Property.ContainsKey("move_speed"))
         {
-            int iMoveSpeed = (int)(Item.Property["move_speed"] as int?);
-            MoveSpeed = iMoveSpeed;
+            MoveSpeed = (int)(Item.Property["move_speed"] as int?);
         }
         if (item.Property.ContainsKey("damage_mult"))
         {
@@ -329,14 +327,13 @@ public class Player : ItemView {
 		}
 		ActiveWeapon = null;
 
-		MyItem myI = Item as MyItem;
-		BaseWeapon[] weapons = ((AvatarItem)myI).Inventory.WeaponsBySlots;
+		BaseWeapon[] weapons = (Item as MyItem).Inventory.WeaponsBySlots;
 		// Slots beyond the 16 controller entries would go out of range.
 		for (int i = 0; i < weapons.Length; i++)
 		{
 			if (m_weaponControllers[i] == null && weapons[i] != null)
 			{
-				m_weaponControllers[i] = (WeaponController)Instantiate(Factory.Instance.m_weapons[weapons[i].Id]);
+				m_weaponControllers[i] = Instantiate(Factory.Instance.m_weapons[weapons[i].Id]);
 				m_weaponControllers[i].Init(weapons[i], View.GetWeaponSlot(i), this);
 				m_weaponControllers[i].transform.parent = View.GetWeaponSlot(i).transform;
 				m_weaponControllers[i].transform.localPosition = Vector3.zero;
@@ -364,7 +361,7 @@ public class Player : ItemView {
                     int iOldWeaponId = m_weaponControllers[i].WeaponRecord.id.Value;
                     Destroy(m_weaponControllers[i].gameObject);
                     m_weaponControllers[i] = null;
-                    m_weaponControllers[i] = (WeaponController)Instantiate(Factory.Instance.m_weapons[weapons[i].Id]);
+                    m_weaponControllers[i] = Instantiate(Factory.Instance.m_weapons[weapons[i].Id]);
                     m_weaponControllers[i].Init(weapons[i], View.GetWeaponSlot(i), this);
                     m_weaponControllers[i].transform.parent = View.GetWeaponSlot(i).transform;
                     m_weaponControllers[i].transform.localPosition = Vector3.zero;
@@ -474,7 +471,7 @@ public class Player : ItemView {
 			}
 		
 			// The spawn shield effect follows the tank and is destroyed after 5 seconds.
-			var shield = (Transform)GameObject.Instantiate(Factory.Instance.m_respShieldEffect, transform.position, transform.rotation);
+			var shield = GameObject.Instantiate(Factory.Instance.m_respShieldEffect, transform.position, transform.rotation);
 			shield.parent = transform;
 			EntryPoint.AppEntry.DestroyGameObject(shield.gameObject, 5);
 			Item_ChangeWepon();
@@ -575,9 +572,7 @@ public class Player : ItemView {
 	public bool OnChangeViewMode()
 	{
 		m_camera.FirstPersonMode = !m_camera.FirstPersonMode;
-        bool fpsMode = m_camera.FirstPersonMode;
-        bool result = SetViewMode(fpsMode);
-        return result;
+        return SetViewMode(m_camera.FirstPersonMode);
 	}
 
     public bool SetViewMode(bool fpsMode)

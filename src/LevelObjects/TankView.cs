@@ -114,7 +114,6 @@ namespace LevelObjects
 			{
 				// Layer 9 is used while hidden and 30 while shown.
 				viewTransform.gameObject.layer = hide ? 9 : 30;
-				var skinnedMesh = viewTransform.GetComponent<SkinnedMeshRenderer> ();
 				m_animator.cullingMode = AnimatorCullingMode.AlwaysAnimate;
 			}
 
@@ -122,7 +121,7 @@ namespace LevelObjects
 			{
 				if (slot.Type == EWeaponSlotType.WEAPON_SLOT_TYPE_BACK ||
 				    slot.Type == EWeaponSlotType.WEAPON_SLOT_TYPE_HAT)
-					slot.gameObject.SetActive(hide ? false : true);
+					slot.gameObject.SetActive(!hide);
 			}
 
 			// Hiding turns off default hats and the active hat together with the back and hat

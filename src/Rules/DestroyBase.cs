@@ -52,22 +52,22 @@ namespace Rules
 			{
 				if (Core.Game.Instance.Rules.LocalPlayer.Item.Team == MMO.Common.TEAM.Team2)
 				{
-					float redFlagNew = m_blueFlagHpView.fillAmount;
+					float oldBlueFill = m_blueFlagHpView.fillAmount;
 
 					m_redFlagHpView.fillAmount = (float)m_redFlag.hp / (float)m_redFlag.hpMax;
 					m_blueFlagHpView.fillAmount = (float)m_blueFlag.hp / (float)m_blueFlag.hpMax;
 
-					if (m_blueFlagHpView.fillAmount < redFlagNew)
+					if (m_blueFlagHpView.fillAmount < oldBlueFill)
 						bAttackBase = true;	
 				}
 				else
 				{
-					float redFlagNew = m_blueFlagHpView.fillAmount;
+					float oldBlueFill = m_blueFlagHpView.fillAmount;
 
 					m_redFlagHpView.fillAmount = (float)m_blueFlag.hp / (float)m_blueFlag.hpMax;
 					m_blueFlagHpView.fillAmount = (float)m_redFlag.hp / (float)m_redFlag.hpMax;
 					
-					if (m_blueFlagHpView.fillAmount < redFlagNew)
+					if (m_blueFlagHpView.fillAmount < oldBlueFill)
 						bAttackBase = true;	
 				}
 			}

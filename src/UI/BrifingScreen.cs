@@ -20,9 +20,9 @@ namespace UI
             {
                 m_iCurrSlide = 0;
             }
-            foreach (var slides in m_arSlides)
+            foreach (var slide in m_arSlides)
             {
-                slides.gameObject.SetActive(false);
+                slide.gameObject.SetActive(false);
             }
             m_arSlides[m_iCurrSlide].gameObject.SetActive(true);
         }
@@ -35,9 +35,9 @@ namespace UI
             {
                 m_iCurrSlide = m_arSlides.Length - 1;
             }
-            foreach (var slides in m_arSlides)
+            foreach (var slide in m_arSlides)
             {
-                slides.gameObject.SetActive(false);
+                slide.gameObject.SetActive(false);
             }
             m_arSlides[m_iCurrSlide].gameObject.SetActive(true);
         }

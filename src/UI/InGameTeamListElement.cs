@@ -103,13 +103,13 @@ namespace UI
                 m_kills.text = avatar.KillsStats.ToString();
 
                 int iSiblingIndex = 0;
-                InGameTeamListElement[] TeamMembers = transform.parent.GetComponentsInChildren<InGameTeamListElement>();
-                foreach (var team in System.Linq.Enumerable.OrderBy(TeamMembers, (el) =>
+                InGameTeamListElement[] members = transform.parent.GetComponentsInChildren<InGameTeamListElement>();
+                foreach (var member in System.Linq.Enumerable.OrderBy(members, (el) =>
                 {
                     return 10000 - el.Kills;
                 }))
                 {
-                    team.transform.SetSiblingIndex(iSiblingIndex);
+                    member.transform.SetSiblingIndex(iSiblingIndex);
                     ++iSiblingIndex;
                 }
 

@@ -90,8 +90,8 @@ namespace UI
         /// </summary>
         public static IEnumerator CollectServersPing(MonoBehaviour pingObj, Action success)
         {
-            bool bIsSinglePlayer = RcClient.Instance.Rc.GameServers.Count == 1;
-            if (bIsSinglePlayer)
+            bool bIsSingleServer = RcClient.Instance.Rc.GameServers.Count == 1;
+            if (bIsSingleServer)
             {
                 RcClient.Instance.Rc.GameServers[0].ping = 0;
             }
@@ -167,7 +167,7 @@ namespace UI
         /// <summary>
         /// The result code is ignored, so the game request is sent even if the ping update failed.
         /// </summary>
-        void Responce_UpdateGameServersInfo(IOperationHandler arg1, EOpRet arg2)
+        void Responce_UpdateGameServersInfo(IOperationHandler handler, EOpRet retCode)
         {
             if (!m_fromCustomGame)
             {
@@ -209,13 +209,13 @@ namespace UI
 
                 // Lets a failed connection be reported along with the reachability, the system
                 // language and the host address.
-                Dictionary<string, object> dictionary = new Dictionary<string, object>();
-                dictionary.Add("level", m_strLevelName);
-                dictionary.Add("internet", Application.internetReachability.ToString());
-                dictionary.Add("lang", Application.systemLanguage.ToString());
+                Dictionary<string, object> eventParams = new Dictionary<string, object>();
+                eventParams.Add("level", m_strLevelName);
+                eventParams.Add("internet", Application.internetReachability.ToString());
+                eventParams.Add("lang", Application.systemLanguage.ToString());
                 if (Game.Instance != null)
-                    dictionary.Add("host", Game.Instance.Settings.ServerAddress);
-                Fabric.Answers.Answers.LogCustom("LobbyDisconnect", dictionary);
+                    eventParams.Add("host", Game.Instance.Settings.ServerAddress);
+                Fabric.Answers.Answers.LogCustom("LobbyDisconnect", eventParams);
                 if(RcClient.Instance != null )
                     RcClient.Instance.Disconnect();
             }

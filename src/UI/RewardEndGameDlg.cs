@@ -72,8 +72,8 @@ namespace UI
             // raised the level.
             if (responce.m_levelUp)
             {
-                var obj = GameObject.Instantiate(m_levelUpPref, m_root.transform);
-                obj.m_root = m_root;
+                var levelUpDlg = GameObject.Instantiate(m_levelUpPref, m_root.transform);
+                levelUpDlg.m_root = m_root;
             }
         }
 

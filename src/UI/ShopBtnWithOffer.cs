@@ -18,7 +18,7 @@ namespace UI
 			Cl2Rc_GetSpecialOffers.SendRequest(Reseption.RcClient.Instance.Rc, Responce_Offers);
 		}
 
-		private void Responce_Offers(MMO.Common.IOperationHandler arg1, MMO.Common.EOpRet arg2)
+		private void Responce_Offers(MMO.Common.IOperationHandler handler, MMO.Common.EOpRet retCode)
 		{
 			MMO.Client.Unity.Reseption.SpecialOffersSvInfo offers = Reseption.RcClient.Instance.Rc.SpecialOffers;
 			if (null != offers)

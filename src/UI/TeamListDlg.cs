@@ -40,10 +40,10 @@ namespace UI
             // A fade still running in the other direction is stopped first.
             StopAllCoroutines();
             StartCoroutine(AnimateShow(bShow));  
-            var lists = transform.GetComponentsInChildren<InGameTeamListElement>();
-            foreach (var list in lists)
+            var elements = transform.GetComponentsInChildren<InGameTeamListElement>();
+            foreach (var element in elements)
             {
-                list.OnLocalPlayerChangeTeam();
+                element.OnLocalPlayerChangeTeam();
             }
             m_enamyTeam.gameObject.SetActive(Core.Game.Instance.Rules.HaveEnamyTeam);
         }

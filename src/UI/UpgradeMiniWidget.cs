@@ -77,7 +77,7 @@ namespace UI
             UpdateView();
         }
 
-        private void Responce_TryStartUpgrade(IOperationHandler arg1, EOpRet arg2)
+        private void Responce_TryStartUpgrade(IOperationHandler handler, EOpRet retCode)
         {
             UpdateView();
         }
@@ -156,7 +156,7 @@ namespace UI
             }
         }
 
-        private void Responce_TryEndUpgrade(IOperationHandler arg1, EOpRet arg2)
+        private void Responce_TryEndUpgrade(IOperationHandler handler, EOpRet retCode)
         {
             UpdateView();
         }

@@ -107,8 +107,8 @@ namespace UI
             PlayerPrefs.SetInt("TrySaveLoadAccCalls", 1);
             PlayerPrefs.Save();
 
-            var cast = handler as Cl2Rc_TrySaveLoadAcc.Handler;
-            if (cast.Response.m_error != (int)ESaveLoadError.Ok || cast.Response.m_otherAccounts.Count == 0)
+            var saveLoadHandler = handler as Cl2Rc_TrySaveLoadAcc.Handler;
+            if (saveLoadHandler.Response.m_error != (int)ESaveLoadError.Ok || saveLoadHandler.Response.m_otherAccounts.Count == 0)
             {
                 return;
             }
@@ -130,17 +130,17 @@ namespace UI
             }
 
             m_googleOk.gameObject.SetActive(true);
-            var cast = handler as Cl2Rc_TrySaveLoadAcc.Handler;
-            if (cast.Response.m_error == (int)ESaveLoadError.Ok)
+            var saveLoadHandler = handler as Cl2Rc_TrySaveLoadAcc.Handler;
+            if (saveLoadHandler.Response.m_error == (int)ESaveLoadError.Ok)
             {
-                if (cast.Response.m_otherAccounts.Count > 0)
+                if (saveLoadHandler.Response.m_otherAccounts.Count > 0)
                 {
                     m_selectAccountDlg.gameObject.SetActive(true);
-                    foreach (var item in cast.Response.m_otherAccounts.Keys)
+                    foreach (var item in saveLoadHandler.Response.m_otherAccounts.Keys)
                     {
                         var button = Instantiate(m_accountListPref);
                         button.transform.SetParent(m_accountsList, false);
-                        button.transform.GetComponentInChildren<Text>().text = cast.Response.m_otherAccounts[item];
+                        button.transform.GetComponentInChildren<Text>().text = saveLoadHandler.Response.m_otherAccounts[item];
                         // A per-iteration copy, so each button keeps its own token.
                         string accessToken = item;
                         button.onClick.AddListener(() =>

@@ -132,7 +132,7 @@ namespace Utils
                 return true;
             }
 
-            bool isNoAd = false;
+            bool adShown = false;
             
             m_networks.Sort((IAdNetwork a, IAdNetwork b) => { return a.GetPriority().CompareTo(b.GetPriority()); });
             foreach (IAdNetwork adNetwork in m_networks)
@@ -144,12 +144,12 @@ namespace Utils
                   
                     Analytics.AnalyticsManager.Instance.OnRequestShowAds(adNetwork.Name);
                     m_oldShowTime = Time.time;
-                    isNoAd = true;
+                    adShown = true;
                     break;
                 }
             }
             // NoAdsCount drops when a network showed an ad and rises when none did.
-            if (isNoAd)
+            if (adShown)
             {
                 Debug.Log("AdsManager::Show - fauled");
                 NoAdsCount--;
@@ -159,7 +159,7 @@ namespace Utils
                 Analytics.AnalyticsManager.Instance.OnRequestShowAds("PELSARA Ad Network");
                 NoAdsCount++;
             }
-            return isNoAd;
+            return adShown;
         }
     }
 }

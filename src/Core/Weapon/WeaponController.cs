@@ -64,7 +64,7 @@ namespace Core.Weapon
         private ParticleSystem m_shootDelayEffect;
         private int m_rayLayerMask;
         private int m_shootCount;
-        private static int s_oldGenInstanceId = 0;
+        private static int s_nextInstanceId = 0;
 
         public int ShootCount
         {
@@ -109,9 +109,9 @@ namespace Core.Weapon
             {
                 if (m_targeting != null)
                 {
-                    Vector3? tgp = m_targeting.GetBulletSpawnPoint();
-                    if (tgp.HasValue)
-                        m_bulletSpawnPoint.position = tgp.Value;
+                    Vector3? spawnPoint = m_targeting.GetBulletSpawnPoint();
+                    if (spawnPoint.HasValue)
+                        m_bulletSpawnPoint.position = spawnPoint.Value;
                 }
 
                 return m_bulletSpawnPoint;
@@ -198,8 +198,7 @@ namespace Core.Weapon
                 // Reduces to (Time.time - BeginFireTime) / delay: 0 when firing starts, 1 once the
                 // delay has passed, and above 1 afterwards because it is not clamped. With a 2 s
                 // delay, 0.5 s after starting it gives 0.25.
-                float val = 1f - (delay - (Time.time - BeginFireTime))/delay;
-                return val;
+                return 1f - (delay - (Time.time - BeginFireTime))/delay;
             }
         }
 
@@ -207,9 +206,9 @@ namespace Core.Weapon
         {
             // Every Init or RefrashInstance takes the next number from a counter shared by all
             // controllers, so each call gives a new id.
-            this.InstanceId = s_oldGenInstanceId;
+            this.InstanceId = s_nextInstanceId;
             this.Owner = owner;
-            s_oldGenInstanceId++;
+            s_nextInstanceId++;
 
             this.IsEnable = true;
             this.m_baseWeapon = baseWeapon;
@@ -255,9 +254,9 @@ namespace Core.Weapon
         /// </summary>
         public void RefrashInstance(BaseWeapon baseWeapon, WeaponSlot slot, LevelObjects.ItemView owner)
         {
-            this.InstanceId = s_oldGenInstanceId;
+            this.InstanceId = s_nextInstanceId;
 
-            s_oldGenInstanceId++;
+            s_nextInstanceId++;
 
             // The handler moves from the old BaseWeapon to the new one, so OnDestroy removes the
             // only subscription.
@@ -710,15 +709,12 @@ namespace Core.Weapon
         private int TraiceBullet(Transform from, out int chunkId, out Vector3 hitPoint, bool createEffects = true, bool applyScatter = true)
         {
             chunkId = 0;
-            Vector3 bulletDirection = from.forward;
-            if (from.lossyScale.z < 0f)
-                bulletDirection = -bulletDirection;
 
             RaycastHit hit;
             var direction = (m_rayTraceEndPoint - from.position).normalized;
 
             if (applyScatter)
-                direction = AddScatter(@direction);
+                direction = AddScatter(direction);
 
             hitPoint = from.position + direction * m_traceDist;
             // A one-unit check from just behind the muzzle. If something is inside that unit, it

@@ -120,7 +120,6 @@ namespace Core.Weapon
             if (m_animType == EWeaponAnimationType.SAW)
             {
                 var saw = m_animationElement.GetChild(0);
-                float startTime = Time.time;
 
                 // The saw loops until EndFire, even for one-off fire animations; one that is
                 // already spinning is not started again.

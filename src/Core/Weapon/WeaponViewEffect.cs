@@ -142,11 +142,11 @@ namespace Core.Weapon
             {
                 // Each hit spawns its own copy, facing along the surface normal and destroyed
                 // after 2 s.
-                Transform obj = GameObject.Instantiate(m_groundExplosion);
-                obj.position = hit.point;
-                obj.forward = hit.normal;
+                Transform explosion = GameObject.Instantiate(m_groundExplosion);
+                explosion.position = hit.point;
+                explosion.forward = hit.normal;
 
-                GameObject.Destroy(obj.gameObject, 2);
+                GameObject.Destroy(explosion.gameObject, 2);
             }
         }
         /// <summary>

@@ -26,7 +26,7 @@ namespace LevelObjects.Visual
             if (!m_renderer.isVisible)
                 return;
 
-            var effObj = Instantiate(m_legLandingEffectPref, m_Leg_L.position, Quaternion.identity) as Transform;
+            var effObj = Instantiate(m_legLandingEffectPref, m_Leg_L.position, Quaternion.identity);
             Destroy(effObj.gameObject, 1.0f);
         }
 
@@ -35,7 +35,7 @@ namespace LevelObjects.Visual
             if (!m_renderer.isVisible)
                 return;
 
-            var effObj = Instantiate(m_legLandingEffectPref, m_Leg_R.position, Quaternion.identity) as Transform;
+            var effObj = Instantiate(m_legLandingEffectPref, m_Leg_R.position, Quaternion.identity);
             Destroy(effObj.gameObject, 1.0f);
         }
 

@@ -539,7 +539,7 @@ namespace UI.Battle
                 }
             }
             m_inGameGui.gameObject.SetActive(false);
-            GameFinalDlg dlg = Instantiate(m_finalDlgPref) as GameFinalDlg;
+            GameFinalDlg dlg = Instantiate(m_finalDlgPref);
             dlg.transform.SetParent(transform, false);
             dlg.Init(iWinnerTeam, arInfo);
 

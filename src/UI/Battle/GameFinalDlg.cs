@@ -28,22 +28,22 @@ namespace UI
                 // Sorts by kills, highest first: 1000000 - Kills gives an ascending key, so 12
                 // kills (999988) comes before 5 kills (999995). This only holds while kills stay
                 // below 1000000.
-                foreach (var v in from k in info orderby 1000000 - k.Kills select k)
+                foreach (var player in from k in info orderby 1000000 - k.Kills select k)
                 {
-                    var v1 = Instantiate(m_teamListElementPref);
+                    var row = Instantiate(m_teamListElementPref);
                     // With no enemy team every player goes into the local list, so the enemy list
                     // stays empty.
-                    if (Core.Game.Instance.NetGame.Avatar.Team == v.Team || Core.Game.Instance.Rules.HaveEnamyTeam == false)
+                    if (Core.Game.Instance.NetGame.Avatar.Team == player.Team || Core.Game.Instance.Rules.HaveEnamyTeam == false)
                     {
-                        v1.transform.SetParent(m_myTeamList, false);
+                        row.transform.SetParent(m_myTeamList, false);
                     }
                     else
                     {
-                        v1.transform.SetParent(m_enamyTeamList, false);
+                        row.transform.SetParent(m_enamyTeamList, false);
                     }
                     
                     // Only the local avatar's own row is marked as selected.
-                    v1.Init(v, iId == v.AvatarId);
+                    row.Init(player, iId == player.AvatarId);
                 }
 
                 // A listener is added on every call, and OnDestroy removes all of them; calling

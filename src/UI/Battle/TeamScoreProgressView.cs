@@ -49,19 +49,19 @@ namespace UI.Battle
 
     private void OnGameRulesPropertyChanged(string name, object value)
     {
-      int scoreFriend = 0;
+      int scoreTeam = 0;
       // Only "score1" and "score2" matter; the number is the team that score belongs to, and any
       // other property is ignored.
-      if (name == "score1") scoreFriend = 1;
-      if (name == "score2") scoreFriend = 2;
-      if (scoreFriend != 0 && NetGame.Instance.Avatar != null)
+      if (name == "score1") scoreTeam = 1;
+      if (name == "score2") scoreTeam = 2;
+      if (scoreTeam != 0 && NetGame.Instance.Avatar != null)
       {
         int maxScore = 0;
         // The max score is fetched once and cached, and only when there is a fill bar to scale.
         if (m_maxScore == null && m_progress != null) m_maxScore = NetGame.Instance.Scene.RulesImpl.GetProperty("maxscore");
         // A friend view takes the avatar's own team score; an enemy view takes whichever team
         // score is not the avatar's.
-        if ((NetGame.Instance.Avatar.Team == scoreFriend && m_isFriend) || (NetGame.Instance.Avatar.Team != scoreFriend && !m_isFriend))
+        if ((NetGame.Instance.Avatar.Team == scoreTeam && m_isFriend) || (NetGame.Instance.Avatar.Team != scoreTeam && !m_isFriend))
         {
           int? scored = value as int?;
           if (m_maxScore != null) maxScore = (m_maxScore as int?).Value;

@@ -38,10 +38,10 @@ namespace UI.HardShop
             Cl2Rc_TryExecAccountEvent.SendRequest(RcClient.Instance.Rc, (int)m_event, true, ResponceCheck);
         }
 
-        void ResponceCheck(IOperationHandler handler, EOpRet arg2)
+        void ResponceCheck(IOperationHandler handler, EOpRet retCode)
         {
             // On a failed request the wait overlay stays on and the lock state stays as it was.
-            if (arg2 != EOpRet.Success)
+            if (retCode != EOpRet.Success)
                 return;
 
             var resp = (MMO.Common.Operations.Cl2Rc_TryExecAccountEvent.Response)handler.GetResponse();

@@ -62,20 +62,19 @@ namespace UI.MechSetup
                     if (wc == null)
                         continue;
 
-                    StaticData.weapon weaponsStat = weapon;
-                    int wpType = weaponsStat.weapon_slot_type_id.Value;
+                    int wpType = weapon.weapon_slot_type_id.Value;
                     if (wpType != (int)slot.m_weaponSlotType)
                         continue;
 
                     WeaponsListItem itemObj = Instantiate(m_itemPref);
-                    itemObj.Init(this, weaponsStat.id.Value, m_arItems.Count, wc.m_icon, weaponsStat.name.Value, RcClient.Instance.Rc.IsHaveWeapon(weaponsStat.id.Value));
+                    itemObj.Init(this, weapon.id.Value, m_arItems.Count, wc.m_icon, weapon.name.Value, RcClient.Instance.Rc.IsHaveWeapon(weapon.id.Value));
                     itemObj.transform.SetParent(m_content, false);
                     float itemSize = itemObj.GetComponent<RectTransform>().rect.width;
                     RectTransform contentRect = m_content.GetComponent<RectTransform>();
                     contentRect.sizeDelta = new Vector2(contentRect.sizeDelta.x + itemSize, contentRect.sizeDelta.y);
 
                     m_arItems.Add(itemObj);
-                    if(slot.WeaponDbId == weaponsStat.id.Value)
+                    if(slot.WeaponDbId == weapon.id.Value)
                         startItem = m_arItems.Count - 1;
                 }
             }

@@ -88,12 +88,12 @@ namespace UI.MechSetup
         }
         /// <summary>
         /// Sends the vehicle change and the spawn request together. The screen closes only if the
-        /// spawn succeeds (vc). One analytics event is logged for each slot's weapon.
+        /// spawn succeeds (OnSpawnResponse). One analytics event is logged for each slot's weapon.
         /// </summary>
         public void OnPressSpawn()
         {
             Cl2Sv_TryChangeVehicle.SendRequest(Game.Instance.NetGame, CurrMechId, null);
-            Cl2Sv_TrySpawn.SendRequest(Game.Instance.NetGame, vc);
+            Cl2Sv_TrySpawn.SendRequest(Game.Instance.NetGame, OnSpawnResponse);
             foreach (WeaponSlot slot in m_slots)
             {
                 // An empty slot (-1) logs nothing.
@@ -202,7 +202,7 @@ namespace UI.MechSetup
             if(m_renderCamera != null)
                 GameObject.Destroy(m_renderCamera.gameObject);
         }
-        void vc(IOperationHandler handler, EOpRet retCode)
+        void OnSpawnResponse(IOperationHandler handler, EOpRet retCode)
         {
             if (retCode == EOpRet.Success)
             {

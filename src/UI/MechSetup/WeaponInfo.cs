@@ -81,7 +81,7 @@ namespace UI.MechSetup
             // BAFF weapons have no bullet record to read, so every stat row is hidden for them.
             if (dbRecored.weapon_type_id.Value != (long)MMO.DbProxy.StaticData.EWeaponType.BAFF)
             {
-                StaticData.bullet bulletRecord = StaticDb.Instance.bullet[(int)dbRecored.bullet_id.Value];
+                StaticData.bullet bulletRecord = StaticDb.Instance.bullet[dbRecored.bullet_id.Value];
 
                 if (item != null)
                 {
@@ -113,10 +113,10 @@ namespace UI.MechSetup
                     int hp = StaticDb.Instance.vehicle[(int)bulletRecord.power.Value].hardness.Value;
                     int weaponId = StaticDb.Instance.vehicle[(int)bulletRecord.power.Value].armored_weapon_id.Value;
 
-                    float damage = StaticDb.Instance.bullet[(int)StaticDb.Instance.weapon[weaponId].bullet_id.Value].power.Value;
+                    float damage = StaticDb.Instance.bullet[StaticDb.Instance.weapon[weaponId].bullet_id.Value].power.Value;
                     // Bullet speed is shown as the turret range as it stands, without multiplying
                     // by life time as UpdateRange does.
-                    float range = StaticDb.Instance.bullet[(int)StaticDb.Instance.weapon[weaponId].bullet_id.Value].speed.Value;
+                    float range = StaticDb.Instance.bullet[StaticDb.Instance.weapon[weaponId].bullet_id.Value].speed.Value;
 
                     
                     m_infoText.text += "\nPlace auto-turret:\n";
@@ -138,15 +138,15 @@ namespace UI.MechSetup
             // Panels without a buy button skip the level gate and price entirely.
             if (m_buyBtn != null)
             {
-                int needLevel = Core.Game.Xp2LevelId(Reseption.RcClient.Instance.Rc.Xp);
+                int playerLevel = Core.Game.Xp2LevelId(Reseption.RcClient.Instance.Rc.Xp);
                 // The level gate applies only to weapons the player doesn't own yet; an owned
                 // weapon stays usable below its level.
-                if ((needLevel < StaticDb.Instance.weapon[(int)dbRecored.id.Value].level.Value) && !Reseption.RcClient.Instance.Rc.IsHaveWeapon(dbRecored.id.Value))
+                if ((playerLevel < StaticDb.Instance.weapon[dbRecored.id.Value].level.Value) && !Reseption.RcClient.Instance.Rc.IsHaveWeapon(dbRecored.id.Value))
                 {
                     m_levelRequared.gameObject.SetActive(true);
                     m_buyBtn.gameObject.SetActive(false);
                     m_upgradeBtn.gameObject.SetActive(false);
-                    m_levelRequaredText.text = "Requires level " + StaticDb.Instance.weapon[(int)dbRecored.id.Value].level.Value;
+                    m_levelRequaredText.text = "Requires level " + StaticDb.Instance.weapon[dbRecored.id.Value].level.Value;
                 }
                 else
                 {
@@ -287,7 +287,7 @@ namespace UI.MechSetup
 
             if (bulletRecord.interactor2_id != null)
             {
-                if (StaticDb.Instance.interactor[(int)bulletRecord.interactor2_id.Value].is_damage.Value == 1)
+                if (StaticDb.Instance.interactor[bulletRecord.interactor2_id.Value].is_damage.Value == 1)
                 {
                     time2 = bulletRecord.interactor2_time.Value;
                     dmg2 += bulletRecord.power2.Value;
@@ -300,7 +300,7 @@ namespace UI.MechSetup
 
             info.m_obj.gameObject.SetActive(dmg1 == 0 ? false : true);
             string dps = dmg1.ToString();
-            if (StaticDb.Instance.interactor[(int)bulletRecord.interactor_id.Value].is_damage.Value == 0)
+            if (StaticDb.Instance.interactor[bulletRecord.interactor_id.Value].is_damage.Value == 0)
             {
                 dps = "<color=#00FF00>" + dmg1.ToString() + "(" + time1.ToString() + "s)</color>";
             }

@@ -196,7 +196,7 @@ namespace UI.MechSetup
                     continue;
                 }
                 StaticData.weapon dbRec = StaticDb.Instance.weapon[i];
-                int slotType = (int)dbRec.weapon_slot_type_id.Value;
+                int slotType = dbRec.weapon_slot_type_id.Value;
 
                 if (slotType == (int)m_weaponSlotType)
                 {

@@ -40,7 +40,7 @@ namespace UI.WeaponsUpgrades
                     Responce_TryStartUpgrade);
         }
 
-        private void Responce_TryStartUpgrade(IOperationHandler arg1, EOpRet arg2)
+        private void Responce_TryStartUpgrade(IOperationHandler handler, EOpRet retCode)
         {
             foreach (var item in m_elements)
             {

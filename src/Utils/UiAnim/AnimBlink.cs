@@ -54,7 +54,6 @@ namespace Utils.UiAnim
             while ( true )
             {
                 yield return new WaitForSeconds( m_delay );
-                var startTime = Time.time;
                 while ( true )
                 {
                     yield return null;

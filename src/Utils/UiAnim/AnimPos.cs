@@ -17,7 +17,7 @@ namespace Utils.UiAnim
         public RectTransform m_target;
         public UnityEvent m_onEnd;
 
-        RectTransform m_group;
+        RectTransform m_rect;
         bool m_inAnim;
         Vector3 m_startPos;
 
@@ -64,26 +64,26 @@ namespace Utils.UiAnim
         /// </summary>
         void ApplyPos( bool startPos )
         {
-            if ( m_group == null )
+            if ( m_rect == null )
             {
-                m_group = GetComponent<RectTransform>();
+                m_rect = GetComponent<RectTransform>();
             }
             if ( startPos )
             {
-                m_group.position = m_startPos;
+                m_rect.position = m_startPos;
             }
             else
             {
-                m_group.position = m_target.position;
+                m_rect.position = m_target.position;
             }
         }
 
         IEnumerator Animate()
         {
             m_inAnim = true;
-            if ( m_group == null )
+            if ( m_rect == null )
             {
-                m_group = GetComponent<RectTransform>();
+                m_rect = GetComponent<RectTransform>();
             }
             // Forward runs start at the start position; reverse runs start at the target.
             ApplyPos( !m_reverse );
@@ -95,11 +95,11 @@ namespace Utils.UiAnim
                 {
                     // Target position is read every frame, so a moving target is followed during
                     // the slide.
-                    m_group.position = Vector3.Lerp( m_startPos, m_target.position, 1 - ( Time.time - startTime ) / m_animTime );
+                    m_rect.position = Vector3.Lerp( m_startPos, m_target.position, 1 - ( Time.time - startTime ) / m_animTime );
                 }
                 else
                 {
-                    m_group.position = Vector3.Lerp( m_startPos, m_target.position, ( Time.time - startTime ) / m_animTime );
+                    m_rect.position = Vector3.Lerp( m_startPos, m_target.position, ( Time.time - startTime ) / m_animTime );
                 }
                 if ( Time.time - startTime > m_animTime )
                     break;

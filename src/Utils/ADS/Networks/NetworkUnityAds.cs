@@ -60,9 +60,9 @@ namespace Utils.ADS.Networks
             return true;
         }
 
-        private void RewardedComplete(ShowResult obj)
+        private void RewardedComplete(ShowResult result)
         {
-            switch (obj)
+            switch (result)
             {
                 // On Failed or Skipped the callback stays stored until the next rewarded Show
                 // replaces it.
