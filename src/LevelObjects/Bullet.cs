@@ -285,7 +285,7 @@ namespace LevelObjects
             {
                 // Type 2 bullets are pinned to their start point every update and hidden from
                 // players on other teams.
-                if (ItemBullet.DbRecord.bullet_type_id.Value == 2)
+                if (ItemBullet.DbRecord.bullet_type_id.Value == (int)MMO.DbProxy.StaticData.EBulletType.MINE)
                 {
                     if (Core.Game.Instance.Rules.LocalPlayer.Item.Team != Item.Team)
                     {
@@ -407,7 +407,7 @@ namespace LevelObjects
                 return;
             }
             {
-                if (ItemBullet.DbRecord.bullet_type_id.Value == 1)
+                if (ItemBullet.DbRecord.bullet_type_id.Value == (int)MMO.DbProxy.StaticData.EBulletType.SIMPLE)
                 {
                     // The hit collider may be a child of the object that owns the ItemView, so the
                     // parent is checked too.
@@ -451,7 +451,7 @@ namespace LevelObjects
                     // Type 1 explodes on any contact, even on scenery without an ItemView.
                     Explosion(vPos);
                 }
-                else if (ItemBullet.DbRecord.bullet_type_id.Value == 2)
+                else if (ItemBullet.DbRecord.bullet_type_id.Value == (int)MMO.DbProxy.StaticData.EBulletType.MINE)
                 {
                     ItemView targetItemView = col.GetComponent<ItemView>();
                     if (targetItemView == null)

@@ -64,7 +64,7 @@ namespace LevelObjects
             }
 
             // Mode value 0 means no motion, so the body is put to sleep.
-            if (m_eMoveMode == 0)
+            if (m_eMoveMode == MoveMode.NONE)
             {
                 GetComponent<Rigidbody>().Sleep();
             }

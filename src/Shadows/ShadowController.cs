@@ -1,4 +1,4 @@
-// Stand-in for the game's custom shadow renderer (a renderer is not rebuilt): the camera and light
+// Stand-in for the game's custom shadow renderer: the camera and light
 // it is given are not drawn for; nothing is drawn.
 using UnityEngine;
 

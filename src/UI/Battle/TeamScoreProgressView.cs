@@ -52,8 +52,8 @@ namespace UI.Battle
       int scoreTeam = 0;
       // Only "score1" and "score2" matter; the number is the team that score belongs to, and any
       // other property is ignored.
-      if (name == "score1") scoreTeam = 1;
-      if (name == "score2") scoreTeam = 2;
+      if (name == "score1") scoreTeam = MMO.Common.TEAM.Team1;
+      if (name == "score2") scoreTeam = MMO.Common.TEAM.Team2;
       if (scoreTeam != 0 && NetGame.Instance.Avatar != null)
       {
         int maxScore = 0;

@@ -120,7 +120,7 @@ namespace UI.MiniMap
             int xx = (int)(tile.transform.position.x / Core.Game.Instance.Rules.Map.cellSize);
             int yy = (int)(tile.transform.position.z / Core.Game.Instance.Rules.Map.cellSize);
 
-            if (m_iTeam == 1)
+            if (m_iTeam == MMO.Common.TEAM.Team1)
             {
                 yy = Core.Game.Instance.Rules.Map.height - yy - 1;
                 xx = Core.Game.Instance.Rules.Map.width - xx - 1;

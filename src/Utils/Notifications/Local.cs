@@ -1,4 +1,4 @@
-// Stand-in for the device's local notifications (not rebuilt): a notification is written to the
+// Stand-in for the device's local notifications: a notification is written to the
 // log when it is scheduled and when it is removed; nothing is shown.
 using UnityEngine;
 

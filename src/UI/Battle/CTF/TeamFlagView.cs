@@ -81,7 +81,7 @@ namespace UI.Battle.CTF
                 return;
             }
             
-            if (m_flag.state == 2)
+            if (m_flag.state == MMO.Common.INFO.TeamFlagInfo.STATE_CARRIED)
             {
                 m_alertState.gameObject.SetActive(true);
             }
